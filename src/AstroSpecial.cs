@@ -61,7 +61,7 @@ public class AstroSpecial : SpecialMovement {
             glitchReadyTimer = 0f;
             glitchReady = false;
             if(tkfm_playerMan) {
-                tkfm_playerMan.playLooping3DAction(TKFM.playerAction.chargeSpecJump);
+                tkfm_playerMan.playLooping3DAction(ELDATO.playerAction.chargeSpecJump);
             }
         }
         else {
@@ -69,7 +69,7 @@ public class AstroSpecial : SpecialMovement {
                 Destroy(chargedParticle);
             }
             if(tkfm_playerMan) {
-                tkfm_playerMan.stopLooping3DAction(TKFM.playerAction.chargeSpecJump);
+                tkfm_playerMan.stopLooping3DAction(ELDATO.playerAction.chargeSpecJump);
             }
             glitchCurrHeldFrames = 0;
         }

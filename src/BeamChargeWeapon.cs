@@ -278,7 +278,7 @@ public class BeamChargeWeapon : Weapon
                     {
                         raycastHitCollider.transform.GetComponent<audio_playerAudioManager>().playHurt();
                         //VO
-                        raycastHitCollider.transform.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.hurt, 0);
+                        raycastHitCollider.transform.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.hurt, 0);
                         // Knockback gates damage, points and the hit limit, so with Knockback 0 a
                         // player only gets the hurt sounds. The check uses base Knockback while
                         // the charged value is applied.

@@ -346,7 +346,7 @@ public class BeamWeapon : Weapon
                         // hurt by their own beam.
                         raycastHitCollider.transform.GetComponent<audio_playerAudioManager>().playHurt();
                         //VO
-                        raycastHitCollider.transform.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.hurt, 0);
+                        raycastHitCollider.transform.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.hurt, 0);
                         // Knockback gates damage, points and the hit limit, so with Knockback 0 a
                         // player only gets the hurt sounds.
                         if (Knockback > 0)                                                                                      //check if has knockback

@@ -1,5 +1,5 @@
 using UnityEngine;
-using TKFM;
+using ELDATO;
 using System.Collections;
 
 /// <summary>

@@ -292,7 +292,7 @@ public class Gamemode : MonoBehaviour
             //Play KOP animation
             GameSettings.Players[i].Instance.GetComponent<KOpController>().PlayCharacterIntro();
             //play VO line
-            GameSettings.Players[i].Instance.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.spawn);
+            GameSettings.Players[i].Instance.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.spawn);
 
             goCamera.ManualMoveCamera(GameSettings.Players[i].Instance.transform.position,
                 goCamera._minZoom, (DividedRoundStartTimer * 0.5f));

@@ -169,7 +169,7 @@ public class GrappleBehavior : MonoBehaviour
         }
 
         if(pc_audio)
-            pc_audio.play3DAction(TKFM.playerAction.airdash);
+            pc_audio.play3DAction(ELDATO.playerAction.airdash);
 
         hook.SendMessage("Kickoff", targetVec);
         hook.SendMessage("AssignOwner", gameObject);
@@ -194,7 +194,7 @@ public class GrappleBehavior : MonoBehaviour
         }
 
         if(pc_audio)
-            pc_audio.stopLooping3DAction(TKFM.playerAction.specJump);
+            pc_audio.stopLooping3DAction(ELDATO.playerAction.specJump);
     }
 
     void OnDestroy()
@@ -206,7 +206,7 @@ public class GrappleBehavior : MonoBehaviour
             hook.SendMessage("KillHook");
 
         if(pc_audio)
-            pc_audio.stopLooping3DAction(TKFM.playerAction.specJump);
+            pc_audio.stopLooping3DAction(ELDATO.playerAction.specJump);
     }
 
     void GrappleHookedBlock()
@@ -216,7 +216,7 @@ public class GrappleBehavior : MonoBehaviour
         hookPull = true;
 
         if(pc_audio)
-            pc_audio.playLooping3DAction(TKFM.playerAction.specJump);
+            pc_audio.playLooping3DAction(ELDATO.playerAction.specJump);
     }
 
     /// <summary>
@@ -230,6 +230,6 @@ public class GrappleBehavior : MonoBehaviour
         hookPullPlayer = true;
 
         if(pc_audio)
-            pc_audio.playLooping3DAction(TKFM.playerAction.specJump);
+            pc_audio.playLooping3DAction(ELDATO.playerAction.specJump);
     }
 }

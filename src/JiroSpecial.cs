@@ -14,11 +14,11 @@ public class JiroSpecial : SpecialMovement {
     public override Vector3 ActivateSpecial(Vector3 velocity)
     {
         if(fJetPackTime >= fJetPackMax)
-            _pcon.TKFM_comp.stopLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.stopLooping3DAction(ELDATO.playerAction.specJump);
 
         if ((_pcon.jumpHeld && fJetPackTime <fJetPackMax))
         {
-            _pcon.TKFM_comp.playLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.playLooping3DAction(ELDATO.playerAction.specJump);
 
             ((Component)_pcon.PlayerAnimController).GetComponent<VFXAnimator>().PlayUpThrusterEffect();
 
@@ -50,7 +50,7 @@ public class JiroSpecial : SpecialMovement {
         }
         else if (_controller.isGrounded)
         {
-            _pcon.TKFM_comp.stopLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.stopLooping3DAction(ELDATO.playerAction.specJump);
             ((Component)_pcon.PlayerAnimController).GetComponent<VFXAnimator>().ResetUpThrusterEffect();
 
        	    if(specialMeter)
@@ -62,7 +62,7 @@ public class JiroSpecial : SpecialMovement {
         }
         else
         {
-            _pcon.TKFM_comp.stopLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.stopLooping3DAction(ELDATO.playerAction.specJump);
             _pcon.inAction = false;
         }
 

@@ -871,15 +871,15 @@ public class KOpController : MonoBehaviour
                 {
                     if (TKFM_vo)
                     {
-                        TKFM_vo.playVO(TKFM.voCharLine.dash, 0);
+                        TKFM_vo.playVO(ELDATO.voCharLine.dash, 0);
                     }
                     if (_controller.isGrounded)
                     {
-                        TKFM_comp.playLooping3DAction(TKFM.playerAction.dash);
+                        TKFM_comp.playLooping3DAction(ELDATO.playerAction.dash);
                     }
                     else if (TKFM_comp.isDashing == false)
                     {
-                        TKFM_comp.play3DAction(TKFM.playerAction.airdash);
+                        TKFM_comp.play3DAction(ELDATO.playerAction.airdash);
                         TKFM_comp.isDashing = true;
                     }
                 }
@@ -937,7 +937,7 @@ public class KOpController : MonoBehaviour
             {
                 if (TKFM_comp.isDashing == true)
                 {
-                    TKFM_comp.stopLooping3DAction(TKFM.playerAction.dash);
+                    TKFM_comp.stopLooping3DAction(ELDATO.playerAction.dash);
                 }
             }
 
@@ -958,7 +958,7 @@ public class KOpController : MonoBehaviour
             PlayerAnimController.ChangeBodyAnimState(BodyAnimState.WallSlide);
             if (TKFM_comp != null)
             {
-                TKFM_comp.playLooping3DAction(TKFM.playerAction.wallSlide);
+                TKFM_comp.playLooping3DAction(ELDATO.playerAction.wallSlide);
             }
             // Pushing into a wall while airborne caps the fall speed at 1.
             if (velocity.y < -1)
@@ -976,10 +976,10 @@ public class KOpController : MonoBehaviour
 
                 if (TKFM_comp != null)
                 {
-                    TKFM_comp.play3DAction(TKFM.playerAction.jump);
+                    TKFM_comp.play3DAction(ELDATO.playerAction.jump);
                     if(TKFM_vo)
                     {
-                        TKFM_vo.playVO(TKFM.voCharLine.dbJump, 0);
+                        TKFM_vo.playVO(ELDATO.voCharLine.dbJump, 0);
                     }
 
                 }
@@ -992,7 +992,7 @@ public class KOpController : MonoBehaviour
             PlayerAnimController.ChangeBodyAnimState(BodyAnimState.WallSlide);
             if (TKFM_comp != null)
             {
-                TKFM_comp.playLooping3DAction(TKFM.playerAction.wallSlide);
+                TKFM_comp.playLooping3DAction(ELDATO.playerAction.wallSlide);
             }
             if (velocity.y < -1)
             {
@@ -1010,10 +1010,10 @@ public class KOpController : MonoBehaviour
                 {
                     if (TKFM_vo)
                     {
-                        TKFM_vo.playVO(TKFM.voCharLine.dbJump, 0);
+                        TKFM_vo.playVO(ELDATO.voCharLine.dbJump, 0);
                     }
 
-                    TKFM_comp.play3DAction(TKFM.playerAction.jump);
+                    TKFM_comp.play3DAction(ELDATO.playerAction.jump);
                 }
             }
         }
@@ -1022,17 +1022,17 @@ public class KOpController : MonoBehaviour
             wallCling = false;
             if (TKFM_comp != null)
             {
-                TKFM_comp.stopLooping3DAction(TKFM.playerAction.wallSlide);
+                TKFM_comp.stopLooping3DAction(ELDATO.playerAction.wallSlide);
             }
 
             if(bMechJumpSoundOverride && jumpPressed && fJetPackTime < fJetPackMax)
             {
                 if (TKFM_vo)
                 {
-                    TKFM_vo.playVO(TKFM.voCharLine.jump, 0);
+                    TKFM_vo.playVO(ELDATO.voCharLine.jump, 0);
                 }
 
-                TKFM_comp.play3DAction(TKFM.playerAction.jump);
+                TKFM_comp.play3DAction(ELDATO.playerAction.jump);
             }
             // <<< JUMP >>>
             if (jumpsLeft > 0 && jumpPressed)
@@ -1066,10 +1066,10 @@ public class KOpController : MonoBehaviour
                     {
                         if(TKFM_vo)
                         {
-                            TKFM_vo.playVO(TKFM.voCharLine.jump, 0);
+                            TKFM_vo.playVO(ELDATO.voCharLine.jump, 0);
                         }
                         
-                        TKFM_comp.play3DAction(TKFM.playerAction.jump);
+                        TKFM_comp.play3DAction(ELDATO.playerAction.jump);
                     }
                 }
             }
@@ -1738,7 +1738,7 @@ public class KOpController : MonoBehaviour
             if (CurrentPoints >= PointsNeededToUpgrade)
             {
                 CurrentPoints = PointsNeededToUpgrade;
-                TKFM_vo.playVO(TKFM.voCharLine.ultReady, 0);
+                TKFM_vo.playVO(ELDATO.voCharLine.ultReady, 0);
                 PlayerAnimController.GetComponent<VFXAnimator>().StartUltimateReadyEffect();
             }
         }

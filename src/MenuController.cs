@@ -231,13 +231,13 @@ public class MenuController : MonoBehaviour
 
         for (int i = 0; i < playerAudManagers.Length; i++)
         {
-            playerAudManagers[i].stopLooping3DAction(TKFM.playerAction.chargeSpecJump);
-            playerAudManagers[i].stopLooping3DAction(TKFM.playerAction.airdash);
-            playerAudManagers[i].stopLooping3DAction(TKFM.playerAction.dash);
-            playerAudManagers[i].stopLooping3DAction(TKFM.playerAction.jump);
-            playerAudManagers[i].stopLooping3DAction(TKFM.playerAction.specJump);
-            playerAudManagers[i].stopLooping3DAction(TKFM.playerAction.walk);
-            playerAudManagers[i].stopLooping3DAction(TKFM.playerAction.wallSlide);
+            playerAudManagers[i].stopLooping3DAction(ELDATO.playerAction.chargeSpecJump);
+            playerAudManagers[i].stopLooping3DAction(ELDATO.playerAction.airdash);
+            playerAudManagers[i].stopLooping3DAction(ELDATO.playerAction.dash);
+            playerAudManagers[i].stopLooping3DAction(ELDATO.playerAction.jump);
+            playerAudManagers[i].stopLooping3DAction(ELDATO.playerAction.specJump);
+            playerAudManagers[i].stopLooping3DAction(ELDATO.playerAction.walk);
+            playerAudManagers[i].stopLooping3DAction(ELDATO.playerAction.wallSlide);
         }
     }
 

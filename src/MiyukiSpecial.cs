@@ -14,7 +14,7 @@ public class MiyukiSpecial : SpecialMovement
     public override Vector3 ActivateSpecial(Vector3 velocity)
     {
         if(hoverTimer >= hoverMax)
-            _pcon.TKFM_comp.stopLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.stopLooping3DAction(ELDATO.playerAction.specJump);
 
         // The velocity.y < 0.1 test means hovering begins only near or after the apex, not while
         // rising.
@@ -32,7 +32,7 @@ public class MiyukiSpecial : SpecialMovement
 
             velocity.y = 0.0f;
 
-            _pcon.TKFM_comp.playLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.playLooping3DAction(ELDATO.playerAction.specJump);
 
             if (!specialMeter)
             {
@@ -47,7 +47,7 @@ public class MiyukiSpecial : SpecialMovement
         }
         else if (_controller.isGrounded)
         {
-            _pcon.TKFM_comp.stopLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.stopLooping3DAction(ELDATO.playerAction.specJump);
 
        	    if(specialMeter)
 				specialMeter.SendMessage("HideMeter");
@@ -57,7 +57,7 @@ public class MiyukiSpecial : SpecialMovement
         }
         else
         {
-            _pcon.TKFM_comp.stopLooping3DAction(TKFM.playerAction.specJump);
+            _pcon.TKFM_comp.stopLooping3DAction(ELDATO.playerAction.specJump);
             _pcon.inAction = false;
         }
 

@@ -58,10 +58,10 @@ public class NinjaSpecial : SpecialMovement {
 				}
 				tlVec.Normalize();
 				HideIndicator ();
-				_pcon.TKFM_comp.stopLooping3DAction (TKFM.playerAction.chargeSpecJump);
-				_pcon.TKFM_comp.play3DAction (TKFM.playerAction.specJump);
+				_pcon.TKFM_comp.stopLooping3DAction (ELDATO.playerAction.chargeSpecJump);
+				_pcon.TKFM_comp.play3DAction (ELDATO.playerAction.specJump);
 				if (_pcon.TKFM_vo) {
-					_pcon.TKFM_vo.playVO (TKFM.voCharLine.jump);
+					_pcon.TKFM_vo.playVO (ELDATO.voCharLine.jump);
 				}
 				// The offset is the unit direction times tpMultiplier, e.g. a stick pushed fully
 				// right gives (1.25, 0, 0).

@@ -65,16 +65,16 @@ public class Projectile : MonoBehaviour
                 tk2dSprite _child = transform.GetChild(0).GetComponent<tk2dSprite>();
                 switch (_pindex)
                 {
-                    case (int)KOpController.PlayerIndex.PlayerOne:
+                    case (int)XInputDotNetPure.PlayerIndex.One:
                         _child.color = p1;
                         break;
-                    case (int)KOpController.PlayerIndex.PlayerTwo:
+                    case (int)XInputDotNetPure.PlayerIndex.Two:
                         _child.color = p2;
                         break;
-                    case (int)KOpController.PlayerIndex.PlayerThree:
+                    case (int)XInputDotNetPure.PlayerIndex.Three:
                         _child.color = p3;
                         break;
-                    case (int)KOpController.PlayerIndex.PlayerFour:
+                    case (int)XInputDotNetPure.PlayerIndex.Four:
                         _child.color = p4;
                         break;
                 }
@@ -328,16 +328,16 @@ public class Projectile : MonoBehaviour
             {
                 switch (col.GetComponent<KOpController>().playerIndex)
                 {
-                    case (int)KOpController.PlayerIndex.PlayerOne:
+                    case (int)XInputDotNetPure.PlayerIndex.One:
                         CollectorToReportTo.AddHitToList(HitTargetCollector.TargetHit.PlayerOne, 1);
                         break;
-                    case (int)KOpController.PlayerIndex.PlayerTwo:
+                    case (int)XInputDotNetPure.PlayerIndex.Two:
                         CollectorToReportTo.AddHitToList(HitTargetCollector.TargetHit.PlayerTwo, 1);
                         break;
-                    case (int)KOpController.PlayerIndex.PlayerThree:
+                    case (int)XInputDotNetPure.PlayerIndex.Three:
                         CollectorToReportTo.AddHitToList(HitTargetCollector.TargetHit.PlayerThree, 1);
                         break;
-                    case (int)KOpController.PlayerIndex.PlayerFour:
+                    case (int)XInputDotNetPure.PlayerIndex.Four:
                         CollectorToReportTo.AddHitToList(HitTargetCollector.TargetHit.PlayerFour, 1);
                         break;
                 }
@@ -373,7 +373,7 @@ public class Projectile : MonoBehaviour
     public virtual void OnPlayerHit(Collider2D _col)
     {
         _col.GetComponent<audio_playerAudioManager>().playHurt();
-        _col.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.hurt, 0);
+        _col.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.hurt, 0);
             if ((fDamage == 0 && fKnockback == 0))
             {
                 _col.GetComponent<KOpController>().StartFreezeControls(fStunDuration);
@@ -463,16 +463,16 @@ public class Projectile : MonoBehaviour
             tk2dSprite _child = transform.GetChild(0).GetComponent<tk2dSprite>();
             switch (_pindex)
             {
-                case (int)KOpController.PlayerIndex.PlayerOne:
+                case (int)XInputDotNetPure.PlayerIndex.One:
                     _child.color = p1;
                     break;
-                case (int)KOpController.PlayerIndex.PlayerTwo:
+                case (int)XInputDotNetPure.PlayerIndex.Two:
                     _child.color = p2;
                     break;
-                case (int)KOpController.PlayerIndex.PlayerThree:
+                case (int)XInputDotNetPure.PlayerIndex.Three:
                     _child.color = p3;
                     break;
-                case (int)KOpController.PlayerIndex.PlayerFour:
+                case (int)XInputDotNetPure.PlayerIndex.Four:
                     _child.color = p4;
                     break;
             }

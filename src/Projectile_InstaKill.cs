@@ -34,7 +34,7 @@ public class Projectile_InstaKill : Projectile
             // Without the animation, the target falls off the stage and still takes knockback and
             // last-hit credit.
             _col.GetComponent<audio_playerAudioManager>().playHurt();
-            _col.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.hurt, 0);
+            _col.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.hurt, 0);
 
             _col.GetComponent<KOpController>().FallOffStage(1f);
             _col.GetComponent<KOpController>().Knockback(fKnockback, _weaponPosition, fDamage);

@@ -39,7 +39,7 @@ public class SpecialMove : MonoBehaviour {
 	public virtual void FireSpecial (Vector3 attackVec) {
         if(OnlyUseAtMaxCharge) {
             if(User.GetComponent<KOpController>().CurrentPoints >= PointsNeededToActivate) {
-                if(tkfm_vo != null) { tkfm_vo.playVO(TKFM.voCharLine.special); }
+                if(tkfm_vo != null) { tkfm_vo.playVO(ELDATO.voCharLine.special); }
                 FMOD.Studio.EventInstance ultSFX = FMODUnity.RuntimeManager.CreateInstance("event:/sfx/sfx_ult_activation");
                 ultSFX.start();
                 // Releasing right after start lets FMOD free the instance once the one-shot ends,

@@ -55,7 +55,7 @@ public class SpecialSteroids : SpecialMove
             {
                 if (tkfm_vo != null)
                 {
-                    tkfm_vo.playVO(TKFM.voCharLine.special);
+                    tkfm_vo.playVO(ELDATO.voCharLine.special);
                 }
                 var Inst = FMODUnity.RuntimeManager.CreateInstance("event:/sfx/sfx_ult_activation");
                 Inst.start();

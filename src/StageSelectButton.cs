@@ -1,6 +1,6 @@
 using UnityEngine;
 using FMODUnity;
-using ELDATO;
+using TKFM;
 using XInputDotNetPure;
 
 public class StageSelectButton : MonoBehaviour

@@ -18,7 +18,7 @@ public class UIButton : MonoBehaviour, ISelectHandler, IDeselectHandler {
 	Image img;
 
 	public bool expanded;
-    public ELDATO.audioUI audio_hoverSF;
+    public TKFM.audioUI audio_hoverSF;
     
 	[SerializeField]
 	bool select_lerpScale = true;
@@ -30,7 +30,7 @@ public class UIButton : MonoBehaviour, ISelectHandler, IDeselectHandler {
     /// default hover sound.
     /// </summary>
     void Reset() {
-        audio_hoverSF = ELDATO.audioUI.hover_1;
+        audio_hoverSF = TKFM.audioUI.hover_1;
     }
 
 	void Awake() {

@@ -66,10 +66,10 @@ public class WeaponPickup : MonoBehaviour
 
             if (col.GetComponent<audio_playerAudioManager>() != null)
             {
-                col.GetComponent<audio_playerAudioManager>().playPickup(TKFM.playerPickups.wep);
+                col.GetComponent<audio_playerAudioManager>().playPickup(ELDATO.playerPickups.wep);
             }
             //VO
-            col.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.pickup_gun, 0);
+            col.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.pickup_gun, 0);
 
             if (prompt)
             {
@@ -92,10 +92,10 @@ public class WeaponPickup : MonoBehaviour
 
             if (col.GetComponent<audio_playerAudioManager>() != null)
             {
-                col.GetComponent<audio_playerAudioManager>().playPickup(TKFM.playerPickups.wep);
+                col.GetComponent<audio_playerAudioManager>().playPickup(ELDATO.playerPickups.wep);
             }
             //VO
-            col.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.pickup_gun, 0);
+            col.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.pickup_gun, 0);
 
             if (prompt)
             {

@@ -19,8 +19,8 @@ public class XPPickup : MonoBehaviour {
             // Any player with the pickup audio manager is also expected to have the voice manager.
             if (col.GetComponent<audio_playerAudioManager>() != null )
             {
-                col.GetComponent<audio_playerAudioManager>().playPickup(TKFM.playerPickups.xpCrystal);
-                col.GetComponent<audio_playerVOManager>().playVO(TKFM.voCharLine.pickup_gun, 0);
+                col.GetComponent<audio_playerAudioManager>().playPickup(ELDATO.playerPickups.xpCrystal);
+                col.GetComponent<audio_playerVOManager>().playVO(ELDATO.voCharLine.pickup_gun, 0);
             }
 
             col.GetComponent<KOpController>().IncreasePoints(PointIncrease);

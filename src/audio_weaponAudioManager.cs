@@ -125,7 +125,7 @@ public class audio_weaponAudioManager : class_audiotools
 					}
 					else
 					{
-						playerVO.playVO(TKFM.voCharLine.atk, 66);
+						playerVO.playVO(ELDATO.voCharLine.atk, 66);
 
 					}
 				}

@@ -14,7 +14,7 @@ public class ui_audioGalleryVoPlayer : class_audiotools {
     public struct voGalleryItem
     {
         public string Name; //"Attack Lose"
-        public TKFM.voCharLine line;
+        public ELDATO.voCharLine line;
         [FMODUnity.EventRef]
         public string fmodEvent;
     }

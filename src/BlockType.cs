@@ -1,0 +1,1 @@
+public enum BlockType { Brick, Collapse, Bomb, Crate, Card, Random, Permanent }

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// The card shown beside its owner while the card special is ready: shown on CardReady, hidden on
+/// CardUsed.
+/// </summary>
+public class CardHelper : MonoBehaviour {
+
+    [SerializeField]
+    Vector3 Offset;
+
+    GameObject owner;
+
+    void SetOwner(GameObject _owner)
+    {
+        owner = _owner;
+    }
+
+    void LateUpdate()
+    {
+        if (owner)
+        {
+            transform.position = owner.transform.position + Offset;
+        }
+    }
+
+    void CardReady()
+    {
+        SetShown(true);
+    }
+
+    void CardUsed()
+    {
+        SetShown(false);
+    }
+
+    // The renderers are switched rather than the object, so the helper still gets messages.
+    void SetShown(bool _shown)
+    {
+        foreach (Renderer r in GetComponentsInChildren<Renderer>())
+        {
+            r.enabled = _shown;
+        }
+    }
+}

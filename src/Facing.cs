@@ -1,0 +1,1 @@
+public enum Facing { Left, Right }

@@ -1,0 +1,1 @@
+public enum Gamemodes { Round, Stock, Timed }

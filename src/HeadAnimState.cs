@@ -1,0 +1,1 @@
+public enum HeadAnimState { Idle, Move, Jump, Fall, Stun, Other }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Lobby prototype leftover: only the owner type of NetworkSpaceshipBullet.
+/// </summary>
+public class NetworkSpaceship : MonoBehaviour
+{
+}

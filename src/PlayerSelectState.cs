@@ -1,0 +1,1 @@
+public enum PlayerSelectState { NotReady, Ready, Disabled, SitOut }

@@ -1,0 +1,4 @@
+namespace UI
+{
+    public enum ScrollDirection { left, right }
+}

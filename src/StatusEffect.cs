@@ -1,0 +1,1 @@
+public enum StatusEffect { None, Frozen }

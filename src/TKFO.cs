@@ -1,0 +1,2 @@
+// Named only in using lines.
+namespace TKFO { }

@@ -1,0 +1,4 @@
+namespace ELDATO
+{
+    public enum audioBus { music, sfx, vo }
+}

@@ -1,0 +1,4 @@
+namespace ELDATO
+{
+    public enum persistBankName { bankLoader0 = 0 }
+}

@@ -1,0 +1,4 @@
+namespace ELDATO
+{
+    public enum playerAction { walk, jump, specJump, chargeSpecJump, dash, airdash, wallSlide }
+}

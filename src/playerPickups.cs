@@ -1,0 +1,4 @@
+namespace ELDATO
+{
+    public enum playerPickups { xpCrystal, wep }
+}

@@ -1,0 +1,4 @@
+namespace TKFM
+{
+    public enum voAnnouncerUI { playMenu, galleryMenu, settingsMenu }
+}

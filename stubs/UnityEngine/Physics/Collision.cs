@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine's Collision (3D; engine; not the real library).
+namespace UnityEngine
+{
+    public class Collision
+    {
+        /// <summary>The other collider.</summary>
+        public Collider collider { get; internal set; }
+        public GameObject gameObject { get { return collider.gameObject; } }
+    }
+}

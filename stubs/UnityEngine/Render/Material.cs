@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine's Shader, Material and MaterialPropertyBlock (engine; not the real library). They keep the textures set on them.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Shader : Object { }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+
+        public Material(Shader shader) { }
+
+        public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
+        public Texture GetTexture(string name) { return m_Textures.TryGetValue(name, out Texture t) ? t : null; }
+    }
+
+    public sealed class MaterialPropertyBlock
+    {
+        readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+
+        public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
+        public Texture GetTexture(string name) { return m_Textures.TryGetValue(name, out Texture t) ? t : null; }
+        public void Clear() { m_Textures.Clear(); }
+
+        internal void CopyFrom(MaterialPropertyBlock other) { foreach (var kv in other.m_Textures) m_Textures[kv.Key] = kv.Value; }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine's Texture, Texture2D, Sprite and their enums (engine; not the real library). Texture2D keeps a real pixel array.
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; protected set; }
+        public virtual int height { get; protected set; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        readonly Color[] m_Pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            m_Pixels = new Color[width * height];
+        }
+
+        // Writes at once to the pixel copy that GetPixel reads; coordinates outside are ignored.
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color;
+        }
+
+        // Coordinates outside repeat or clamp by wrapMode.
+        public Color GetPixel(int x, int y)
+        {
+            if (wrapMode == TextureWrapMode.Repeat) { x = ((x % width) + width) % width; y = ((y % height) + height) % height; }
+            else { x = x < 0 ? 0 : x >= width ? width - 1 : x; y = y < 0 ? 0 : y >= height ? height - 1 : y; }
+            return m_Pixels[y * width + x];
+        }
+
+        // Would upload the pixels to the graphics card; nothing is drawn here.
+        public void Apply() { }
+    }
+
+    public sealed class Sprite : Object { }
+}
