@@ -2,8 +2,9 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Moves this object from where it stood at ResetLerp to an end point over lerpTime seconds. The
-/// end point may be moved while the lerp runs, so the object homes in on a moving target.
+/// Moves this object from where it stood at ResetLerp to an end point over lerpTime seconds, then
+/// keeps it on the end point. The end point may be moved at any time, so the object homes in on a
+/// moving target and then follows it, until StopAllCoroutines or its destruction.
 /// </summary>
 public class LerpScript : MonoBehaviour
 {
@@ -31,10 +32,10 @@ public class LerpScript : MonoBehaviour
 
     IEnumerator Lerp()
     {
-        while (elapsedTime < lerpTime)
+        while (true)
         {
             elapsedTime += Time.deltaTime;
-            // Vector3.Lerp clamps, so the last step lands on the end point.
+            // Vector3.Lerp clamps, so once lerpTime has passed this sits on the end point.
             transform.position = Vector3.Lerp(startPosition, endPosition, elapsedTime / lerpTime);
             yield return null;
         }
