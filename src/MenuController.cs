@@ -192,13 +192,13 @@ public class MenuController : MonoBehaviour
         }
 
         tkfm_uiCom.playUI(TKFM.audioUI.def);
-        // The parent was hidden when this menu opened, so it is shown first and its slide-in is
-        // scheduled a moment later. With no parent, the player object that opened this menu gets
-        // control back.
+        // The parent was hidden when this menu opened, so it is shown first and then slides in, at
+        // once (an Invoke waits on scaled time, which stands still while paused). With no parent,
+        // the player object that opened this menu gets control back.
         if (lastMenu)
         {
             lastMenu.gameObject.SetActive(true);
-            lastMenu.Invoke("Reactivate", .01f);
+            lastMenu.SendMessage("Reactivate");
         }
         else if (callingPlayer)
         {
@@ -326,7 +326,7 @@ public class MenuController : MonoBehaviour
 
     public IEnumerator KillMenuDelay()
     {
-        // Closes after 0.2 seconds.
-        yield return new WaitForSeconds(.2f); KillMenu();
+        // Closes after 0.2 real seconds, so also while paused.
+        yield return new WaitForSecondsRealtime(.2f); KillMenu();
     }
 }

@@ -38,6 +38,7 @@ namespace UnityEngine
             set { if (_enabled != value) { _enabled = value; Engine.EnabledChanged(this); } }
         }
 
-        public bool isActiveAndEnabled => _enabled && go != null && go.activeInHierarchy && !destroyed;
+        // As in Unity, false until OnEnable has been called (so also in Awake).
+        public bool isActiveAndEnabled => _enabled && go != null && go.activeInHierarchy && !destroyed && enabledCalled;
     }
 }
