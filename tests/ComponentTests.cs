@@ -18,6 +18,13 @@ public class ComponentTests : EngineTest
         return go;
     }
 
+    static T Add<T>(GameObject go, params object[] fields) where T : Component
+    {
+        T c = go.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) Fighters.Set(c, (string)fields[i], fields[i + 1]);
+        return c;
+    }
+
     static tk2dSpriteAnimationClip Clip(int frames)
     {
         return new tk2dSpriteAnimationClip { fps = 10, wrapMode = tk2dSpriteAnimationClip.WrapMode.Once,
@@ -39,7 +46,7 @@ public class ComponentTests : EngineTest
     {
         var go = Inactive("Background");
         go.transform.position = new Vector3(5, 0, 0);
-        go.AddComponent<BackgroundScroll>().Set("scrollVec", new Vector2(1, 0)).Set("switchTime", 1f);
+        Add<BackgroundScroll>(go, "scrollVec", new Vector2(1, 0), "switchTime", 1f);
         go.SetActive(true);
         Step(3, 0.25f);
         Assert.Equal(5.75f, go.transform.position.x, 4);
@@ -51,10 +58,9 @@ public class ComponentTests : EngineTest
     public void RotateScriptSpinsAboutZAtItsSpeed()
     {
         var fixedSpeed = Inactive("Fixed");
-        fixedSpeed.AddComponent<RotateScript>().Set("RotateSpeed", 90f).Set("RotateOnStart", true);
+        Add<RotateScript>(fixedSpeed, "RotateSpeed", 90f, "RotateOnStart", true);
         var random = Inactive("Random");
-        random.AddComponent<RotateScript>().Set("RotateOnStart", true).Set("RandomizeRotateSpeed", true)
-            .Set("RanRotateSpeed_Min", 10f).Set("RanRotateSpeed_Max", 20f);
+        Add<RotateScript>(random, "RotateOnStart", true, "RandomizeRotateSpeed", true, "RanRotateSpeed_Min", 10f, "RanRotateSpeed_Max", 20f);
         var idle = Inactive("Idle");
         idle.AddComponent<RotateScript>();
         foreach (var go in new[] { fixedSpeed, random, idle }) go.SetActive(true);
@@ -95,15 +101,13 @@ public class ComponentTests : EngineTest
     public void ParticleBehaviorPulsesRotatesAndDies()
     {
         var timed = Inactive("Timed");
-        timed.AddComponent<ParticleBehavior>().Set("DeathCountdownOnStart", true).Set("DieAfterXSeconds", 1)
-            .Set("DestroyAfterAnimComplete", false).Set("RandomRotation", true)
-            .Set("PulseOnStart", true).Set("PulseDirection", new Vector3(3, 4, 9));
+        Add<ParticleBehavior>(timed, "DeathCountdownOnStart", true, "DieAfterXSeconds", 1, "DestroyAfterAnimComplete", false, "RandomRotation", true, "PulseOnStart", true, "PulseDirection", new Vector3(3, 4, 9));
         timed.AddComponent<Rigidbody2D>().gravityScale = 0;
 
         var parent = new GameObject("Parent");
         var animated = Inactive("Animated");
         animated.transform.SetParent(parent.transform);
-        animated.AddComponent<ParticleBehavior>().Set("DestroyParentOnDeath", true);
+        Add<ParticleBehavior>(animated, "DestroyParentOnDeath", true);
         Animator(animated, Clip(6), true);
 
         timed.SetActive(true);
@@ -129,11 +133,11 @@ public class ComponentTests : EngineTest
     public void HealthTakesThePacketsDamageAndTurnsRed()
     {
         var go = Inactive("Target", typeof(SpriteRenderer));
-        var health = go.AddComponent<Health>().Set("MaxHP", 10f);
+        var health = Add<Health>(go, "MaxHP", 10f);
         go.SetActive(true);
         Step();
         go.SendMessage("OnTakeDamage", new DamagePacket(null, null, 3f));
-        Assert.Equal(7f, health.Get<float>("CurHP"));
+        Assert.Equal(7f, Fighters.Get<float>(health, "CurHP"));
         Assert.Equal(Color.red, go.GetComponent<SpriteRenderer>().color);
     }
 
@@ -187,7 +191,7 @@ public class ComponentTests : EngineTest
         var lines = new GameObject("Lines", typeof(RectTransform), typeof(Image));
         lines.transform.SetParent(go.transform);
         var image = lines.GetComponent<Image>();
-        var al = go.AddComponent<ActionLines>().Set("lines", image);
+        var al = Add<ActionLines>(go, "lines", image);
         go.SetActive(true);
         Assert.Equal(2.8f, lines.transform.localScale.x, 4);
         Step(10);
