@@ -36,7 +36,7 @@ public class KOSubSystem : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// While subtitles are off, timers stay frozen, but queued lines still build up.
+		// While subtitles are off, timers stay frozen, and audio_playerVOManager queues no lines.
 		if (!DisplaySubtitles) 
 			return;
 		

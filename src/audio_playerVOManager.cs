@@ -219,5 +219,6 @@ public class audio_playerVOManager : class_audiotools
            // one in VO_Line.
            refLine +=  Random.Range(0, 2); //random between 1 and 2
         }
+        if (subSys.DisplaySubtitles && refLine != VO_Line.None) subSys.AddtoQueue(GetComponent<KOpController>().GetPC(), refLine);
     }
 }
