@@ -69,9 +69,9 @@ public class CharacterSelectController : MonoBehaviour {
             if (PlayerSelectObjects[i].playerState == PlayerSelectState.NotReady) {
                 print("someone is not ready");
                 return;
-            } else if (PlayerSelectObjects[i].playerState == PlayerSelectState.SitOut) {
+            } else if (PlayerSelectObjects[i].playerState == PlayerSelectState.Disabled) {
                 ++count;
-                // Four sit-outs means every slot opted out, so there is nobody to play.
+                // Four Disabled slots (sat out or no pad) means there is nobody to play.
                 if (count >= 4) {
                     return;
                 }
@@ -113,7 +113,7 @@ public class CharacterSelectController : MonoBehaviour {
         int i = 0;
 
         for (int j = 0; j < PlayerGamepadStates.Length; ++j) {
-            if (PlayerGamepadStates[j].IsConnected && PlayerSelectObjects[j].playerState != PlayerSelectState.SitOut) {
+            if (PlayerGamepadStates[j].IsConnected && PlayerSelectObjects[j].playerState != PlayerSelectState.Disabled) {
                 i++;
             }
         }
@@ -402,6 +402,7 @@ public class CharacterSelectController : MonoBehaviour {
                 // it to avoid a clash.
                 if (type != PlayerCharacter.None && type != PlayerCharacter.Random) {
                     SetPalette(i, pal);
+                    palettes[i] = pal;
                     gData.Players[i].Palette = pal;
                 }
             }

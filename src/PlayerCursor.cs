@@ -9,6 +9,10 @@ using XInputDotNetPure;
 /// so it stays up for exactly one physics step, and presses every cursor button under the cursor
 /// with this cursor's pid. setThisFrame is that press being live: a button whose press changes
 /// the screen clears it, and the buttons after it are then left alone.
+/// The other presses of a player's cursor: Start asks for stage select, LB/RB step the palette, and
+/// D-pad up/down open the info view and the remapper (the panel's prompt cycles "Info" and "Remap",
+/// its arrow flipped). B closes the panel's open remapper or info view, else goes back a screen; B
+/// is the stage cursor's only other press. The stage cursor waits deactivated until stage select.
 /// </summary>
 public class PlayerCursor : MonoBehaviour
 {
@@ -19,6 +23,7 @@ public class PlayerCursor : MonoBehaviour
     [SerializeField] float speed = 5f;
 
     bool active = true;
+    CharacterSelectController controller;
     bool pressSeenByPhysics;
     Vector3 origin;
     GamePadState prevState;
@@ -38,6 +43,10 @@ public class PlayerCursor : MonoBehaviour
         if (!body)
             body = gameObject.AddComponent<Rigidbody>();
         body.isKinematic = true;
+
+        controller = FindObjectOfType<CharacterSelectController>();
+        if (controller.stageCursor == this)
+            Deactivate();
     }
 
     void Update()
@@ -53,8 +62,35 @@ public class PlayerCursor : MonoBehaviour
 
         transform.position += new Vector3(curState.ThumbSticks.Left.X, curState.ThumbSticks.Left.Y) * speed * Time.deltaTime;
 
-        if (curState.Buttons.A == ButtonState.Pressed && prevState.Buttons.A == ButtonState.Released)
+        if (Down(curState.Buttons.A, prevState.Buttons.A))
             Press();
+        CharacterSelectObject panel = controller.stageCursor == this ? null : controller.PlayerSelectObjects[pid];
+        if (Down(curState.Buttons.B, prevState.Buttons.B))
+        {
+            if (panel && panel.remapping)
+                panel.SendMessage("HideRemapper");
+            else if (panel && panel.infoActive)
+                panel.SendMessage("ShowCharacterInfo");
+            else
+                controller.SendMessage("ReturnToMainMenu");
+        }
+        if (!panel)
+            return;
+        if (Down(curState.Buttons.Start, prevState.Buttons.Start))
+            controller.SendMessage("StageSelection");
+        if (Down(curState.Buttons.RightShoulder, prevState.Buttons.RightShoulder))
+            controller.IncrementPalette(pid);
+        if (Down(curState.Buttons.LeftShoulder, prevState.Buttons.LeftShoulder))
+            controller.DecrementPalette(pid);
+        if (Down(curState.DPad.Up, prevState.DPad.Up))
+            panel.SendMessage("ShowCharacterInfo");
+        if (Down(curState.DPad.Down, prevState.DPad.Down))
+            panel.SendMessage("ShowRemapper");
+    }
+
+    static bool Down(ButtonState now, ButtonState before)
+    {
+        return now == ButtonState.Pressed && before == ButtonState.Released;
     }
 
     /// <summary>

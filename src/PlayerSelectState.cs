@@ -1,1 +1,1 @@
-public enum PlayerSelectState { NotReady, Ready, Disabled, SitOut }
+public enum PlayerSelectState { NotReady, Ready, Disabled }

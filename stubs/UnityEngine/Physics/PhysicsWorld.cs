@@ -37,8 +37,10 @@ namespace UnityEngine
             foreach (var p in now)
                 Send(p.Key.Item1, p.Key.Item2, p.Value, Has(old, p.Key) ? "Stay" : "Enter");
             // A pair ends when it separates or one side is disabled or inactive; none for destroyed ones.
+            // 3D physics, as Unity's, sends no exit for a collider disabled or made inactive.
             foreach (var p in old)
-                if (!Has(now, p.Key) && p.Key.Item1 != null && p.Key.Item2 != null)
+                if (!Has(now, p.Key) && p.Key.Item1 != null && p.Key.Item2 != null
+                    && (p.Key.Item1 is Collider2D || Live(p.Key.Item1) && Live(p.Key.Item2)))
                     Send(p.Key.Item1, p.Key.Item2, p.Value, "Exit");
         }
 
