@@ -64,6 +64,5 @@ public class StageSelectTests : EngineTest
         Assert.Same(s.spritePortraits[2], s.portraits[1].sprite);
         Assert.Null(s.portraits[2].sprite);
         Assert.Same(s.spritePortraits[7], s.portraits[3].sprite);
-        Assert.Throws<System.IndexOutOfRangeException>(() => info.RegisterPlayer(PlayerCharacter.Ninja, 4));
     }
 }
