@@ -1,1 +1,1 @@
-public enum PlayerSelectState { NotReady, Ready, Disabled }
+public enum PlayerSelectState { NotReady, Ready, Disabled, SitOut }
