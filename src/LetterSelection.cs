@@ -70,13 +70,21 @@ public class LetterSelection : MonoBehaviour
         arrows.SetActive(false);
     }
 
+    /// <summary>
+    /// NewProfileInput's Reset highlights the first letter without showing its arrows, so the
+    /// highlight shows them. The Back and Confirm buttons take the same messages and have none.
+    /// </summary>
     void Highlight()
     {
         letterText.color = highlightColor;
+        if (arrows)
+            ShowArrows();
     }
 
     void Unhighlight()
     {
         letterText.color = Color.white;
+        if (arrows)
+            HideArrows();
     }
 }

@@ -34,6 +34,9 @@ public class NewProfileInput : MonoBehaviour {
         letterSelectObjects[1].HideArrows();
         letterSelectObjects[2].HideArrows();
         letterSelectObjects[3].HideArrows();
+        // A first reading, or the first Update compares with the all-Pressed default state and
+        // takes A and B as released.
+        curState = GamePad.GetState(playerID);
     }
 	
 	// Update is called once per frame

@@ -40,7 +40,9 @@ public class PlayerCursor : MonoBehaviour
         body.isKinematic = true;
     }
 
-    void Update()
+    // Run after every Update, so a button that reads this same press in its own Update
+    // (ButtonRemapButton) does not take it a second time, whatever the order of the scripts.
+    void LateUpdate()
     {
         prevState = curState;
         curState = GamePad.GetState((PlayerIndex)pid);

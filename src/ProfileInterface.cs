@@ -282,8 +282,10 @@ public class ProfileInterface : MonoBehaviour {
 		// under this name before SelectProfile looks it up.
 		PlayerProfile tempPp = pm.NewProfileCopy(newProfileName, gd.Players[pid].Profile);
 		pm.SaveProfile(newProfileName);
-        SelectProfile(newProfileName);
+		// The input is hidden first: SelectProfile sends Activate to the cursor, which must be
+		// active again to receive it.
 		HideNewProfile();
+        SelectProfile(newProfileName);
 		HideProfiles();
 	}
 }

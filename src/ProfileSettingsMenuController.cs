@@ -244,7 +244,9 @@ public class ProfileSettingsMenuController : MonoBehaviour {
 	public void SaveNewProfile()
 	{
 		// This saves whatever editingProfile holds, so it must already be the newly named profile.
-		pm.SaveProfile(editingProfile.profileName);
+		// An existing name leaves it null (NewProfile refuses the name), and nothing is saved.
+		if (editingProfile != null)
+			pm.SaveProfile(editingProfile.profileName);
 		newNameEdit.SetActive(false);
 		ShowListOfProfiles();
 	}
