@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using XInputDotNetPure;
 using static Fighters;
 
 // Player 1's character select slot with its profile parts, as the CharacterSelect prefab holds
@@ -26,7 +25,6 @@ public class SelectSlot
 // The Settings › Profiles page and its new profile letters.
 public class ProfilesMenu
 {
-    public ProfileManager pm;
     public ProfileSettingsMenuController menu;
     public NewProfileInputSettingsMenu newName;
     public LetterSelection[] letters;
@@ -41,13 +39,12 @@ public static class ProfilePanels
         return new GameObject("ProfileManager").AddComponent<ProfileManager>();
     }
 
-    public static PlayerProfile SaveFile(string name, Action<PlayerProfile> change = null)
+    public static void SaveFile(string name, Action<PlayerProfile> change = null)
     {
         var p = new PlayerProfile { profileName = name };
         change?.Invoke(p);
         System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/Profiles");
         p.Save(Application.persistentDataPath + "/Profiles/" + name + ".xml");
-        return p;
     }
 
     public static PlayerProfile Load(string name) => PlayerProfile.Load(Application.persistentDataPath + "/Profiles/" + name + ".xml");
@@ -61,8 +58,7 @@ public static class ProfilePanels
         return go;
     }
 
-    static T Add<T>(string name, GameObject parent, float x = 0, float y = 0) where T : Component =>
-        Go(name, parent, true, x, y).AddComponent<T>();
+    static T Add<T>(string name, GameObject parent) where T : Component => Go(name, parent).AddComponent<T>();
 
     static GameObject Trigger(string name, GameObject parent, float x, float y)
     {
@@ -71,6 +67,7 @@ public static class ProfilePanels
         return go;
     }
 
+    // Back and Confirm take the letters' Highlight and Unhighlight too: a LetterSelection on their label.
     static LetterSelection Letter(string name, GameObject parent, bool arrows)
     {
         var l = Add<LetterSelection>(name, parent);
@@ -188,11 +185,12 @@ public static class ProfilePanels
 
     public static ProfilesMenu Menu()
     {
-        var m = new ProfilesMenu { pm = Manager() };
+        var m = new ProfilesMenu();
+        ProfileManager pm = Manager();
         Add<EventSystem>("EventSystem", null);
         var root = Go("ProfilesMenu", null, false);
         var c = m.menu = root.AddComponent<ProfileSettingsMenuController>();
-        c.pm = m.pm;
+        c.pm = pm;
         var buttons = Enumerable.Range(0, 8).Select(i => Add<Button>("Profile" + i, root)).ToArray();
         c.ProfileButtons = buttons.Select(b => b.gameObject).ToArray();
         c.ProfileButtonText = buttons.Select(b => b.gameObject.AddComponent<Text>()).ToArray();
@@ -209,7 +207,7 @@ public static class ProfilePanels
 
         c.newNameEdit = Go("NewName", root, false);
         var n = m.newName = c.newNameEdit.AddComponent<NewProfileInputSettingsMenu>();
-        n.pm = m.pm;
+        n.pm = pm;
         n.psmc = c;
         n.letters = m.letters = Enumerable.Range(0, 4).Select(i =>
         {
