@@ -151,8 +151,9 @@ public class ProfileTests : EngineTest
         Step();
         s.profiles.SelectProfile("KAI");
         PlayerProfile p = s.gd.Players[0].Profile;
-        // What the slot's remap press calls: nothing joins it yet (issue 8).
-        s.panel.SendMessage("ShowRemapper");
+        Pad.Set(0, Pad.State(down: true));
+        Step();
+        Pad.Release(0);
         Step();
         Assert.True(s.panel.remapping);
         Assert.True(s.standard.activeSelf);

@@ -115,7 +115,7 @@ public static class ProfilePanels
         Set(panel, "charTextMesh", Add<tk2dTextMesh>("CharName", pg));
         Set(panel, "text", Add<tk2dTextMesh>("Text", pg));
 
-        var cg = Go("Cursor1", null, true, -20, -20);
+        var cg = Go("Cursor1", null, false, -20, -20);
         cg.AddComponent<BoxCollider>().size = new Vector3(.2f, .2f, .2f);
         panel.playerCursor = s.cursor = cg.AddComponent<PlayerCursor>();
 
@@ -169,6 +169,7 @@ public static class ProfilePanels
             if (std) s.standard = table; else s.simple = table;
         }
         root.SetActive(true);
+        cg.SetActive(true);
         return s;
     }
 
