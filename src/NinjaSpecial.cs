@@ -124,6 +124,7 @@ public class NinjaSpecial : SpecialMovement {
 			GameObject bomb = Instantiate (Resources.Load ("Ninja_Dynomite"), transform.position, new Quaternion (0, 0, 0, 0)) as GameObject;
 			bomb.GetComponent<Projectile>()._user = gameObject;
 			bomb.GetComponent<Projectile>()._weapon = gameObject.GetComponentInChildren<Weapon> ();
+			bomb.GetComponent<Projectile>().CollectorToReportTo = Instantiate (bomb.GetComponent<Projectile>()._weapon.CollectorToSpawn);
 			// SteamCheeves.Update reads this flag and unlocks ACH_BOMB.
 			SteamCheeves.instance.Cheeve_Bomb = true;
 		}

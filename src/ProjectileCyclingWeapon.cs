@@ -113,6 +113,7 @@ public class ProjectileCyclingWeapon : Weapon
                 // user.
                 _Projectile.GetComponent<Projectile>()._weapon = this;
                 _Projectile.GetComponent<Projectile>()._pindex = _pindex;
+                _Projectile.GetComponent<Projectile>().CollectorToReportTo = SpawnedCollector;
 
                 // SendMessage is used because Kickoff is private to Projectile.
                 _Projectile.SendMessage("Kickoff", attackVector);
