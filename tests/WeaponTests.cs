@@ -10,10 +10,10 @@ public class WeaponTests : EngineTest
 {
     KOpController user, target;
 
-    void Duel(Component weapon, System.Action<GameObject> setup = null, float targetX = 1)
+    void Duel(Component weapon, System.Action<GameObject> setup = null, float targetX = 1, System.Type movement = null)
     {
         Fighters.Floor();
-        user = Fighters.Build(weapon: weapon.gameObject, setup: go => { Weapons.Voices(go); setup?.Invoke(go); });
+        user = Fighters.Build(weapon: weapon.gameObject, movement: movement, setup: go => { Weapons.Voices(go); setup?.Invoke(go); });
         if (!float.IsNaN(targetX)) target = Fighters.Target(x: targetX);
         Pad.Release(0);
         Pad.Release(1);
@@ -483,6 +483,28 @@ public class WeaponTests : EngineTest
         StepSeconds(.15f);
         Assert.Single(Named("Blue(Clone)"));
         OnlyUnreceivedDamage();
+    }
+
+    [Fact]
+    public void NinjaBombFromATeleportDiesOnItsTimer()
+    {
+        Weapons.Register(Weapons.Projectile<Projectile>("Dynomite", p =>
+        {
+            p.GetComponent<Rigidbody2D>().gravityScale = 0;
+            p.fTimedDeath = .3f;
+        }).gameObject, "Ninja_Dynomite");
+        var cheeves = new GameObject("Steam").AddComponent<SteamCheeves>();
+        Duel(Weapons.Ranged(), targetX: float.NaN, movement: typeof(NinjaSpecial));
+        Pad.Set(0, Pad.State(a: true));
+        Step(2);
+        Random.InitState(9022); // its first three values are below 0.06: the bomb, not the decoy
+        Pad.Release(0);
+        Step();
+        GameObject bomb = Named("Dynomite(Clone)").Single();
+        Assert.True(cheeves.Cheeve_Bomb);
+        StepSeconds(.35f);
+        Assert.False(bomb);
+        Assert.Empty(Debug.Errors);
     }
 
     [Fact]
