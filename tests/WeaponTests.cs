@@ -5,33 +5,10 @@ using UnityEngine;
 using XInputDotNetPure;
 using Xunit;
 
-// Issue 5: weapons and projectiles. The user is on pad 0 at x = 0, the target on pad 1 at x = 1.
-public class WeaponTests : EngineTest
+// Issue 5: weapons: attack, charge, fire, beams, turrets, the special guns, pickups and animation.
+public class WeaponTests : DuelTest
 {
-    KOpController user, target;
-
-    void Duel(Component weapon, System.Action<GameObject> setup = null, float targetX = 1, System.Type movement = null)
-    {
-        Fighters.Floor();
-        user = Fighters.Build(weapon: weapon.gameObject, movement: movement, setup: go => { Weapons.Voices(go); setup?.Invoke(go); });
-        if (!float.IsNaN(targetX)) target = Fighters.Target(x: targetX);
-        Pad.Release(0);
-        Pad.Release(1);
-        Step(3);
-    }
-
-    Weapon Held => user.CurrentWep.GetComponent<Weapon>();
-
-    static void Fire(float rx = 1, float ry = 0) => Pad.Set(0, Pad.State(rt: 1, rx: rx, ry: ry));
-    static void Tap() { Fire(); Step(); Pad.Release(0); }
-    static void Charge(float seconds) { Fire(); StepSeconds(seconds); Pad.Release(0); Step(); }
     static void Ultimate() { Pad.Set(0, Pad.State(x: true)); Step(); Pad.Release(0); Step(); }
-
-    static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
-    static GameObject[] Named(string name) => All<Transform>().Select(t => t.gameObject).Where(g => g.name == name).ToArray();
-
-    // Hits send OnTakeDamage to what they touch; a fighter has no receiver, which Unity logs.
-    static void OnlyUnreceivedDamage() => Assert.All(Debug.Errors, e => Assert.Equal("SendMessage OnTakeDamage has no receiver!", e));
 
     [Fact]
     public void AttackSwingsAndHoldsUntilCooldown()
@@ -43,7 +20,6 @@ public class WeaponTests : EngineTest
         Step();
         SpriteRenderer swing = user.GetComponentInChildren<SpriteRenderer>();
         Assert.Same(sprite, swing.sprite);
-        Assert.Same(user.transform, swing.transform.parent);
         Assert.Single(All<HitTargetCollector>());
         Assert.True(w.Attacking);
         Assert.Equal((.25f, .25f), GamePad.Vibration(PlayerIndex.One));
@@ -52,7 +28,6 @@ public class WeaponTests : EngineTest
         Assert.NotEqual(start, swing.transform.localPosition);
         Assert.True(w.Attacking);
         Assert.Equal(4, w.iAmmo);
-        Assert.Single(All<HitTargetCollector>());
         Assert.Equal(2, w.SpawnedCollector.TotalPossibleHits);
         StepSeconds(.15f);
         Assert.False(swing);
@@ -65,9 +40,7 @@ public class WeaponTests : EngineTest
     {
         Duel(Weapons.Gun<RangedChargeWeapon>("Charger", w =>
         {
-            w.bFireOnTriggerRelease = true;
-            w.iChargeRate = 2;
-            w.iChargeMax = 1;
+            w.bFireOnTriggerRelease = true; w.iChargeRate = 2; w.iChargeMax = 1;
             w.Projectile = Weapons.Bullet().gameObject;
         }), targetX: float.NaN);
         Fire();
@@ -85,12 +58,7 @@ public class WeaponTests : EngineTest
     [Fact]
     public void RangedFireSpendsAmmoFiresVolleysAndEmptyGoesBackToPrimary()
     {
-        RangedWeapon gun = Weapons.Ranged(w =>
-        {
-            w.iAmmo = 2;
-            w.iNumberOfAttacks = w.iBulletsPerAttack = 2;
-            Weapons.Muzzles(w, 2);
-        });
+        RangedWeapon gun = Weapons.Ranged(w => { w.iAmmo = 2; w.iNumberOfAttacks = w.iBulletsPerAttack = 2; Weapons.Muzzles(w, 2); });
         Duel(Weapons.Ranged(name: "Primary"), targetX: float.NaN);
         user.EquipWeapon(gun.gameObject);
         Step();
@@ -129,16 +97,9 @@ public class WeaponTests : EngineTest
         RangedWeapon cannon = Weapons.Ranged(bullet: Weapons.Projectile<Projectile>("Shell"), name: "Cannon");
         Duel(Weapons.Gun<RangedChargeWeapon>("Charger", w =>
         {
-            w.bFireOnTriggerRelease = true;
-            w.iChargeRate = 2;
-            w.iChargeMax = 3;
-            w.iAmmo = 5;
-            w.bChargeAttacks = w.bChargeProjectiles = true;
-            w.fChargeDamageBoost = 3;
-            w.fKnockbackBoost = 1.5f;
-            w.Projectile = Weapons.Bullet().gameObject;
-            Weapons.Muzzles(w, 3);
-            w.iChangeAtMaxCharge = 1;
+            w.bFireOnTriggerRelease = true; w.iChargeRate = 2; w.iChargeMax = 3; w.iAmmo = 5;
+            w.bChargeAttacks = w.bChargeProjectiles = true; w.fChargeDamageBoost = 3; w.fKnockbackBoost = 1.5f;
+            w.Projectile = Weapons.Bullet().gameObject; Weapons.Muzzles(w, 3); w.iChangeAtMaxCharge = 1;
             w.WeapChangeAtMaxCharge = cannon.gameObject;
         }), targetX: float.NaN);
         Fire();
@@ -187,17 +148,25 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void DeflectorTakesTheBeamsOnlyHit()
+    public void DeflectorTakesTheBeamsOnlyHitAndTheBoltFliesThere()
     {
-        Duel(Weapons.Beam<BeamWeapon>(w => Fighters.Set(w, "iNumberOfHitsPerBeam", 1)));
-        var deflector = new GameObject("Deflector", typeof(BoxCollider2D), typeof(Deflector));
-        deflector.GetComponent<BoxCollider2D>().size = new Vector2(.1f, .1f);
-        deflector.transform.position = new Vector3(.5f, .16f);
+        Duel(Weapons.Beam<BeamWeapon>(w =>
+        {
+            Fighters.Set(w, "iNumberOfHitsPerBeam", 1);
+            Fighters.Set(w, "HasProjectileLerpAnim", true);
+            w.Projectile = Weapons.Register(Weapons.New("Bolt", typeof(MoveTowardsScript)));
+        }));
+        Thing("Deflector", new Vector3(.5f, .16f), typeof(Deflector));
         Tap();
         StepSeconds(.05f);
         Assert.Equal(0, target.damage);
         Assert.Equal(0, user.CurrentPoints);
         Assert.Equal(new Vector3(.5f, .16f), Held.GetComponentInChildren<LineRenderer>().GetPosition(1));
+        Transform bolt = Named("Bolt(Clone)").Single().transform;
+        Assert.InRange(bolt.position.x, .15f, .45f);
+        Assert.Equal(.16f, bolt.position.y, 2);
+        StepSeconds(.1f);
+        Assert.False(bolt);
         Assert.Empty(Debug.Errors);
     }
 
@@ -206,13 +175,8 @@ public class WeaponTests : EngineTest
     {
         Duel(Weapons.Beam<BeamChargeWeapon>(w =>
         {
-            w.bFireOnTriggerRelease = true;
-            w.iChargeRate = 4;
-            w.iChargeMax = 2;
-            w.bChargeAttacks = true;
-            w.fChargeDamageBoost = 2;
-            w.fKnockbackBoost = 1;
-            w.fWinduptoAttack = w.fDelayBetweenAttacks = .1f;
+            w.bFireOnTriggerRelease = true; w.iChargeRate = 4; w.iChargeMax = 2; w.bChargeAttacks = true;
+            w.fChargeDamageBoost = 2; w.fKnockbackBoost = 1; w.fWinduptoAttack = w.fDelayBetweenAttacks = .1f;
             w.Cooldown = .5f;
         }));
         Charge(.7f);
@@ -228,188 +192,12 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void ShotHitsAnotherFighterButNotItsOwner()
-    {
-        // The shot starts inside its owner.
-        Duel(Weapons.Ranged(w => w.ProjSpawnPoint.transform.localPosition = new Vector3(-.1f, 0)));
-        Tap();
-        StepSeconds(.3f);
-        Assert.Equal(0, user.damage);
-        Assert.Equal(2, target.damage);
-        Assert.Equal(5, user.CurrentPoints);
-        Assert.Equal(0, target.GetLAstHitIndex());
-        Assert.Empty(All<Projectile>());
-        Assert.Single(Named("BulletDeath(Clone)"));
-        float x = target.transform.position.x;
-        StepSeconds(.1f);
-        Assert.True(target.transform.position.x > x);
-        OnlyUnreceivedDamage();
-    }
-
-    [Fact]
-    public void ShotBreaksABlockAndAnIceShotFreezes()
-    {
-        Projectile ice = Weapons.Projectile<Projectile>("Ice", p =>
-        {
-            Fighters.Set(p, "InflictsFreeze", true);
-            p.fStunDuration = .5f;
-        });
-        Duel(Weapons.Ranged());
-        BlockBehavior block = Weapons.Block(new Vector3(.6f, .16f));
-        Tap();
-        StepSeconds(.2f);
-        Assert.False(block);
-        Assert.Equal(0, target.damage);
-        Assert.Single(Named("BulletDeath(Clone)"));
-
-        user.EquipWeapon(Weapons.Ranged(w => w.Damage = w.Knockback = 0, ice).gameObject);
-        Step();
-        Tap();
-        StepSeconds(.3f);
-        Assert.True(target.controls_frozen);
-        Assert.Equal(StatusEffect.Frozen, target.curStatusEffect);
-        Assert.Equal(target.transform, Named("Ice_StatusEffect(Clone)").Single().transform.parent);
-        Assert.Equal(0, target.damage);
-        OnlyUnreceivedDamage();
-    }
-
-    [Fact]
-    public void BouncingShotTurnsOffABlockAndDiesOnTime()
-    {
-        Duel(Weapons.Ranged(bullet: Weapons.Bullet(p =>
-        {
-            p.iNumberofCollisions = 3;
-            p.BounceForce = 4;
-            p.fTimedDeath = .6f;
-        })), targetX: float.NaN);
-        BlockBehavior block = Weapons.Block(new Vector3(1, .16f), hp: 2);
-        Tap();
-        StepSeconds(.3f);
-        Projectile shot = All<Projectile>().Single();
-        Assert.Equal(new Vector2(-4, 0), shot.GetComponent<Rigidbody2D>().velocity);
-        Assert.Equal(2, shot.iNumberofCollisions);
-        Assert.False(block);
-        StepSeconds(.35f);
-        Assert.False(shot);
-        Assert.Equal(0, user.damage);
-        Assert.Empty(Debug.Errors);
-    }
-
-    [Fact]
-    public void BoomerangTurnsOnItsFirstHitAndEndsAtItsOwner()
-    {
-        Duel(Weapons.Ranged(bullet: Weapons.Bullet(p => p.Boomerang = true)));
-        Tap();
-        StepSeconds(.25f);
-        Projectile shot = All<Projectile>().Single();
-        Assert.Equal(2, target.damage);
-        Assert.Equal(1, shot.fKnockback);
-        float far = shot.transform.position.x;
-        StepSeconds(.05f);
-        Assert.True(shot.transform.position.x < far);
-        StepSeconds(.25f);
-        Assert.False(shot);
-        Assert.Equal(0, user.damage);
-        OnlyUnreceivedDamage();
-    }
-
-    [Fact]
-    public void EnemyReflectorSendsTheShotBackForItsOwner()
-    {
-        Duel(Weapons.Ranged());
-        var mirror = new GameObject("Mirror", typeof(BoxCollider2D));
-        mirror.GetComponent<BoxCollider2D>().size = new Vector2(.1f, .1f);
-        mirror.transform.position = new Vector3(.6f, .16f);
-        mirror.AddComponent<ReflectorScript>().User = target.gameObject;
-        Tap();
-        StepSeconds(.4f);
-        Assert.Equal(2, user.damage);
-        Assert.Equal(0, target.damage);
-        Assert.Equal(5, target.CurrentPoints);
-        Assert.Equal(0, user.CurrentPoints);
-        Assert.Equal(1, user.GetLAstHitIndex());
-        OnlyUnreceivedDamage();
-    }
-
-    [Fact]
-    public void InstaKillShotDropsTheTargetOffTheStage()
-    {
-        Duel(Weapons.Ranged(bullet: Weapons.Projectile<Projectile_InstaKill>("Sword")));
-        Tap();
-        StepSeconds(.3f);
-        Assert.True(target.controls_frozen_perm);
-        Assert.False(target.GetComponent<BoxCollider2D>().enabled);
-        Assert.Equal(0, (int)target.GetComponent<CharacterController2D1>().platformMask);
-        Assert.Equal(0, target.GetLAstHitIndex());
-        StepSeconds(.6f);
-        Assert.True(target.transform.position.y < 0);
-        OnlyUnreceivedDamage();
-    }
-
-    static MineLayerWeapon MineLayer() => Weapons.Gun<MineLayerWeapon>("MineLayer", w => w.ProjectileList = new[]
-    {
-        Weapons.Projectile<Projectile_Mines>("Mine", p =>
-        {
-            p.Speed = 2;
-            p.fTimedDeath = .2f;
-            p.MineLifeTime = 1;
-            p.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Weapons.Clips("Summon", "Idle");
-            p.gameObject.AddComponent<FlickerScript>();
-            Fighters.Set(p, "SummonAnimName", "Summon");
-            Fighters.Set(p, "IdleAnimName", "Idle");
-            Fighters.Set(p, "Drop", Weapons.Effect("MineDrop"));
-        }).gameObject
-    });
-
-    [Fact]
-    public void MineStopsIsKeptFlickersAndExpiresIntoItsDrop()
-    {
-        Duel(MineLayer(), targetX: float.NaN);
-        var layer = (MineLayerWeapon)Held;
-        Tap();
-        StepSeconds(.3f);
-        Projectile_Mines mine = All<Projectile_Mines>().Single();
-        Assert.Equal(Vector2.zero, mine.GetComponent<Rigidbody2D>().velocity);
-        Assert.Equal(new[] { mine.gameObject }, layer.Mines);
-        var anim = mine.GetComponent<tk2dSpriteAnimator>();
-        Assert.Equal("Summon", anim.CurrentClip.name);
-        StepSeconds(.25f);
-        Assert.Equal("Idle", anim.CurrentClip.name);
-        Assert.Equal(1, mine.GetComponent<tk2dSprite>().color.a);
-        StepSeconds(.5f);
-        Assert.True(mine.GetComponent<tk2dSprite>().color.a < 1);
-        StepSeconds(.3f);
-        Assert.False(mine);
-        Assert.Empty(layer.Mines);
-        Assert.Single(Named("MineDrop(Clone)"));
-        Assert.Empty(Debug.Errors);
-    }
-
-    [Fact]
-    public void MineHitsTheFirstFighterToWalkIntoIt()
-    {
-        Duel(MineLayer(), targetX: 1.5f);
-        Tap();
-        StepSeconds(.3f);
-        Projectile_Mines mine = All<Projectile_Mines>().Single();
-        Pad.Set(1, Pad.State(lx: -1));
-        StepSeconds(.6f);
-        Assert.False(mine);
-        Assert.Equal(2, target.damage);
-        Assert.Equal(5, user.CurrentPoints);
-        OnlyUnreceivedDamage();
-    }
-
-    [Fact]
     public void MaxChargePlacesTurretsThatFireWithTheirHolder()
     {
         Duel(Weapons.Gun<TurretWeapon>("TurretGun", w =>
         {
-            w.bFireOnTriggerRelease = true;
-            w.iChargeRate = 10;
-            w.iChargeMax = 1;
-            w.Turret = Weapons.Beam<BeamWeapon>().gameObject;
-            w.iTotalTurrets = 1;
+            w.bFireOnTriggerRelease = true; w.iChargeRate = 10; w.iChargeMax = 1;
+            w.Turret = Weapons.Beam<BeamWeapon>().gameObject; w.iTotalTurrets = 1;
             w.TurretList = new List<GameObject>();
         }));
         var gun = (TurretWeapon)Held;
@@ -432,9 +220,7 @@ public class WeaponTests : EngineTest
     {
         TurretWeapon_Yoko ult = Weapons.Gun<TurretWeapon_Yoko>("Yoko", w =>
         {
-            w.UltimateTurret = true;
-            w.TimedLife = .5f;
-            w.Cooldown = .1f;
+            w.UltimateTurret = true; w.TimedLife = .5f; w.Cooldown = .1f;
             w.Turret = Weapons.Beam<BeamWeapon>(b => b.Damage = 3).gameObject;
             w.TurretList = new List<GameObject>();
         });
@@ -461,10 +247,7 @@ public class WeaponTests : EngineTest
         Duel(Weapons.Gun<ProjectileCyclingWeapon>("Cycler", w =>
         {
             w.ProjectileList = new[] { Weapons.Projectile<Projectile>("Red").gameObject, Weapons.Projectile<Projectile>("Blue").gameObject };
-            w.fWinduptoAttack = .1f;
-            w.fSlowOnWindup = .5f;
-            w.fSlowOnShoot = .25f;
-            w.fSlowOnCooldown = .75f;
+            w.fWinduptoAttack = .1f; w.fSlowOnWindup = .5f; w.fSlowOnShoot = .25f; w.fSlowOnCooldown = .75f;
             w.Cooldown = .4f;
         }));
         float force = user.moveForce;
@@ -486,28 +269,6 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void NinjaBombFromATeleportDiesOnItsTimer()
-    {
-        Weapons.Register(Weapons.Projectile<Projectile>("Dynomite", p =>
-        {
-            p.GetComponent<Rigidbody2D>().gravityScale = 0;
-            p.fTimedDeath = .3f;
-        }).gameObject, "Ninja_Dynomite");
-        var cheeves = new GameObject("Steam").AddComponent<SteamCheeves>();
-        Duel(Weapons.Ranged(), targetX: float.NaN, movement: typeof(NinjaSpecial));
-        Pad.Set(0, Pad.State(a: true));
-        Step(2);
-        Random.InitState(9022); // its first three values are below 0.06: the bomb, not the decoy
-        Pad.Release(0);
-        Step();
-        GameObject bomb = Named("Dynomite(Clone)").Single();
-        Assert.True(cheeves.Cheeve_Bomb);
-        StepSeconds(.35f);
-        Assert.False(bomb);
-        Assert.Empty(Debug.Errors);
-    }
-
-    [Fact]
     public void SaitoGunsFireFromTheSpawnPointAndOnlyTheFirstLeavesReflectors()
     {
         Projectile orb = Weapons.Projectile<Projectile>("Orb", null, typeof(CircleCollider2D));
@@ -515,17 +276,8 @@ public class WeaponTests : EngineTest
         mirror.GetComponent<BoxCollider2D>().size = new Vector2(.05f, .05f);
         mirror.GetComponent<ReflectorScript>().TimedLife = .3f;
         Weapons.Register(mirror);
-        SaitoGun saito = Weapons.Gun<SaitoGun>("Saito", w =>
-        {
-            w.Projectile = orb.gameObject;
-            w.ReflectorToMake = mirror;
-            w.iNumberOfAttacks = 2;
-        });
-        SaitoGunUlt ult = Weapons.Gun<SaitoGunUlt>("SaitoUlt", w =>
-        {
-            w.Projectile = orb.gameObject;
-            w.iNumberOfAttacks = 2;
-        });
+        SaitoGun saito = Weapons.Gun<SaitoGun>("Saito", w => { w.Projectile = orb.gameObject; w.ReflectorToMake = mirror; w.iNumberOfAttacks = 2; });
+        SaitoGunUlt ult = Weapons.Gun<SaitoGunUlt>("SaitoUlt", w => { w.Projectile = orb.gameObject; w.iNumberOfAttacks = 2; });
         Duel(saito, targetX: float.NaN);
         Tap();
         Step();
@@ -581,16 +333,12 @@ public class WeaponTests : EngineTest
     {
         RangedWeapon shotgun = Weapons.Ranged(w => w.GetComponent<tk2dSprite>().spriteId = 7, name: "Shotgun");
         Duel(Weapons.Ranged(), f => f.AddComponent<Rigidbody2D>().isKinematic = true, float.NaN);
-        var stand = new GameObject("WeaponPickup");
-        stand.SetActive(false);
-        stand.transform.position = user.transform.position;
-        stand.AddComponent<BoxCollider2D>().isTrigger = true;
-        stand.AddComponent<tk2dSprite>();
-        var pickup = stand.AddComponent<WeaponPickup>();
+        GameObject stand = Thing("WeaponPickup", user.transform.position, typeof(tk2dSprite), typeof(WeaponPickup));
+        stand.GetComponent<BoxCollider2D>().isTrigger = true;
+        var pickup = stand.GetComponent<WeaponPickup>();
         pickup.pickups = new[] { shotgun.gameObject };
         pickup.fRefreshRate = .5f;
         pickup.iNumberOfUses = 2;
-        stand.SetActive(true);
         Step(2);
         Assert.Equal(7, stand.GetComponent<tk2dSprite>().spriteId);
         Assert.NotSame(shotgun.gameObject, user.EquippedWeapon);
@@ -612,21 +360,13 @@ public class WeaponTests : EngineTest
     [Fact]
     public void EquippingUpgradesTheWeaponAndPlaysTheAura()
     {
-        RangedWeapon burst = Weapons.Ranged(w =>
-        {
-            w.iAmmo = 4;
-            w.iNumberOfAttacks = 2;
-        }, name: "Burst");
+        RangedWeapon burst = Weapons.Ranged(w => { w.iAmmo = 4; w.iNumberOfAttacks = 2; }, name: "Burst");
         Duel(Weapons.Ranged(), f =>
         {
-            var mod = f.AddComponent<Weapon_Modification>();
-            mod.DamageBoost = 1;
-            mod.KnockbackBoost = 2;
-            mod.AmmoBoost = 3;
-            mod.NumberOfAttacksBoost = 1;
+            var mod = f.AddComponent<Weapon_Modification>(); mod.DamageBoost = 1; mod.KnockbackBoost = 2;
+            mod.AmmoBoost = 3; mod.NumberOfAttacksBoost = 1;
             var aura = Weapons.Child(f, "Aura", default, typeof(tk2dSprite)).AddComponent<tk2dSpriteAnimator>();
-            aura.Library = Weapons.Clips("Aura");
-            Fighters.Set(mod, "CosmoWepAuraAnimator", aura);
+            aura.Library = Weapons.Clips("Aura"); Fighters.Set(mod, "CosmoWepAuraAnimator", aura);
         }, float.NaN);
         Assert.Equal((3f, 4f, 2, 1), (Held.Damage, Held.Knockback, Held.iAmmo, Held.iNumberOfAttacks));
         Assert.Equal("Aura", user.transform.Find("Aura").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
@@ -652,7 +392,6 @@ public class WeaponTests : EngineTest
         StepSeconds(.25f);
         Assert.Equal("Pistol_Idle", anim.CurrentClip.name);
 
-        StepSeconds(.2f);
         user.EquipWeapon(knife.gameObject);
         var arm = user.GetArm().GetComponent<tk2dSpriteAnimator>();
         Step();

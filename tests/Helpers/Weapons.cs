@@ -149,3 +149,42 @@ public static class Weapons
         Register(go, "UI/SpecialPortrait");
     }
 }
+
+// A user on pad 0 at x = 0 holding a weapon, and a target fighter on pad 1 (at x = 1 by default).
+public abstract class DuelTest : EngineTest
+{
+    protected KOpController user, target;
+
+    protected void Duel(Component weapon, Action<GameObject> setup = null, float targetX = 1, Type movement = null)
+    {
+        Fighters.Floor();
+        user = Fighters.Build(weapon: weapon.gameObject, movement: movement, setup: go => { Weapons.Voices(go); setup?.Invoke(go); });
+        if (!float.IsNaN(targetX)) target = Fighters.Target(x: targetX);
+        Pad.Release(0);
+        Pad.Release(1);
+        Step(3);
+    }
+
+    protected Weapon Held => user.CurrentWep.GetComponent<Weapon>();
+
+    protected static void Fire(float rx = 1, float ry = 0) => Pad.Set(0, Pad.State(rt: 1, rx: rx, ry: ry));
+    protected static void Tap() { Fire(); Step(); Pad.Release(0); }
+    protected static void Charge(float seconds) { Fire(); StepSeconds(seconds); Pad.Release(0); Step(); }
+
+    protected static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
+    protected static GameObject[] Named(string name) => All<Transform>().Select(t => t.gameObject).Where(g => g.name == name).ToArray();
+
+    // A small collider at `at` with the given parts.
+    protected static GameObject Thing(string name, Vector3 at, params Type[] parts)
+    {
+        var go = new GameObject(name, typeof(BoxCollider2D));
+        go.GetComponent<BoxCollider2D>().size = new Vector2(.1f, .1f);
+        go.transform.position = at;
+        foreach (Type t in parts) go.AddComponent(t);
+        return go;
+    }
+
+    // Hits send OnTakeDamage to what they touch; a fighter has no receiver, which Unity logs.
+    protected static void OnlyUnreceivedDamage() =>
+        Xunit.Assert.All(Debug.Errors, e => Xunit.Assert.Equal("SendMessage OnTakeDamage has no receiver!", e));
+}
