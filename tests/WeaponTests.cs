@@ -137,7 +137,7 @@ public class WeaponTests : DuelTest
         Assert.Equal(2, target.damage);
         Assert.Equal(5, user.CurrentPoints);
         Assert.Equal(0, target.GetLAstHitIndex());
-        Assert.Contains(RuntimeManager.Instances, i => i.AttachedTo == target.gameObject && i.Started);
+        Assert.Contains(RuntimeManager.Instances, i => i.Path == "event:/sfx/hurtSounds/hurt" && i.AttachedTo == target.gameObject && i.Started);
         Assert.False(block);
         LineRenderer[] lines = Held.GetComponentsInChildren<LineRenderer>();
         Assert.NotEmpty(lines);

@@ -133,10 +133,6 @@ public static class Weapons
         return b;
     }
 
-    // The fighter's subtitled voice lines, one option each.
-    public static void Voices(GameObject fighter) => fighter.GetComponent<audio_playerVOSUBS>().database =
-        Enumerable.Range(0, 7).Select(i => new audio_playerVOSUBS.audio_VOSUBDatabase { lineOptions = new[] { "event:/vo/line" + i } }).ToArray();
-
     // The special portrait FireSpecial shows; its run (pausing, camera) is the specials issue's, so
     // here it holds still.
     public static void Portrait()
@@ -158,7 +154,7 @@ public abstract class DuelTest : EngineTest
     protected void Duel(Component weapon, Action<GameObject> setup = null, float targetX = 1, Type movement = null)
     {
         Fighters.Floor();
-        user = Fighters.Build(weapon: weapon.gameObject, movement: movement, setup: go => { Weapons.Voices(go); setup?.Invoke(go); });
+        user = Fighters.Build(weapon: weapon.gameObject, movement: movement, setup: setup);
         if (!float.IsNaN(targetX)) target = Fighters.Target(x: targetX);
         Pad.Release(0);
         Pad.Release(1);
