@@ -29,7 +29,7 @@ public class ProjectileTests : DuelTest
     {
         Projectile ice = Weapons.Projectile<Projectile>("Ice", p => { Fighters.Set(p, "InflictsFreeze", true); p.fStunDuration = .5f; });
         Duel(Weapons.Ranged());
-        BlockBehavior block = Weapons.Block(new Vector3(.6f, .16f));
+        BlockBehavior block = BlockTests.Block(BlockType.Brick, new Vector3(.6f, .16f));
         Tap();
         StepSeconds(.2f);
         Assert.False(block);
@@ -51,7 +51,7 @@ public class ProjectileTests : DuelTest
     public void BouncingShotBouncesOffABlockAndDiesOnTime()
     {
         Duel(Weapons.Ranged(bullet: Weapons.Bullet(p => { p.iNumberofCollisions = 3; p.BounceForce = 4; p.fTimedDeath = .6f; })), targetX: float.NaN);
-        BlockBehavior block = Weapons.Block(new Vector3(1, .16f), hp: 2);
+        BlockBehavior block = BlockTests.Block(BlockType.Brick, new Vector3(1, .16f), hp: 2);
         Tap();
         StepSeconds(.3f);
         Projectile shot = All<Projectile>().Single();

@@ -130,7 +130,7 @@ public class WeaponTests : DuelTest
     {
         // The beam starts inside its user.
         Duel(Weapons.Beam<BeamWeapon>(w => w.ProjSpawnPoint.transform.localPosition = new Vector3(-.1f, 0)));
-        BlockBehavior block = Weapons.Block(new Vector3(2, .16f));
+        BlockBehavior block = BlockTests.Block(BlockType.Brick, new Vector3(2, .16f));
         Tap();
         StepSeconds(.05f);
         Assert.Equal(0, user.damage);

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// Builds weapon, projectile, block and effect prefabs as the game's prefabs hold them (built
+// Builds weapon, projectile and effect prefabs as the game's prefabs hold them (built
 // inactive, then registered, so Instantiate gives live copies).
 public static class Weapons
 {
@@ -32,7 +32,7 @@ public static class Weapons
         return go;
     }
 
-    public static GameObject Effect(string name, string path = null) => Register(New(name), path);
+    public static GameObject Effect(string name) => Register(New(name));
 
     // Clips of two frames at 10 fps: "...Idle" loops, the others play once (0.2 s).
     public static tk2dSpriteAnimation Clips(params string[] names)
@@ -116,22 +116,6 @@ public static class Weapons
         Fighters.Set(w, "BeamHitLayerMask", (LayerMask)(1 | 1 << Fighters.PlayerLayer));
         setup?.Invoke(w);
     });
-
-    // A block on the stage, as the level holds it.
-    public static BlockBehavior Block(Vector3 at, BlockType type = BlockType.Brick, float hp = 1)
-    {
-        var go = new GameObject("Block");
-        go.SetActive(false);
-        go.transform.position = at;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(.24f, .24f);
-        go.AddComponent<tk2dTiledSprite>();
-        go.AddComponent<ParticleSpawner>();
-        var b = go.AddComponent<BlockBehavior>();
-        b.chosenBlockType = type;
-        Fighters.Set(b, "MaxHP", hp);
-        go.SetActive(true);
-        return b;
-    }
 
     // The special portrait FireSpecial shows; its run (pausing, camera) is the specials issue's, so
     // here it holds still.
