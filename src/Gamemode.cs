@@ -166,6 +166,7 @@ public class Gamemode : MonoBehaviour
 
         transitionBehavior.GetComponent<RoundTransition>().offscreen = false;
         transitionBehavior.GetComponent<RoundTransition>().StartLerpBGColor(0.1f, Color.clear);
+        transitionBehavior.GetComponent<RoundTransition>().StartPlayDropAnimations();
         
         UIGlobalText.text = string.Empty;
         uiComponent.transform.SetParent(this.transform.parent, false);
@@ -195,7 +196,7 @@ public class Gamemode : MonoBehaviour
         if (winnerCheck == 5)
         {
             //Increase Character Wins
-            foreach (PlayerHUD hud in GetComponents<PlayerHUD>())
+            foreach (PlayerHUD hud in HUDSettings.GetComponentsInChildren<PlayerHUD>())
             {
                 hud.UpdateWins();
             }

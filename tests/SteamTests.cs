@@ -72,4 +72,27 @@ public class SteamTests : EngineTest
         SteamAPI.PersonaName = "Rin";
         Assert.Equal("Rin", new PlayerProfile().profileName);
     }
+
+    [Fact]
+    public void AKnockoutInTheFirstFiveSecondsUnlocksWhoops()
+    {
+        SignIn();
+        var m = new MatchScene(Gamemodes.Round, 2, gm => gm.roundEndDelay = gm.resultsDelay = 0.5f,
+            PlayerCharacter.Ninja, PlayerCharacter.Mecha, PlayerCharacter.Sports);
+        Step(3);
+        StepSeconds(5f);
+        m.Fighter(2).transform.position = new Vector3(0, -10);
+        Step(3);
+        Assert.False(SteamCheeves.instance.Cheeve_Whoops);
+        m.Fighter(1).transform.position = new Vector3(0, -10);
+        StepSeconds(1.5f);
+        Assert.Equal(2, m.loads);
+        Assert.Empty(Unlocked());
+        Step(3);
+        m.Fighter(2).transform.position = new Vector3(0, -10);
+        Step(3);
+        Assert.True(SteamCheeves.instance.Cheeve_Whoops);
+        Assert.Equal(new[] { "ACH_WHOOPS" }, Unlocked());
+        Assert.Empty(Debug.Errors);
+    }
 }

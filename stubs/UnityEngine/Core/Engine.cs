@@ -218,14 +218,19 @@ namespace UnityEngine
             return list;
         }
 
+        // Objects made by a Start get theirs in the same pass, as in Unity.
         static void RunStarts()
         {
-            foreach (var c in AllComponents())
-                if (!c.started && c.awoken && Live(c))
-                {
-                    c.started = true;
-                    if (Call(c, "Start") is IEnumerator e && c is MonoBehaviour mb) Coroutines.Start(mb, e, "Start");
-                }
+            for (bool more = true; more;)
+            {
+                more = false;
+                foreach (var c in AllComponents())
+                    if (!c.started && c.awoken && Live(c))
+                    {
+                        c.started = more = true;
+                        if (Call(c, "Start") is IEnumerator e && c is MonoBehaviour mb) Coroutines.Start(mb, e, "Start");
+                    }
+            }
         }
 
         static void ForEachLive(string message)

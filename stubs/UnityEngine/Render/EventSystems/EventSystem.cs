@@ -52,13 +52,13 @@ namespace UnityEngine.EventSystems
         }
 
         // As ExecuteEvents: the target's components of that handler type, if the target is active,
-        // skipping behaviours that are disabled.
+        // skipping behaviours that are disabled or not yet enabled (Awake/OnEnable still to come).
         static System.Collections.Generic.List<T> Handlers<T>(GameObject go) where T : class, IEventSystemHandler
         {
             var list = new System.Collections.Generic.List<T>();
             if (go == null || !go.activeInHierarchy) return list;
             foreach (Component c in go.GetComponents<Component>())
-                if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) list.Add(h);
+                if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled && b.enabledCalled)) list.Add(h);
             return list;
         }
     }
