@@ -6,10 +6,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Fighters;
 
-// The stage scene as it holds a match: what the menus kept (GlobalData with the selections and
-// SteamCheeves, the audio managers), then "LevelData" (LevelData, Gamemode), "HUDManager" with the
-// four HUDs and the timers, the main camera with CameraController, a canvas with the global text, a
-// floor, and the UI prefabs the match loads from Resources.
+// A stage scene: what the menus kept (GlobalData with SteamCheeves, the audio managers), then
+// "LevelData" (LevelData, Gamemode), "HUDManager" with the HUDs and timers, the main camera, a
+// canvas with the global text, a floor; and the UI prefabs the match loads.
 public class MatchScene
 {
     public const string Name = "Stage";
