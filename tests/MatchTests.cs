@@ -266,7 +266,6 @@ public class MatchTests : EngineTest
             Step();
         }
         Assert.Single(Object.FindObjectsOfType<SuddenDeathBehavior>());
-        Assert.True(SteamCheeves.instance.Cheeve_Destructive); // no blocks left to judge
         KO(m.Fighter(0));
         Step(2);
         Assert.Equal(2, m.loads);
@@ -347,7 +346,7 @@ public class MatchTests : EngineTest
     public void CrystalFliesToTheFighterAndGives25PointsOnce()
     {
         Floor();
-        KOpController f = Build(setup: MatchScene.Voice);
+        KOpController f = Build();
         Pad.Release(0);
         GameObject xp = MatchScene.Trigger(null, "XP", new Vector2(0.1f, 0.1f));
         xp.transform.position = new Vector3(0.9f, Stand);

@@ -53,7 +53,6 @@ public class MatchScene
                 var swap = (PaletteSwapBase)root.AddComponent(Palettes[(int)root.GetComponent<KOpController>().GetPC()]);
                 swap.characterSprites = root.GetComponentsInChildren<tk2dSprite>(true);
                 root.GetComponent<KOpController>().UpgradePath = upgrades;
-                Voice(root);
             });
         go.AddComponent<SteamCheeves>();
         go.SetActive(true);
@@ -102,10 +101,6 @@ public class MatchScene
         Child(hudManager.gameObject, "TimerShadow").AddComponent<tk2dTextMesh>().gameObject.AddComponent<TimerHUDshadow>();
         level.SetActive(true);
     }
-
-    // The prefab's subtitled voice lines, one per eVOSUBLines entry.
-    public static void Voice(GameObject root) => root.GetComponent<audio_playerVOSUBS>().database = Enumerable.Range(0, 7)
-        .Select(k => new audio_playerVOSUBS.audio_VOSUBDatabase { lineOptions = new[] { "event:/vo/line" + k } }).ToArray();
 
     static readonly string[] PortraitCodes = { "MG", "N", "G", "S", "C", "CK", "F", "P" };
 
