@@ -6,8 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CardHelper : MonoBehaviour {
 
-    [SerializeField]
-    Vector3 Offset;
+    public Vector3 Offset;
 
     GameObject owner;
 

@@ -10,10 +10,8 @@ public class DashBehavior : MonoBehaviour {
     [HideInInspector]
     public KOpController _user;
 
-    [SerializeField]
-    float Damage = 5f;
-    [SerializeField]
-    float Knockback = 3f;
+    public float Damage = 5f;
+    public float Knockback = 3f;
 
     List<KOpController> HitTargets = new List<KOpController>();
 

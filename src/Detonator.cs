@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The glitch ultimate's charge. It rides on its user while the user glitches for Timer seconds,
 /// then goes off: every other fighter within Radius is knocked away from it, every block within
-/// Radius takes Damage, and the ultimate ends. Setting Timer to zero sets it off at once.
+/// Radius takes Damage, and the user's ultimate ends. Setting Timer to zero sets it off at once.
 /// </summary>
 public class Detonator : MonoBehaviour {
 
@@ -11,14 +11,9 @@ public class Detonator : MonoBehaviour {
     [HideInInspector]
     public GameObject _user;
 
-    [SerializeField]
-    float Radius = 1f;
-    [SerializeField]
-    float Damage = 10f;
-    [SerializeField]
-    float Knockback = 5f;
-    [SerializeField]
-    GameObject Explosion;
+    public float Radius = 1f;
+    public float Damage = 10f;
+    public float Knockback = 5f;
 
     void Update()
     {
@@ -49,10 +44,6 @@ public class Detonator : MonoBehaviour {
             }
         }
 
-        if (Explosion)
-        {
-            Instantiate(Explosion, transform.position, Quaternion.identity);
-        }
         userController.amUlting = false;
         Destroy(gameObject);
     }

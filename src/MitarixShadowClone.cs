@@ -101,8 +101,8 @@ public class MitarixShadowClone : MonoBehaviour {
             }
 
 
-            bodyScript.UpdateHeadSprite(ninjaHeadSprite.Collection, ninjaBodySpriteID[currArrayPosition]);
-            bodyScript.UpdateBodySprite(ninjaBodySprite.Collection, ninjaHeadSpriteID[currArrayPosition]);
+            bodyScript.UpdateHeadSprite(ninjaHeadSprite.Collection, ninjaHeadSpriteID[currArrayPosition]);
+            bodyScript.UpdateBodySprite(ninjaBodySprite.Collection, ninjaBodySpriteID[currArrayPosition]);
 
             // The replayed slot is overwritten with this frame, so this frame plays back 30 frames
             // later.

@@ -6,10 +6,8 @@ using UnityEngine;
 /// </summary>
 public class MovementResourceMeter : MonoBehaviour {
 
-    [SerializeField]
-    Transform Fill;
-    [SerializeField]
-    Vector3 Offset = new Vector3(0, 0.3f, 0);
+    public Transform Fill;
+    public Vector3 Offset = new Vector3(0, 0.3f, 0);
 
     void SetParent(KOpController _player)
     {

@@ -5,8 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerIndicators : MonoBehaviour {
 
-    [SerializeField]
-    GameObject[] Indicators;
+    public GameObject[] Indicators;
 
     public void SetUser(KOpController _user)
     {

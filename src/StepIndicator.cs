@@ -6,10 +6,8 @@ using UnityEngine;
 /// </summary>
 public class StepIndicator : MonoBehaviour {
 
-    [SerializeField]
-    int[] StepSprites;
-    [SerializeField]
-    Vector3 Offset;
+    public int[] StepSprites;
+    public Vector3 Offset;
 
     GameObject owner;
     SpecialMovement ownerSpecial;

@@ -6,10 +6,8 @@ using UnityEngine;
 /// </summary>
 public class TurretBodyScript : MonoBehaviour {
 
-    [SerializeField]
-    tk2dSprite HeadSprite;
-    [SerializeField]
-    tk2dSprite BodySprite;
+    public tk2dSprite HeadSprite;
+    public tk2dSprite BodySprite;
 
     public void UpdateHeadSprite(tk2dSpriteCollectionData _collection, int _spriteId)
     {
