@@ -67,11 +67,12 @@ public class CharacterAnimControllerV2 : MonoBehaviour
     }
 
     /// <summary>
-    /// While aiming the head looks the way the aim points; otherwise it looks the way the body faces.
+    /// The head looks the way the aim points. With no aim from the stick, KOpController's aim is
+    /// the facing, and with singleAxis it is the left stick (isAiming reads only the right one).
     /// </summary>
     public void setHeadOrientation(Vector3 aim)
     {
-        setHeadFacing(isAiming ? (aim.x < 0 ? Facing.Left : Facing.Right) : curBodyFacing);
+        setHeadFacing(aim.x < 0 ? Facing.Left : Facing.Right);
     }
 
     /// <summary>
@@ -95,7 +96,8 @@ public class CharacterAnimControllerV2 : MonoBehaviour
     /// </summary>
     public void ChangeBodyAnimState(BodyAnimState state, float speed = 0f)
     {
-        bool changed = state != curAnimState;
+        // Jump is only set on a jump press, so a double jump while still rising counts as new.
+        bool changed = state != curAnimState || state == BodyAnimState.Jump;
         prevAnimState = curAnimState;
         curAnimState = state;
         if (!changed)
