@@ -66,4 +66,9 @@ public class ParticleSpawner : MonoBehaviour
             Spawn(spawnCount);
         }
     }
+
+    // Sent by a card block once it has glided into place; spawns already follow this transform.
+    void ResetParticleSpawnPosition()
+    {
+    }
 }

@@ -65,6 +65,12 @@ public class SpecialTests : EngineTest
 
     static void NoErrors() => Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));
 
+    static void PortraitEnds()
+    {
+        for (int i = 0; i < 200 && Time.timeScale == 0; i++)
+            Step();
+    }
+
     static int Count(string name) => FighterTests.Count(name);
 
     static KOpController Other => Fighters.Scene().Players[1].pcScript;
@@ -102,6 +108,117 @@ public class SpecialTests : EngineTest
         Assert.Null(UnityEngine.Object.FindObjectOfType<SpecialPortraitBehavior>());
         Assert.Null(UnityEngine.Object.FindObjectOfType<ActionLines>());
         Assert.False(Fighters.Get<bool>(Other, "paused"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void SportsUltimateSwapsTheWeaponAndRaisesMoveJumpForcesAndJumpsForRoidTimer()
+    {
+        GameObject roids = Fighters.Weapon(name: "Roids");
+        KOpController f = Fighter(PlayerCharacter.Sports, setup: p =>
+        {
+            UnityEngine.Object.DestroyImmediate(p.GetComponent<SpecialMove>());
+            var s = p.AddComponent<SpecialSteroids>();
+            s.User = p;
+            s.WeaponToUse = roids;
+            s.NewMoveSpeed = 4f;
+            s.NewJumpForce = 5f;
+            s.RoidTimer = 2f;
+            p.AddComponent<ParticleSpawner>();
+        });
+        GameObject primary = f.PrimaryWeapon;
+        f.CurrentPoints = 50;
+        Tap(Pad.State(lt: 1));
+        Assert.Equal(2, f.jumpsLeft);
+        Tap(Pad.State(y: true));
+        Assert.Same(roids, f.PrimaryWeapon);
+        Assert.Equal("Roids(Clone)", f.CurrentWep.name);
+        Assert.Equal((4f, 5f, 3f), (f.moveForce, f.jumpForce, f.jumpsLeft));
+        Assert.Equal(0, f.CurrentPoints);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<SpecialPortraitBehavior>());
+
+        PortraitEnds();
+        StepSeconds(1.9f);
+        Assert.Equal(4f, f.moveForce);
+        StepSeconds(0.3f);
+        Assert.Same(primary, f.PrimaryWeapon);
+        Assert.Equal("BasicWeapon(Clone)", f.CurrentWep.name);
+        Assert.Equal((2f, 3f), (f.moveForce, f.jumpForce)); // the values SpecialSteroids took at Awake
+        NoErrors();
+    }
+
+    [Fact]
+    public void CosmicLadGlitchesOnSpecialOrAHeldJumpForHalfASecondWithACooldownAndLandingRefills()
+    {
+        KOpController f = Fighter(PlayerCharacter.CosmicLad, typeof(AstroSpecial));
+        CharacterController2D1 cc = f.GetComponent<CharacterController2D1>();
+        AstroSpecial astro = f.GetComponent<AstroSpecial>();
+        Tap(Pad.State(lt: 1));
+        Pad.Set(0, Pad.State(a: true, lx: 1));
+        Step();
+        Assert.True(f.glitching);
+        Assert.False(cc.enabled);
+        float x = f.transform.position.x, y = f.transform.position.y;
+        Step(10);
+        Assert.Equal(x + 10 * .042f, f.transform.position.x, 3);
+        Assert.Equal(y, f.transform.position.y, 3);
+        Pad.Release(0);
+        int frames = 11;
+        for (; f.glitching; frames++)
+            Step();
+        Assert.Equal(30, frames);
+        Assert.True(cc.enabled);
+        Assert.Equal(0, astro.specialMoveCharge);
+        Assert.Equal(1.5f, cc.velocity.y);
+
+        StepSeconds(1.5f);
+        Assert.True(cc.isGrounded);
+        Assert.Equal(1, astro.specialMoveCharge);
+        Tap(Pad.State(a: true));
+        Assert.False(f.glitching); // 2.65 s cooldown
+        StepSeconds(1f);
+        Pad.Set(0, Pad.State(lt: 1));
+        Step(19);
+        Assert.False(f.glitching);
+        Pad.Release(0);
+        Step();
+        Assert.True(f.glitching);
+        NoErrors();
+    }
+
+    [Fact]
+    public void CardgamesThrowsThreeCardBlocksThatGlideIntoAPlatformBelowWithACooldown()
+    {
+        var helper = Prefab("CardHelper", typeof(CardHelper), typeof(tk2dSprite));
+        var card = Prefab("CardBlock", typeof(BoxCollider2D), typeof(tk2dTiledSprite), typeof(ParticleSpawner), typeof(BlockBehavior), typeof(CardBehavior));
+        card.GetComponent<BoxCollider2D>().size = new Vector2(.24f, .24f);
+        card.GetComponent<BlockBehavior>().chosenBlockType = BlockType.Card;
+        KOpController f = Fighter(PlayerCharacter.Cardgames, typeof(CardSpecial));
+        Renderer shown = UnityEngine.Object.FindObjectOfType<CardHelper>().GetComponent<Renderer>();
+        Tap(Pad.State(lt: 1));
+        Step(10);
+        Tap(Pad.State(a: true));
+        Vector3 at = f.transform.position;
+        Assert.True(f.teleporting);
+        Assert.False(shown.enabled);
+        StepSeconds(0.3f);
+        Assert.False(f.teleporting);
+        var cards = UnityEngine.Object.FindObjectsOfType<CardBehavior>().Select(c => c.transform.position).OrderBy(p => p.x).ToArray();
+        Assert.Equal(3, cards.Length);
+        Assert.Equal(new Vector3(.24f, 0), cards[1] - cards[0]);
+        Assert.Equal(new Vector3(.24f, 0), cards[2] - cards[1]);
+        Assert.InRange(at.y - cards[1].y, .45f, .5f);
+        Assert.Equal(at.x, cards[1].x, 3);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<CardBehavior>(), c => Assert.True(c.GetComponent<BoxCollider2D>().enabled));
+
+        StepSeconds(1f);
+        Assert.True(f.GetComponent<CharacterController2D1>().isGrounded);
+        Assert.Equal(cards[1].y + .12f + Fighters.Stand, f.transform.position.y, 3); // standing on the cards
+        Tap(Pad.State(lt: 1));
+        Tap(Pad.State(a: true));
+        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<CardBehavior>().Length);
+        StepSeconds(3f);
+        Assert.True(shown.enabled);
         NoErrors();
     }
 }
