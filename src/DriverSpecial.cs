@@ -60,7 +60,7 @@ public class DriverSpecial : SpecialMovement
                 _pcon.TKFM_comp.play3DAction(playerAction.specJump);
                 if (_pcon.TKFM_vo)
                     _pcon.TKFM_vo.playVO(voCharLine.dash, 0);
-                dashWindup = rDashWindup(windupTime, vDash);
+                dashWindup = rDashWindup(windupTime, _pcon.GetLeftStickDirection());
                 // Controls stay frozen 0.20 s past the windup (0.53 s with the defaults), which
                 // covers the launch. These coroutines are only created here and are started inside
                 // rDashWindup.

@@ -221,4 +221,67 @@ public class SpecialTests : EngineTest
         Assert.True(shown.enabled);
         NoErrors();
     }
+
+    [Fact]
+    public void PsyFighterWindupBreaksBlocksAheadThenDashesAlongTheStickWithItsHitbox()
+    {
+        var hitbox = Prefab("DashHitbox", typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(DashBehavior));
+        hitbox.GetComponent<BoxCollider2D>().isTrigger = true;
+        hitbox.GetComponent<BoxCollider2D>().size = new Vector2(.3f, .3f);
+        hitbox.GetComponent<Rigidbody2D>().isKinematic = true;
+        KOpController f = Fighter(PlayerCharacter.PsyFighter, typeof(DriverSpecial), other: 1.2f);
+        BlockBehavior block = BlockTests.Block(BlockType.Brick, new Vector3(.22f, Fighters.Stand));
+        BlockBehavior beside = BlockTests.Block(BlockType.Brick, new Vector3(0, .6f));
+        Step();
+        Pad.Set(0, Pad.State(a: true, lx: 1));
+        Step();
+        Pad.Set(0, Pad.State(lx: 1));
+        Step();
+        Assert.True(f.teleporting);
+        Assert.Equal(0f, f.gravity);
+        float x = f.transform.position.x;
+        StepSeconds(0.25f);
+        Assert.True(block);
+        Assert.Equal(x, f.transform.position.x);
+        Step(4);
+        Assert.False(block);
+        Assert.True(beside);
+        Step();
+        Assert.True(f.GetComponent<DriverSpecial>().MoveActivated);
+        Assert.NotNull(f.GetComponentInChildren<DashBehavior>());
+        Assert.Equal(0, f.GetComponent<DriverSpecial>().specialMoveCharge);
+        StepSeconds(0.4f);
+        Assert.InRange(f.transform.position.x, 1.4f, 1.8f); // 11 falling linearly to 0 over 0.33 s
+        Assert.Equal(5f, Other.damage);
+        Assert.Equal(0, Other.GetLAstHitIndex());
+        Assert.Null(f.GetComponentInChildren<DashBehavior>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void PsyFighterUltimateEndsThroughForceEndUltWhenTheFighterFallsOff()
+    {
+        GameObject ult = Fighters.Weapon(typeof(DriverUltWeapon), "DriverUlt");
+        var beam = ult.GetComponent<DriverUltWeapon>();
+        (beam.iNumberOfAttacks, beam.iBulletsPerAttack, beam.fWinduptoAttack, beam.fBeamPlayTime, beam.fBeamLength) = (1, 1, .2f, 5f, 3f);
+        beam.ShootLocations = new GameObject[0];
+        beam.CollectorToSpawn = Prefab("Collector", typeof(HitTargetCollector)).GetComponent<HitTargetCollector>();
+        Fighters.Set(beam, "BeamParticle", Prefab("Beam", typeof(LineRenderer)));
+        Fighters.Set(beam, "BeamEndParticle", Prefab("BeamEnd"));
+        KOpController f = Fighter(PlayerCharacter.PsyFighter, typeof(DriverSpecial), p => p.GetComponent<SpecialMove>().WeaponToUse = ult);
+        f.CurrentPoints = 50;
+        Tap(Pad.State(x: true));
+        Assert.True(f.amUlting);
+        PortraitEnds();
+        StepSeconds(0.3f);
+        Assert.Equal(1, Count("Beam(Clone)"));
+
+        f.FallOffStage(1f);
+        Step();
+        Assert.Null(f.GetComponentInChildren<DriverUltWeapon>());
+        Assert.Equal(0, Count("Beam(Clone)"));
+        Assert.True(f.controls_frozen_perm);
+        Assert.False(f.GetComponent<SpecialMove>().enabled);
+        NoErrors();
+    }
 }
