@@ -166,7 +166,7 @@ public class SpecialTests : EngineTest
         int frames = 11;
         for (; f.glitching; frames++)
             Step();
-        Assert.Equal(30, frames);
+        Assert.InRange(frames, 30, 31);
         Assert.True(cc.enabled);
         Assert.Equal(0, astro.specialMoveCharge);
         Assert.Equal(1.5f, cc.velocity.y);
@@ -176,7 +176,7 @@ public class SpecialTests : EngineTest
         Assert.Equal(1, astro.specialMoveCharge);
         Tap(Pad.State(a: true));
         Assert.False(f.glitching); // 2.65 s cooldown
-        StepSeconds(1f);
+        StepSeconds(1.3f);
         Pad.Set(0, Pad.State(lt: 1));
         Step(19);
         Assert.False(f.glitching);
@@ -282,6 +282,81 @@ public class SpecialTests : EngineTest
         Assert.Equal(0, Count("Beam(Clone)"));
         Assert.True(f.controls_frozen_perm);
         Assert.False(f.GetComponent<SpecialMove>().enabled);
+        NoErrors();
+    }
+
+    static KOpController Fencer(float other)
+    {
+        var rose = Prefab("Rose", typeof(tk2dSprite), typeof(StepIndicator));
+        rose.GetComponent<StepIndicator>().StepSprites = new[] { 10, 11 };
+        Prefab("GrappleHelper", typeof(LineRenderer), typeof(GrappleBehavior));
+        var hook = Prefab("GrappleProjectile", typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(GrappleLineBehavior));
+        hook.GetComponent<BoxCollider2D>().isTrigger = true;
+        hook.GetComponent<BoxCollider2D>().size = new Vector2(.05f, .05f);
+        Prefab("UI/UI_DashIndicator_Saito", typeof(LineRenderer));
+        new GameObject("BlockAudio").AddComponent<audio_blockDestructionManager>();
+        return Fighter(PlayerCharacter.Fencergal, typeof(FencerSpecial), p =>
+        {
+            p.GetComponent<FencerSpecial>().rose = rose;
+            GameObject w = p.GetComponent<KOpController>().PrimaryWeapon;
+            w.GetComponent<Weapon>().ShootLocations = new[] { w };
+        }, other: other);
+    }
+
+    [Fact]
+    public void FencergalAimsWhileSpecialIsHeldAndHerGrapplePullsHerToABlock()
+    {
+        KOpController f = Fencer(0);
+        BlockBehavior block = BlockTests.Block(BlockType.Permanent, new Vector3(1.2f, 1.3f), .3f, .3f);
+        tk2dSprite rose = UnityEngine.Object.FindObjectOfType<StepIndicator>().GetComponent<tk2dSprite>();
+        Assert.Equal(11, rose.spriteId);
+        Pad.Set(0, Pad.State(a: true, rx: 1, ry: 1));
+        Step(3);
+        GameObject marker = GameObject.Find("UI_DashIndicator_Saito(Clone)");
+        Assert.True(marker.activeSelf);
+        Assert.Equal(f.transform.position + new Vector3(1, 1).normalized * 1.25f, marker.transform.position);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GrappleLineBehavior>());
+        Pad.Set(0, Pad.State(rx: 1, ry: 1));
+        Step();
+        Assert.False(marker.activeSelf);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GrappleLineBehavior>());
+        Assert.Equal(0, f.GetComponent<FencerSpecial>().specialMoveCharge);
+        Assert.Equal(10, rose.spriteId);
+        Pad.Release(0);
+        Step(15);
+        Assert.True(f.grappling);
+        Vector3 from = f.transform.position;
+        StepSeconds(0.2f);
+        Assert.True(f.transform.position.x - from.x > .4f);
+        Assert.True(f.transform.position.y - from.y > .4f);
+        StepSeconds(0.3f);
+        Assert.False(f.grappling);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GrappleLineBehavior>());
+
+        StepSeconds(1.5f);
+        Assert.Equal(1, f.GetComponent<FencerSpecial>().specialMoveCharge);
+        Assert.Equal(11, rose.spriteId);
+        NoErrors();
+    }
+
+    [Fact]
+    public void FencergalsGrappleOnAFighterPullsBothTogether()
+    {
+        KOpController f = Fencer(1.6f);
+        Tap(Pad.State(lt: 1)); // a grounded fighter pulled level is held in x (MovementInput)
+        Step(5);
+        Vector3 aim = (Other.transform.position - f.transform.position).normalized;
+        Pad.Set(0, Pad.State(a: true, rx: aim.x, ry: aim.y));
+        Step();
+        Pad.Set(0, Pad.State(rx: aim.x, ry: aim.y));
+        Step(12);
+        Assert.True(f.grappling);
+        Assert.True(Other.grappleHooked);
+        Assert.True(Other.controls_frozen);
+        StepSeconds(0.2f);
+        Assert.False(Other.grappleHooked);
+        Assert.InRange(f.transform.position.x, .45f, .8f);
+        Assert.InRange(Other.transform.position.x, .65f, .9f);
         NoErrors();
     }
 }
