@@ -359,4 +359,65 @@ public class SpecialTests : EngineTest
         Assert.InRange(Other.transform.position.x, .65f, .9f);
         NoErrors();
     }
+
+    static Transform Meter()
+    {
+        var meter = Prefab("UI/UI_SpecialResourceMeter", typeof(MovementResourceMeter));
+        var fill = new GameObject("Fill", typeof(tk2dSprite));
+        fill.transform.SetParent(meter.transform);
+        meter.GetComponent<MovementResourceMeter>().Fill = fill.transform;
+        return fill.transform;
+    }
+
+    static Transform Fill(KOpController f) => f.GetComponentInChildren<MovementResourceMeter>().Fill;
+
+    [Fact]
+    public void MechaFliesByJetpackWhileJumpIsHeldUntilTheFuelRunsOutAndLandingRefuels()
+    {
+        Meter();
+        KOpController f = Fighter(PlayerCharacter.Mecha, typeof(JiroSpecial));
+        CharacterController2D1 cc = f.GetComponent<CharacterController2D1>();
+        Pad.Set(0, Pad.State(lt: 1));
+        StepSeconds(0.75f);
+        Assert.Equal(1.45f - f.gravity * F, cc.velocity.y, 3);
+        Assert.True(f.inAction);
+        Assert.Equal(0.5f, Fill(f).localScale.x, 1);
+        Assert.True(Fill(f).GetComponent<Renderer>().enabled);
+        float y = f.transform.position.y;
+        StepSeconds(0.5f);
+        Assert.True(f.transform.position.y - y > .6f);
+        StepSeconds(0.5f);
+        Assert.True(cc.velocity.y < 0); // out of fuel, still holding
+        Assert.Equal(0f, Fill(f).localScale.x, 3);
+        Pad.Release(0);
+        StepSeconds(2f);
+        Assert.True(cc.isGrounded);
+        Assert.False(Fill(f).GetComponent<Renderer>().enabled);
+        Pad.Set(0, Pad.State(lt: 1));
+        StepSeconds(0.5f);
+        Assert.True(cc.velocity.y > 1f);
+        NoErrors();
+    }
+
+    [Fact]
+    public void MagicalGirlHoversWhileJumpIsHeldFallingForUpTo2Point5Seconds()
+    {
+        Meter();
+        KOpController f = Fighter(PlayerCharacter.MagicalGirl, typeof(MiyukiSpecial), at: new Vector3(0, 2f));
+        CharacterController2D1 cc = f.GetComponent<CharacterController2D1>();
+        Pad.Set(0, Pad.State(lt: 1));
+        StepSeconds(0.2f);
+        Assert.False(f.inAction); // rising
+        StepSeconds(0.5f);
+        Assert.True(f.inAction);
+        Assert.Equal(-f.gravity * F, cc.velocity.y, 3);
+        float y = f.transform.position.y;
+        StepSeconds(1.5f);
+        Assert.Equal(y - 1.5f * f.gravity * F, f.transform.position.y, 1);
+        Assert.InRange(Fill(f).localScale.x, .15f, .35f);
+        StepSeconds(0.8f);
+        Assert.False(f.inAction);
+        Assert.True(cc.velocity.y < -1f);
+        NoErrors();
+    }
 }
