@@ -420,4 +420,51 @@ public class SpecialTests : EngineTest
         Assert.True(cc.velocity.y < -1f);
         NoErrors();
     }
+
+    [Fact]
+    public void NinjaShowsTheSilhouetteWhileSpecialIsHeldAndTeleportsOnReleaseLeavingAKawarimiOrADynomite()
+    {
+        SteamCheeves.instance = null;
+        new GameObject("Steam").AddComponent<SteamCheeves>();
+        Prefab("UI/UI_NinjaSilhouette", typeof(LineRenderer));
+        Prefab("Ninja_Kawarimi");
+        var bomb = Prefab("Ninja_Dynomite", typeof(Projectile)).GetComponent<Projectile>();
+        bomb.fTimedDeath = 0.5f;
+        bomb.CollectorToReportTo = Prefab("Collector", typeof(HitTargetCollector)).GetComponent<HitTargetCollector>();
+        KOpController f = Fighter(PlayerCharacter.Ninja, typeof(NinjaSpecial));
+        Pad.Set(0, Pad.State(a: true, ly: 1));
+        Step(3);
+        GameObject shadow = GameObject.Find("UI_NinjaSilhouette(Clone)");
+        Assert.True(shadow.activeSelf);
+        Vector3 from = f.transform.position;
+        Assert.Equal(from + new Vector3(0, 1.25f), shadow.transform.position);
+        Pad.Set(0, Pad.State(ly: 1));
+        UnityEngine.Random.InitState(0);
+        Step();
+        Pad.Release(0);
+        Step();
+        Assert.False(shadow.activeSelf);
+        Assert.True(f.teleporting);
+        Assert.False(f.PlayerAnimController.BodySprite.GetComponent<Renderer>().enabled);
+        Assert.Equal(from, GameObject.Find("Ninja_Kawarimi(Clone)").transform.position);
+        StepSeconds(0.15f);
+        Assert.False(f.teleporting);
+        Assert.True(f.PlayerAnimController.BodySprite.GetComponent<Renderer>().enabled);
+        Assert.InRange(f.transform.position.y - from.y, 1.25f, 1.35f);
+        Tap(Pad.State(a: true));
+        Assert.False(f.teleporting); // 2.15 s cooldown
+
+        StepSeconds(2.3f);
+        Pad.Set(0, Pad.State(a: true));
+        Step();
+        UnityEngine.Random.InitState(14); // Random.value below 0.06
+        Pad.Release(0);
+        Step();
+        Assert.Equal(1, Count("Ninja_Kawarimi(Clone)"));
+        Assert.Same(f.gameObject, UnityEngine.Object.FindObjectOfType<Projectile>()._user);
+        Assert.True(SteamCheeves.instance.Cheeve_Bomb);
+        StepSeconds(0.6f);
+        Assert.Equal(0, Count("Ninja_Dynomite(Clone)"));
+        NoErrors();
+    }
 }
