@@ -467,4 +467,54 @@ public class SpecialTests : EngineTest
         Assert.Equal(0, Count("Ninja_Dynomite(Clone)"));
         NoErrors();
     }
+
+    [Fact]
+    public void NinjaShadowCloneReplaysItsOwnersMovesAimAndSprites30FramesLate()
+    {
+        var clonePrefab = Prefab("MitarixShadowClone", typeof(MitarixShadowClone), typeof(TurretBodyScript), typeof(PlayerIndicators));
+        var clone = clonePrefab.GetComponent<MitarixShadowClone>();
+        var body = clonePrefab.GetComponent<TurretBodyScript>();
+        body.BodySprite = clone.ninjaBodySprite = new GameObject("Body", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+        body.HeadSprite = clone.ninjaHeadSprite = new GameObject("Head", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+        clone.arm = new GameObject("Arm").transform;
+        foreach (Component c in new Component[] { body.BodySprite, body.HeadSprite, clone.arm })
+            c.transform.SetParent(clonePrefab.transform);
+        Fighters.Set(clone, "bodyScript", body);
+        clone.pIndicator = clonePrefab.GetComponent<PlayerIndicators>();
+        clone.pIndicator.Indicators = Enumerable.Range(1, 4).Select(i => new GameObject("P" + i)).ToArray();
+        foreach (GameObject g in clone.pIndicator.Indicators)
+            g.transform.SetParent(clonePrefab.transform);
+        GameObject ult = Fighters.Weapon(typeof(TurretWeapon), "ShadowUlt");
+        var turret = ult.GetComponent<TurretWeapon>();
+        (turret.UltimateTurret, turret.TimedLife, turret.Turret, turret.TurretList) = (true, 8f, Fighters.Weapon(name: "CloneGun"), new System.Collections.Generic.List<GameObject>());
+        Fighters.Set(turret, "ShadowCloneTurret", true);
+        KOpController f = Fighter(setup: p => p.GetComponent<SpecialMove>().WeaponToUse = ult);
+        f.CurrentPoints = 50;
+        Tap(Pad.State(y: true));
+        PortraitEnds();
+        clone = UnityEngine.Object.FindObjectOfType<MitarixShadowClone>();
+        Assert.Same(f, clone.user);
+        Assert.Same(clone.transform, UnityEngine.Object.FindObjectOfType<TurretWeapon>().transform.parent);
+        Assert.Equal(new[] { true, false, false, false }, clone.pIndicator.Indicators.Select(g => g.activeSelf));
+        Vector3 at = clone.transform.position;
+        Step(40);
+        tk2dSprite ownerBody = f.PlayerAnimController.BodySprite, cloneBody = clone.GetComponent<TurretBodyScript>().BodySprite;
+        int idle = ownerBody.spriteId;
+        Pad.Set(0, Pad.State(lx: 1, ry: 1));
+        Step(25);
+        int moving = ownerBody.spriteId;
+        Assert.NotEqual(idle, moving);
+        Assert.Equal(at, clone.transform.position);
+        Assert.Equal(idle, cloneBody.spriteId);
+        Assert.Equal(1f, clone.arm.right.x, 2);
+        Step(10);
+        Assert.True(clone.transform.position.x > at.x);
+        Assert.Equal(moving, cloneBody.spriteId);
+        Assert.Equal(1f, clone.arm.right.y, 2);
+        Pad.Release(0);
+        Step(50);
+        Assert.Equal(f.transform.position.x - at.x, clone.transform.position.x - at.x, 3);
+        Assert.Equal(idle, cloneBody.spriteId);
+        NoErrors();
+    }
 }
