@@ -259,7 +259,7 @@ public class SpecialTests : EngineTest
     }
 
     [Fact]
-    public void PsyFighterUltimateEndsThroughForceEndUltWhenTheFighterFallsOff()
+    public void PsyFighterUltimateArmFollowsItsTargetAndTheUltimateEndsThroughForceEndUlt()
     {
         GameObject ult = Fighters.Weapon(typeof(DriverUltWeapon), "DriverUlt");
         var beam = ult.GetComponent<DriverUltWeapon>();
@@ -268,6 +268,11 @@ public class SpecialTests : EngineTest
         beam.CollectorToSpawn = Prefab("Collector", typeof(HitTargetCollector)).GetComponent<HitTargetCollector>();
         Fighters.Set(beam, "BeamParticle", Prefab("Beam", typeof(LineRenderer)));
         Fighters.Set(beam, "BeamEndParticle", Prefab("BeamEnd"));
+        var arm = new GameObject("UltArm", typeof(tk2dSprite), typeof(FlickerScript), typeof(PsyFighterUltArm));
+        var aim = new GameObject("Aim");
+        arm.transform.SetParent(ult.transform);
+        aim.transform.SetParent(ult.transform);
+        Fighters.Set(arm.GetComponent<PsyFighterUltArm>(), "Target", aim.transform);
         KOpController f = Fighter(PlayerCharacter.PsyFighter, typeof(DriverSpecial), p => p.GetComponent<SpecialMove>().WeaponToUse = ult);
         f.CurrentPoints = 50;
         Tap(Pad.State(x: true));
@@ -275,6 +280,12 @@ public class SpecialTests : EngineTest
         PortraitEnds();
         StepSeconds(0.3f);
         Assert.Equal(1, Count("Beam(Clone)"));
+        DriverUltWeapon spawned = f.GetComponentInChildren<DriverUltWeapon>();
+        Transform ultArm = spawned.transform.Find("UltArm");
+        Assert.False(ultArm.GetComponent<Renderer>().enabled);
+        spawned.transform.Find("Aim").rotation = Quaternion.Euler(0, 0, 40);
+        Step();
+        Assert.Equal(40f, ultArm.rotation.eulerAngles.z, 3);
 
         f.FallOffStage(1f);
         Step();
