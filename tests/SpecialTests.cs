@@ -528,4 +528,65 @@ public class SpecialTests : EngineTest
         Assert.Equal(idle, cloneBody.spriteId);
         NoErrors();
     }
+
+    [Fact]
+    public void CosmicLadUltimateGlitchesForTheDetonatorsTimerThenBlastsWhatIsNearAndFallingOffSetsItOff()
+    {
+        var det = Prefab("Detonator", typeof(Detonator)).GetComponent<Detonator>();
+        det.Timer = 1f;
+        KOpController f = Fighter(PlayerCharacter.CosmicLad, typeof(AstroSpecial), p => p.GetComponent<SpecialMove>().WeaponToUse = det.gameObject, other: .8f);
+        BlockBehavior near = BlockTests.Block(BlockType.Brick, new Vector3(-.6f, .3f)), far = BlockTests.Block(BlockType.Brick, new Vector3(-2f, .3f));
+        f.CurrentPoints = 50;
+        Tap(Pad.State(y: true));
+        PortraitEnds();
+        Assert.True(f.glitching);
+        Assert.True(f.amUlting);
+        Assert.NotNull(f.GetComponentInChildren<Detonator>());
+        StepSeconds(0.8f);
+        Assert.Equal(0f, Other.damage);
+        StepSeconds(0.3f);
+        Assert.False(f.glitching);
+        Assert.False(f.amUlting);
+        Assert.Null(f.GetComponentInChildren<Detonator>());
+        Assert.Equal(10f, Other.damage);
+        Assert.Equal(0, Other.GetLAstHitIndex());
+        Assert.False(near);
+        Assert.True(far);
+
+        StepSeconds(3f);
+        f.CurrentPoints = 50;
+        Tap(Pad.State(y: true));
+        PortraitEnds();
+        Assert.True(f.glitching);
+        Other.transform.position = f.transform.position + Vector3.right * .5f;
+        f.FallOffStage(1f);
+        Step(2);
+        Assert.False(f.glitching);
+        Assert.Null(f.GetComponentInChildren<Detonator>());
+        Assert.Equal(20f, Other.damage);
+        NoErrors();
+    }
+
+    [Fact]
+    public void SpecialsAndTheUltimateWaitWhileTheFighterIsFrozen()
+    {
+        Prefab("UI/UI_NinjaSilhouette", typeof(LineRenderer));
+        KOpController f = Fighter(movement: typeof(NinjaSpecial), setup: p => p.GetComponent<SpecialMove>().WeaponToUse = Fighters.Weapon(typeof(UltProbe), "Ult"));
+        f.CurrentPoints = 50;
+        f.StartFreezeControls(0.5f);
+        Pad.Set(0, Pad.State(a: true, ly: 1));
+        Step(5);
+        Assert.Null(GameObject.Find("UI_NinjaSilhouette(Clone)"));
+        Tap(Pad.State(ly: 1));
+        Tap(Pad.State(y: true));
+        Assert.False(f.teleporting);
+        Assert.Equal(Fighters.Stand, f.transform.position.y, 3);
+        Assert.Null(f.GetComponentInChildren<UltProbe>());
+        Assert.Equal(50, f.CurrentPoints);
+
+        StepSeconds(0.5f);
+        Tap(Pad.State(a: true, ly: 1));
+        Assert.True(f.teleporting);
+        NoErrors();
+    }
 }
