@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // Issue 6: special movements and ultimates.
 public class SpecialTests : EngineTest
@@ -55,10 +56,10 @@ public class SpecialTests : EngineTest
         return f;
     }
 
-    static void Tap(XInputDotNetPure.GamePadState press, int frames = 1)
+    static void Tap(XInputDotNetPure.GamePadState press)
     {
         Pad.Set(0, press);
-        Step(frames);
+        Step();
         Pad.Release(0);
         Step();
     }
@@ -93,10 +94,10 @@ public class SpecialTests : EngineTest
         Assert.Same(f.gameObject, ult.user);
         Assert.Equal(at, ult.transform.position);
         Assert.Equal(0, f.CurrentPoints);
-        var portrait = UnityEngine.Object.FindObjectOfType<SpecialPortraitBehavior>();
+        var portrait = Object.FindObjectOfType<SpecialPortraitBehavior>();
         Assert.Equal("Tachibana", portrait.attackingCharacter.sprite.name);
-        Assert.Same(UnityEngine.Object.FindObjectOfType<Canvas>().transform, portrait.transform.parent);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ActionLines>());
+        Assert.Same(Object.FindObjectOfType<Canvas>().transform, portrait.transform.parent);
+        Assert.NotNull(Object.FindObjectOfType<ActionLines>());
         Step();
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Camera.main.GetComponent<CameraController>().InManualCamera());
@@ -105,8 +106,8 @@ public class SpecialTests : EngineTest
         Pad.Release(0);
         Step(90);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<SpecialPortraitBehavior>());
-        Assert.Null(UnityEngine.Object.FindObjectOfType<ActionLines>());
+        Assert.Null(Object.FindObjectOfType<SpecialPortraitBehavior>());
+        Assert.Null(Object.FindObjectOfType<ActionLines>());
         Assert.False(Fighters.Get<bool>(Other, "paused"));
         NoErrors();
     }
@@ -117,7 +118,7 @@ public class SpecialTests : EngineTest
         GameObject roids = Fighters.Weapon(name: "Roids");
         KOpController f = Fighter(PlayerCharacter.Sports, setup: p =>
         {
-            UnityEngine.Object.DestroyImmediate(p.GetComponent<SpecialMove>());
+            Object.DestroyImmediate(p.GetComponent<SpecialMove>());
             var s = p.AddComponent<SpecialSteroids>();
             s.User = p;
             s.WeaponToUse = roids;
@@ -135,7 +136,7 @@ public class SpecialTests : EngineTest
         Assert.Equal("Roids(Clone)", f.CurrentWep.name);
         Assert.Equal((4f, 5f, 3f), (f.moveForce, f.jumpForce, f.jumpsLeft));
         Assert.Equal(0, f.CurrentPoints);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<SpecialPortraitBehavior>());
+        Assert.NotNull(Object.FindObjectOfType<SpecialPortraitBehavior>());
 
         PortraitEnds();
         StepSeconds(1.9f);
@@ -189,12 +190,12 @@ public class SpecialTests : EngineTest
     [Fact]
     public void CardgamesThrowsThreeCardBlocksThatGlideIntoAPlatformBelowWithACooldown()
     {
-        var helper = Prefab("CardHelper", typeof(CardHelper), typeof(tk2dSprite));
+        Prefab("CardHelper", typeof(CardHelper), typeof(tk2dSprite));
         var card = Prefab("CardBlock", typeof(BoxCollider2D), typeof(tk2dTiledSprite), typeof(ParticleSpawner), typeof(BlockBehavior), typeof(CardBehavior));
         card.GetComponent<BoxCollider2D>().size = new Vector2(.24f, .24f);
         card.GetComponent<BlockBehavior>().chosenBlockType = BlockType.Card;
         KOpController f = Fighter(PlayerCharacter.Cardgames, typeof(CardSpecial));
-        Renderer shown = UnityEngine.Object.FindObjectOfType<CardHelper>().GetComponent<Renderer>();
+        Renderer shown = Object.FindObjectOfType<CardHelper>().GetComponent<Renderer>();
         Tap(Pad.State(lt: 1));
         Step(10);
         Tap(Pad.State(a: true));
@@ -203,20 +204,20 @@ public class SpecialTests : EngineTest
         Assert.False(shown.enabled);
         StepSeconds(0.3f);
         Assert.False(f.teleporting);
-        var cards = UnityEngine.Object.FindObjectsOfType<CardBehavior>().Select(c => c.transform.position).OrderBy(p => p.x).ToArray();
+        var cards = Object.FindObjectsOfType<CardBehavior>().Select(c => c.transform.position).OrderBy(p => p.x).ToArray();
         Assert.Equal(3, cards.Length);
         Assert.Equal(new Vector3(.24f, 0), cards[1] - cards[0]);
         Assert.Equal(new Vector3(.24f, 0), cards[2] - cards[1]);
         Assert.InRange(at.y - cards[1].y, .45f, .5f);
         Assert.Equal(at.x, cards[1].x, 3);
-        Assert.All(UnityEngine.Object.FindObjectsOfType<CardBehavior>(), c => Assert.True(c.GetComponent<BoxCollider2D>().enabled));
+        Assert.All(Object.FindObjectsOfType<CardBehavior>(), c => Assert.True(c.GetComponent<BoxCollider2D>().enabled));
 
         StepSeconds(1f);
         Assert.True(f.GetComponent<CharacterController2D1>().isGrounded);
         Assert.Equal(cards[1].y + .12f + Fighters.Stand, f.transform.position.y, 3); // standing on the cards
         Tap(Pad.State(lt: 1));
         Tap(Pad.State(a: true));
-        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<CardBehavior>().Length);
+        Assert.Equal(3, Object.FindObjectsOfType<CardBehavior>().Length);
         StepSeconds(3f);
         Assert.True(shown.enabled);
         NoErrors();
@@ -318,19 +319,19 @@ public class SpecialTests : EngineTest
     public void FencergalAimsWhileSpecialIsHeldAndHerGrapplePullsHerToABlock()
     {
         KOpController f = Fencer(0);
-        BlockBehavior block = BlockTests.Block(BlockType.Permanent, new Vector3(1.2f, 1.3f), .3f, .3f);
-        tk2dSprite rose = UnityEngine.Object.FindObjectOfType<StepIndicator>().GetComponent<tk2dSprite>();
+        BlockTests.Block(BlockType.Permanent, new Vector3(1.2f, 1.3f), .3f, .3f);
+        tk2dSprite rose = Object.FindObjectOfType<StepIndicator>().GetComponent<tk2dSprite>();
         Assert.Equal(11, rose.spriteId);
         Pad.Set(0, Pad.State(a: true, rx: 1, ry: 1));
         Step(3);
         GameObject marker = GameObject.Find("UI_DashIndicator_Saito(Clone)");
         Assert.True(marker.activeSelf);
         Assert.Equal(f.transform.position + new Vector3(1, 1).normalized * 1.25f, marker.transform.position);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<GrappleLineBehavior>());
+        Assert.Null(Object.FindObjectOfType<GrappleLineBehavior>());
         Pad.Set(0, Pad.State(rx: 1, ry: 1));
         Step();
         Assert.False(marker.activeSelf);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GrappleLineBehavior>());
+        Assert.NotNull(Object.FindObjectOfType<GrappleLineBehavior>());
         Assert.Equal(0, f.GetComponent<FencerSpecial>().specialMoveCharge);
         Assert.Equal(10, rose.spriteId);
         Pad.Release(0);
@@ -342,7 +343,7 @@ public class SpecialTests : EngineTest
         Assert.True(f.transform.position.y - from.y > .4f);
         StepSeconds(0.3f);
         Assert.False(f.grappling);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<GrappleLineBehavior>());
+        Assert.Null(Object.FindObjectOfType<GrappleLineBehavior>());
 
         StepSeconds(1.5f);
         Assert.Equal(1, f.GetComponent<FencerSpecial>().specialMoveCharge);
@@ -472,7 +473,7 @@ public class SpecialTests : EngineTest
         Pad.Release(0);
         Step();
         Assert.Equal(1, Count("Ninja_Kawarimi(Clone)"));
-        Assert.Same(f.gameObject, UnityEngine.Object.FindObjectOfType<Projectile>()._user);
+        Assert.Same(f.gameObject, Object.FindObjectOfType<Projectile>()._user);
         Assert.True(SteamCheeves.instance.Cheeve_Bomb);
         StepSeconds(0.6f);
         Assert.Equal(0, Count("Ninja_Dynomite(Clone)"));
@@ -503,9 +504,9 @@ public class SpecialTests : EngineTest
         f.CurrentPoints = 50;
         Tap(Pad.State(y: true));
         PortraitEnds();
-        clone = UnityEngine.Object.FindObjectOfType<MitarixShadowClone>();
+        clone = Object.FindObjectOfType<MitarixShadowClone>();
         Assert.Same(f, clone.user);
-        Assert.Same(clone.transform, UnityEngine.Object.FindObjectOfType<TurretWeapon>().transform.parent);
+        Assert.Same(clone.transform, Object.FindObjectOfType<TurretWeapon>().transform.parent);
         Assert.Equal(new[] { true, false, false, false }, clone.pIndicator.Indicators.Select(g => g.activeSelf));
         Vector3 at = clone.transform.position;
         Step(40);
