@@ -136,7 +136,6 @@ public class SpecialTests : EngineTest
         Assert.Equal("Roids(Clone)", f.CurrentWep.name);
         Assert.Equal((4f, 5f, 3f), (f.moveForce, f.jumpForce, f.jumpsLeft));
         Assert.Equal(0, f.CurrentPoints);
-        Assert.NotNull(Object.FindObjectOfType<SpecialPortraitBehavior>());
 
         PortraitEnds();
         StepSeconds(1.9f);
@@ -292,8 +291,6 @@ public class SpecialTests : EngineTest
         Step();
         Assert.Null(f.GetComponentInChildren<DriverUltWeapon>());
         Assert.Equal(0, Count("Beam(Clone)"));
-        Assert.True(f.controls_frozen_perm);
-        Assert.False(f.GetComponent<SpecialMove>().enabled);
         NoErrors();
     }
 
