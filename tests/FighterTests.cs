@@ -80,6 +80,7 @@ public class FighterTests : EngineTest
         Assert.Equal(1, f.jumpsLeft);
         Assert.Equal(f.jumpForce - f.gravity * F, cc.velocity.y, 3);
         Assert.Equal("Body_Jump", Clip(f.PlayerAnimController.BodySprite));
+        Assert.True(f.PlayerAnimController.BodySprite.scale.y > 1.1f); // stretched
         Pad.Release(0);
         Step(5);
         Tap(Pad.State(lt: 1));
@@ -96,6 +97,7 @@ public class FighterTests : EngineTest
         Assert.Equal(2, f.jumpsLeft);
         Assert.Equal(Fighters.Stand, f.transform.position.y, 3);
         Assert.Equal(1, Count("LandEffect(Clone)"));
+        Assert.Equal(Vector3.one, f.PlayerAnimController.BodySprite.scale);
 
         f.profile.singleAxis = true;
         Tap(Pad.State(lt: 1));
