@@ -45,10 +45,10 @@ public class SpecialTests : EngineTest
     }
 
     static KOpController Fighter(PlayerCharacter pc = PlayerCharacter.Ninja, Type movement = null,
-        Action<GameObject> setup = null, Vector3? at = null, float other = 0)
+        Action<GameObject> setup = null, Vector3? at = null, float other = 0, Type special = null)
     {
         Stage();
-        KOpController f = Fighters.Build(pc, at: at, movement: movement, setup: setup);
+        KOpController f = Fighters.Build(pc, at: at, movement: movement, setup: setup, special: special);
         if (other != 0)
             Fighters.Target(x: other);
         Pad.Release(0);
@@ -116,11 +116,10 @@ public class SpecialTests : EngineTest
     public void SportsUltimateSwapsTheWeaponAndRaisesMoveJumpForcesAndJumpsForRoidTimer()
     {
         GameObject roids = Fighters.Weapon(name: "Roids");
-        KOpController f = Fighter(PlayerCharacter.Sports, setup: p =>
+        KOpController f = Fighter(PlayerCharacter.Sports, special: typeof(SpecialSteroids), setup: p =>
         {
-            Object.DestroyImmediate(p.GetComponent<SpecialMove>());
-            var s = p.AddComponent<SpecialSteroids>();
-            s.User = p;
+            var s = p.GetComponent<SpecialSteroids>();
+            s.User = p; // SpecialSteroids.Awake sets User2 only
             s.WeaponToUse = roids;
             s.NewMoveSpeed = 4f;
             s.NewJumpForce = 5f;
