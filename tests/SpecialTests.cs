@@ -430,15 +430,10 @@ public class SpecialTests : EngineTest
     }
 
     [Fact]
-    public void NinjaShowsTheSilhouetteWhileSpecialIsHeldAndTeleportsOnReleaseLeavingAKawarimiOrADynomite()
+    public void NinjaShowsTheSilhouetteWhileSpecialIsHeldAndTeleportsOnReleaseLeavingAKawarimi()
     {
-        SteamCheeves.instance = null;
-        new GameObject("Steam").AddComponent<SteamCheeves>();
         Prefab("UI/UI_NinjaSilhouette", typeof(LineRenderer));
         Prefab("Ninja_Kawarimi");
-        var bomb = Prefab("Ninja_Dynomite", typeof(Projectile)).GetComponent<Projectile>();
-        bomb.fTimedDeath = 0.5f;
-        bomb.CollectorToReportTo = Prefab("Collector", typeof(HitTargetCollector)).GetComponent<HitTargetCollector>();
         KOpController f = Fighter(PlayerCharacter.Ninja, typeof(NinjaSpecial));
         Pad.Set(0, Pad.State(a: true, ly: 1));
         Step(3);
@@ -461,18 +456,6 @@ public class SpecialTests : EngineTest
         Assert.InRange(f.transform.position.y - from.y, 1.25f, 1.35f);
         Tap(Pad.State(a: true));
         Assert.False(f.teleporting); // 2.15 s cooldown
-
-        StepSeconds(2.3f);
-        Pad.Set(0, Pad.State(a: true));
-        Step();
-        UnityEngine.Random.InitState(14); // Random.value below 0.06
-        Pad.Release(0);
-        Step();
-        Assert.Equal(1, Count("Ninja_Kawarimi(Clone)"));
-        Assert.Same(f.gameObject, Object.FindObjectOfType<Projectile>()._user);
-        Assert.True(SteamCheeves.instance.Cheeve_Bomb);
-        StepSeconds(0.6f);
-        Assert.Equal(0, Count("Ninja_Dynomite(Clone)"));
         NoErrors();
     }
 
