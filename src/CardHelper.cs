@@ -1,12 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The card shown beside its owner while the card special is ready: shown on CardReady, hidden on
+/// The card that follows its owner while the card special is ready: shown on CardReady, hidden on
 /// CardUsed.
 /// </summary>
 public class CardHelper : MonoBehaviour {
-
-    public Vector3 Offset;
 
     GameObject owner;
 
@@ -19,7 +17,7 @@ public class CardHelper : MonoBehaviour {
     {
         if (owner)
         {
-            transform.position = owner.transform.position + Offset;
+            transform.position = owner.transform.position;
         }
     }
 

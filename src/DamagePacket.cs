@@ -6,14 +6,12 @@ using UnityEngine;
 /// </summary>
 public class DamagePacket
 {
-    public GameObject _user;
     public GameObject _source;
     public float _damage_value;
     public float _knockback_value;
 
     public DamagePacket(GameObject user, GameObject source, float damage, float knockback = 0)
     {
-        _user = user;
         _source = source;
         _damage_value = damage;
         _knockback_value = knockback;

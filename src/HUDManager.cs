@@ -30,7 +30,7 @@ public class HUDManager : MonoBehaviour
 
         for (int i = 0; i < huds.Length; i++)
         {
-            bool used = i < gd.Players.Length && gd.Players[i].CharacterType != PlayerCharacter.None && gd.Players[i].Instance != null;
+            bool used = gd.Players[i].CharacterType != PlayerCharacter.None && gd.Players[i].Instance != null;
             // Activated before AssignPlayer, so the panel's Awake has run.
             huds[i].SetActive(used);
             if (!used)

@@ -1858,8 +1858,7 @@ public class KOpController : MonoBehaviour
 
         // Slots 0-5 are A, B, X, Y and the bumpers, 6 and 7 are the triggers, and 8 and 9 are the
         // stick clicks. Both action arrays in the profile are indexed with these slots, so they
-        // need at least ten entries in this order. The loop stops before 6: slots 6 and 7 of
-        // currButtonCheck are never read from the pad, and their default (Pressed) read as held.
+        // need at least ten entries in this order.
         for (int i = 0; i < currButtonCheck.Length - 4; i++)
         {
             if (currButtonCheck[i] == ButtonState.Pressed && prevButtonCheck[i] == ButtonState.Released)

@@ -192,9 +192,9 @@ public class MenuController : MonoBehaviour
         }
 
         tkfm_uiCom.playUI(TKFM.audioUI.def);
-        // The parent was hidden when this menu opened, so it is shown first and then slides in, at
-        // once (an Invoke waits on scaled time, which stands still while paused). With no parent,
-        // the player object that opened this menu gets control back.
+        // The parent was hidden when this menu opened, so it is shown first and slides in at
+        // once. With no parent, the player object that opened this menu gets
+        // control back.
         if (lastMenu)
         {
             lastMenu.gameObject.SetActive(true);

@@ -7,12 +7,10 @@ using UnityEngine;
 public class MovementResourceMeter : MonoBehaviour {
 
     public Transform Fill;
-    public Vector3 Offset = new Vector3(0, 0.3f, 0);
 
     void SetParent(KOpController _player)
     {
-        transform.SetParent(_player.transform);
-        transform.localPosition = Offset;
+        transform.SetParent(_player.transform, false);
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using UnityEngine;
 public class StepIndicator : MonoBehaviour {
 
     public int[] StepSprites;
-    public Vector3 Offset;
 
     GameObject owner;
     SpecialMovement ownerSpecial;
@@ -22,7 +21,7 @@ public class StepIndicator : MonoBehaviour {
     {
         if (owner)
         {
-            transform.position = owner.transform.position + Offset;
+            transform.position = owner.transform.position;
         }
     }
 
