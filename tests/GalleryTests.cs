@@ -1,19 +1,16 @@
 using System.Linq;
-using System.Reflection;
 using FMOD.Studio;
 using FMODUnity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Fighters;
 
 // Issue 9: galleries, credits, menu music, prompts and arrows.
 public class GalleryTests : EngineTest
 {
     static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-
-    static void Set(object o, string field, object value) =>
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 
     [Fact]
     public void CharacterGalleryShowsOnlyTheScrolledOrPickedEntry()

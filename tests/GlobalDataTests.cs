@@ -5,28 +5,11 @@ using Xunit;
 
 public class GlobalDataTests : EngineTest
 {
-    static GlobalData MakeGlobalData()
-    {
-        var go = new GameObject("GlobalData");
-        go.SetActive(false);
-        var g = go.AddComponent<GlobalData>();
-        g.Players = Enumerable.Range(0, 4).Select(i => new PlayerManager()).ToArray();
-        go.SetActive(true);
-        return g;
-    }
-
     [Fact]
     public void FirstInstanceBootsAndASecondDestroysItself()
     {
         new SettingsHolder { resWidth = 1280, resHeight = 720, fullscreen = false }.Save();
-        var kept = new PlayerProfile();
-        kept.profileName = "KEPT";
-        var go = new GameObject("GlobalData");
-        go.SetActive(false);
-        var first = go.AddComponent<GlobalData>();
-        first.Players = Enumerable.Range(0, 4).Select(i => new PlayerManager()).ToArray();
-        first.Players[2].Profile = kept;
-        go.SetActive(true);
+        GlobalData first = Fighters.NewGlobalData(g => g.Players[2].Profile = new PlayerProfile { profileName = "KEPT" });
 
         Assert.Same(first, GlobalData.instance);
         Assert.Equal(new[] { "default", "default", "KEPT", "default" }, first.Players.Select(p => p.Profile.profileName));
@@ -34,7 +17,7 @@ public class GlobalDataTests : EngineTest
         Assert.Equal(720, Screen.height);
         Assert.False(Screen.fullScreen);
 
-        SceneManager.RegisterScene("Stage", () => MakeGlobalData());
+        SceneManager.RegisterScene("Stage", () => Fighters.NewGlobalData());
         SceneManager.LoadScene("Stage");
         Step();
         Assert.Same(first, GlobalData.instance);

@@ -19,7 +19,7 @@ public class MatchTests : EngineTest
     [Fact]
     public void SpawnGivesEachSlotItsFighterPaletteProfileBoundsAndUpgrade()
     {
-        Random.InitState(3); // picks Mecha, as slot 4
+        Random.InitState(354492); // its first seven picks are Mecha, as slot 4
         var m = Match(Gamemodes.Round, 2, null, PC.Ninja, PC.Random, PC.None, PC.Mecha);
         m.gd.Players[0].Palette = 3;
         m.gd.Players[3].Upgradelevel = 2;

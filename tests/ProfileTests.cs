@@ -283,7 +283,7 @@ public class ProfileTests : EngineTest
         Assert.Equal(steam ? "Kai" : null, new PlayerProfile().profileName);
         SaveFile("ZED");
         Assert.Equal("ZED", Load("ZED").profileName);
-        Assert.Equal("default", Global().Players[1].Profile.profileName);
+        Assert.Equal("default", Fighters.NewGlobalData().Players[1].Profile.profileName);
     }
 
     [Fact]

@@ -175,7 +175,7 @@ public class ProjectileTests : DuelTest
         Duel(Weapons.Ranged(), targetX: float.NaN, movement: typeof(NinjaSpecial));
         Pad.Set(0, Pad.State(a: true));
         Step(2);
-        Random.InitState(9022); // its first three values are below 0.06: the bomb, not the decoy
+        Random.InitState(4855998); // its first five values are below 0.06: the bomb, not the decoy
         Pad.Release(0);
         Step();
         GameObject bomb = Named("Dynomite(Clone)").Single();

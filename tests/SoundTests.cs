@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using FMOD.Studio;
 using FMODUnity;
 using UnityEngine;
@@ -17,13 +16,6 @@ public class SoundTests : EngineTest
     static System.Collections.Generic.List<EventInstance> Rec => RuntimeManager.Instances;
     static string[] Paths() => Rec.Select(i => i.Path).ToArray();
 
-    // Unity runs Reset when the component is added to the prefab, so the prefab holds its defaults.
-    static T Defaults<T>(T c) where T : Component
-    {
-        typeof(T).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null);
-        return c;
-    }
-
     static void Played(EventInstance e, string path, GameObject at = null, bool released = true)
     {
         Assert.Equal(path, e.Path);
@@ -32,15 +24,13 @@ public class SoundTests : EngineTest
         if (at != null) Assert.Same(at, e.AttachedTo);
     }
 
-    // A fighter prefab whose audio managers hold their defaults; each variant set has two lines.
+    // A fighter prefab whose variant sets have two lines each.
     static KOpController Fighter(GameObject weapon = null)
     {
         Fighters.Floor();
         var f = Fighters.Build(weapon: weapon, setup: root =>
         {
-            Defaults(root.GetComponent<audio_playerAudioManager>());
-            Defaults(root.GetComponent<audio_playerVOManager>());
-            var db = Defaults(root.GetComponent<audio_playerVOSUBS>()).database;
+            var db = root.GetComponent<audio_playerVOSUBS>().database;
             for (int i = 0; i < db.Length; i++) db[i].lineOptions = new[] { "event:/vo/" + db[i].Name + "_1", "event:/vo/" + db[i].Name + "_2" };
         });
         Pad.Release(0);
@@ -200,7 +190,7 @@ public class SoundTests : EngineTest
     public void WeaponShotsAndCharge()
     {
         var w = Fighters.Weapon();
-        var wa = Defaults(w.AddComponent<audio_weaponAudioManager>());
+        var wa = Fighters.Defaults(w.AddComponent<audio_weaponAudioManager>());
         wa.bBurstPrevent = wa.bChargeUpSound = true;
         var f = Fighter(w);
         wa = f.GetComponentInChildren<audio_weaponAudioManager>();
@@ -231,7 +221,7 @@ public class SoundTests : EngineTest
     public void WeaponRules()
     {
         var w = Fighters.Weapon();
-        var wa = Defaults(w.AddComponent<audio_weaponAudioManager>());
+        var wa = Fighters.Defaults(w.AddComponent<audio_weaponAudioManager>());
         wa.bChargeUpSound = true;
         wa.bOverrideVO = true;
         wa.event_overrideVO = "event:/vo/override";

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using FMODUnity;
 using UnityEngine;
 using UnityEngine.UI;
+using static Fighters;
 
 // The CharacterSelect scene as it holds its objects, with GlobalData, the UI sound manager and the
 // menu music as they come from the menus. The controller (with LevelLoader) is the root; under it the
@@ -48,11 +48,7 @@ public class CharacterSelectScene
         }
         Prefab("UI/UI_NinjaSilhouette", typeof(PaletteSwapNinja));
 
-        var g = new GameObject("GlobalData");
-        g.SetActive(false);
-        gData = g.AddComponent<GlobalData>();
-        gData.Players = Enumerable.Range(0, 4).Select(_ => new PlayerManager()).ToArray();
-        g.SetActive(true);
+        gData = Fighters.NewGlobalData();
         new GameObject("UiAudio").AddComponent<audio_UiManager>();
         music = new GameObject("Music");
         var emitter = music.AddComponent<StudioEventEmitter>();
@@ -205,15 +201,5 @@ public class CharacterSelectScene
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = new Vector3(x, y, 0);
         return go;
-    }
-
-    static FieldInfo Field(object o, string f) => o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-
-    public static T Get<T>(object o, string f) => (T)Field(o, f).GetValue(o);
-
-    public static void Set(object o, string f, object v)
-    {
-        FieldInfo fi = Field(o, f);
-        fi.SetValue(o, v is string s && fi.FieldType.IsEnum ? Enum.Parse(fi.FieldType, s) : v);
     }
 }

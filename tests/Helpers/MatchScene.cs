@@ -33,29 +33,28 @@ public class MatchScene
     {
         this.setup = setup;
         Layers();
-        var go = new GameObject("GlobalData");
-        go.SetActive(false);
-        gd = go.AddComponent<GlobalData>();
-        gd.selectedMode = mode;
-        gd.RoundsToWin = roundsToWin;
-        gd.Players = Enumerable.Range(0, 4).Select(i => new PlayerManager
+        gd = NewGlobalData(g =>
         {
-            CharacterType = i < slots.Length ? slots[i] : PlayerCharacter.None,
-            Profile = new PlayerProfile { profileName = "P" + (i + 1) }
-        }).ToArray();
-        gd.PlayerPrefabs = new GameObject[10];
-        GameObject primary = Weapon(name: "Wep_BounceGun");
-        primary.GetComponent<tk2dSprite>().spriteId = 7;
-        GameObject[] upgrades = { Weapon(name: "Wep_Up1"), Weapon(name: "Wep_Up2") };
-        for (int c = 1; c <= 7; c++)
-            gd.PlayerPrefabs[c] = Prefab((PlayerCharacter)c, weapon: primary, setup: root =>
+            g.selectedMode = mode;
+            g.RoundsToWin = roundsToWin;
+            for (int i = 0; i < 4; i++)
             {
-                var swap = (PaletteSwapBase)root.AddComponent(Palettes[(int)root.GetComponent<KOpController>().GetPC()]);
-                swap.characterSprites = root.GetComponentsInChildren<tk2dSprite>(true);
-                root.GetComponent<KOpController>().UpgradePath = upgrades;
-            });
-        go.AddComponent<SteamCheeves>();
-        go.SetActive(true);
+                g.Players[i].CharacterType = i < slots.Length ? slots[i] : PlayerCharacter.None;
+                g.Players[i].Profile = new PlayerProfile { profileName = "P" + (i + 1) };
+            }
+            g.PlayerPrefabs = new GameObject[10];
+            GameObject primary = Weapon(name: "Wep_BounceGun");
+            primary.GetComponent<tk2dSprite>().spriteId = 7;
+            GameObject[] upgrades = { Weapon(name: "Wep_Up1"), Weapon(name: "Wep_Up2") };
+            for (int c = 1; c <= 7; c++)
+                g.PlayerPrefabs[c] = Prefab((PlayerCharacter)c, weapon: primary, setup: root =>
+                {
+                    var swap = (PaletteSwapBase)root.AddComponent(Palettes[(int)root.GetComponent<KOpController>().GetPC()]);
+                    swap.characterSprites = root.GetComponentsInChildren<tk2dSprite>(true);
+                    root.GetComponent<KOpController>().UpgradePath = upgrades;
+                });
+            g.gameObject.AddComponent<SteamCheeves>();
+        });
         new GameObject("Audio", typeof(audio_UiManager), typeof(audio_gameplayMusicPersister));
         Engine.Step(1f / 60f);
 

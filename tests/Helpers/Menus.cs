@@ -48,10 +48,7 @@ public static class Menus
     // What the boot scene keeps: GlobalData, the UI sounds and the audio settings manager.
     public static audio_fmodSettingsManager Boot()
     {
-        var g = new GameObject("GlobalData");
-        g.SetActive(false);
-        g.AddComponent<GlobalData>().Players = Enumerable.Range(0, 4).Select(i => new PlayerManager()).ToArray();
-        g.SetActive(true);
+        Fighters.NewGlobalData();
         new GameObject("UIAudio").AddComponent<audio_UiManager>();
         return new GameObject("AudioSettings").AddComponent<audio_fmodSettingsManager>();
     }

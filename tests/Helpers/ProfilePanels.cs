@@ -82,23 +82,14 @@ public static class ProfilePanels
         h.characterButton = false;
         h.playerID = 0;
         h.border = go.AddComponent<SpriteRenderer>();
-        Set(h, "buttonType", Enum.Parse(typeof(CursorHoverButton).GetNestedType("PlayerSpecificButton", System.Reflection.BindingFlags.NonPublic), type));
+        Set(h, "buttonType", type);
         return h;
-    }
-
-    public static GlobalData Global()
-    {
-        var g = Go("GlobalData", null, false);
-        var gd = g.AddComponent<GlobalData>();
-        gd.Players = Enumerable.Range(0, 4).Select(i => new PlayerManager()).ToArray();
-        g.SetActive(true);
-        return gd;
     }
 
     public static SelectSlot Select()
     {
         var s = new SelectSlot();
-        s.gd = UnityEngine.Object.FindObjectOfType<GlobalData>() ?? Global();
+        s.gd = UnityEngine.Object.FindObjectOfType<GlobalData>() ?? NewGlobalData();
         s.pm = Manager();
 
         var root = Go("CharacterSelect", null, false);
