@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -104,17 +103,11 @@ public class BlockTests : EngineTest
     [Fact]
     public void AnAuraPlaysStartThenItsLoopNTimesThenEndsAndGoes()
     {
-        var lib = new GameObject("AuraClips").AddComponent<tk2dSpriteAnimation>();
-        lib.clips = new[] { "Start", "Loop", "End" }.Select(n => new tk2dSpriteAnimationClip
-        {
-            name = "Aura_" + n, fps = 10, wrapMode = tk2dSpriteAnimationClip.WrapMode.Once,
-            frames = new[] { new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame() }
-        }).ToArray();
         var go = new GameObject("Aura");
         go.SetActive(false);
         go.AddComponent<tk2dSprite>();
         var animator = go.AddComponent<tk2dSpriteAnimator>();
-        animator.Library = lib;
+        animator.Library = Weapons.Clips("Aura_Start!", "Aura_Loop!", "Aura_End!");
         var aura = go.AddComponent<AuraScript>();
         Fighters.Set(aura, "StartAnimName", "Aura_Start");
         Fighters.Set(aura, "LoopAnimName", "Aura_Loop");

@@ -352,7 +352,7 @@ public class MatchTests : EngineTest
         xp.transform.position = new Vector3(0.9f, Stand);
         xp.AddComponent<LerpScript>();
         xp.AddComponent<tk2dSprite>();
-        xp.AddComponent<tk2dSpriteAnimator>().Library = MatchScene.Lib("Pickup_EXP_Death!");
+        xp.AddComponent<tk2dSpriteAnimator>().Library = Weapons.Clips("Pickup_EXP_Death!");
         xp.AddComponent<XPPickup>();
         MatchScene.Trigger(xp, "Range", new Vector2(2, 2)).AddComponent<XPPickupHelper>();
         Step(4);
@@ -370,7 +370,7 @@ public class MatchTests : EngineTest
     [Fact]
     public void VictoryAnimationPlaysItsPartsInTurn()
     {
-        tk2dSpriteAnimation lib = MatchScene.Lib("VictoryAnimation!", "VictoryAnimation_Pt1!", "VictoryAnimation_Pt2!");
+        tk2dSpriteAnimation lib = Weapons.Clips("VictoryAnimation!", "VictoryAnimation_Pt1!", "VictoryAnimation_Pt2!");
         tk2dSpriteAnimator Victory(bool solo, bool twoParts)
         {
             var go = new GameObject("Victory");

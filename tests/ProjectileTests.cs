@@ -119,7 +119,7 @@ public class ProjectileTests : DuelTest
             p.Speed = 2;
             p.fTimedDeath = .2f;
             p.MineLifeTime = 1;
-            p.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Weapons.Clips("Summon", "Idle");
+            p.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Weapons.Clips("Summon!", "Idle");
             p.gameObject.AddComponent<FlickerScript>();
             Fighters.Set(p, "SummonAnimName", "Summon");
             Fighters.Set(p, "IdleAnimName", "Idle");

@@ -135,7 +135,7 @@ public class SoundTests : EngineTest
     public void VoiceChanceRule()
     {
         var vo = Fighter().TKFM_vo;
-        UnityEngine.Random.InitState(3);
+        UnityEngine.Random.InitState(3); // no 99 in its first 24 draws: only the counter plays
         var played = Enumerable.Range(0, 9).Select(i => { int n = Rec.Count; vo.playVO(voCharLine.landing, 99); return Rec.Count > n; });
         Assert.Equal(new[] { true, false, false, false, true, false, false, false, true }, played.ToArray());
 

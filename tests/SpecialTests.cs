@@ -242,7 +242,7 @@ public class SpecialTests : EngineTest
         StepSeconds(0.25f);
         Assert.True(block);
         Assert.Equal(x, f.transform.position.x);
-        Step(4);
+        Step(6);
         Assert.False(block);
         Assert.True(beside);
         Step();
@@ -442,7 +442,7 @@ public class SpecialTests : EngineTest
         Vector3 from = f.transform.position;
         Assert.Equal(from + new Vector3(0, 1.25f), shadow.transform.position);
         Pad.Set(0, Pad.State(ly: 1));
-        UnityEngine.Random.InitState(0);
+        UnityEngine.Random.InitState(0); // its first 15 values are 0.06 or more: the decoy
         Step();
         Pad.Release(0);
         Step();

@@ -366,7 +366,7 @@ public class WeaponTests : DuelTest
             var mod = f.AddComponent<Weapon_Modification>(); mod.DamageBoost = 1; mod.KnockbackBoost = 2;
             mod.AmmoBoost = 3; mod.NumberOfAttacksBoost = 1;
             var aura = Weapons.Child(f, "Aura", default, typeof(tk2dSprite)).AddComponent<tk2dSpriteAnimator>();
-            aura.Library = Weapons.Clips("Aura"); Fighters.Set(mod, "CosmoWepAuraAnimator", aura);
+            aura.Library = Weapons.Clips("Aura!"); Fighters.Set(mod, "CosmoWepAuraAnimator", aura);
         }, float.NaN);
         Assert.Equal((3f, 4f, 2, 1), (Held.Damage, Held.Knockback, Held.iAmmo, Held.iNumberOfAttacks));
         Assert.Equal("Aura", user.transform.Find("Aura").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
@@ -384,7 +384,7 @@ public class WeaponTests : DuelTest
             Fighters.Set(w.GetComponent<WeaponAnimator>(), "RequiresArmAnim", true);
         }, name: "Knife");
         Duel(Weapons.Ranged(), f => f.transform.Find("Arm").GetComponent<tk2dSpriteAnimator>().Library =
-            Weapons.Clips("Arm_Fire", "Arm_Attack", "Arm_Idle"), float.NaN);
+            Weapons.Clips("Arm_Fire!", "Arm_Attack!", "Arm_Idle"), float.NaN);
         var anim = user.CurrentWep.GetComponent<tk2dSpriteAnimator>();
         Tap();
         Step();

@@ -109,10 +109,10 @@ public class MatchScene
         h.SetActive(false);
         h.AddComponent<tk2dUIItem>();
         var hud = h.AddComponent<PlayerHUD>();
-        tk2dSpriteAnimation lib = Lib("RoundWin_Appear!", "HUD_UltBarGlint", "HUD_UltBarEmpty", "RoundWin_Hole", "RoundWin_Loop");
+        tk2dSpriteAnimation lib = Weapons.Clips("RoundWin_Appear!", "HUD_UltBarGlint", "HUD_UltBarEmpty", "RoundWin_Hole", "RoundWin_Loop");
         hud.specialBars = Enumerable.Range(0, 3).Select(k => Anim(h, "Bar" + k, lib, new Vector3(k + 1, 0)).Sprite as tk2dSprite).ToArray();
         Set(hud, "lightFill", Child(h, "LightFill").transform);
-        var head = Anim(h, "Head", Lib(PortraitCodes.SelectMany(c => new[] { "Idle1", "Idle2", "Idle3", "Attack", "Hurt" }.Select(s => c + "_" + s)).ToArray()));
+        var head = Anim(h, "Head", Weapons.Clips(PortraitCodes.SelectMany(c => new[] { "Idle1", "Idle2", "Idle3", "Attack", "Hurt" }.Select(s => c + "_" + s)).ToArray()));
         head.gameObject.AddComponent<PortraitScript>();
         Set(hud, "uiHeadSprite", head.Sprite);
         Set(hud, "uiGunSprite", Sprite(h, "Gun"));
@@ -154,7 +154,7 @@ public class MatchScene
         Set(re, "smokeParticleSpawner", elim.AddComponent<ParticleSpawner>());
         Resources.Register("UI/Elim", elim);
         Set(rt, "ElimSpritePrefab", elim);
-        tk2dSpriteAnimation lib = Lib("RoundWin_Appear!", "Crown_Appear!", "Crown_Disappear!", "RoundWin_Loop", "Crown_Empty", "Crown_Loop");
+        tk2dSpriteAnimation lib = Weapons.Clips("RoundWin_Appear!", "Crown_Appear!", "Crown_Disappear!", "RoundWin_Loop", "Crown_Empty", "Crown_Loop");
         rt.CharacterResults = Enumerable.Range(0, 4).Select(i =>
         {
             GameObject row = Child(root, "Row" + i);
@@ -188,20 +188,6 @@ public class MatchScene
         button.transform.SetParent(menu.transform, false);
         ((MenuController)menu.AddComponent(type)).buttonList = new[] { button.GetComponent<UIButton>() };
         return menu;
-    }
-
-    // Clips of two frames at 10 fps; a name ending in ! plays once (0.2 s) and raises AnimationCompleted.
-    public static tk2dSpriteAnimation Lib(params string[] names)
-    {
-        var go = new GameObject("Clips");
-        var lib = go.AddComponent<tk2dSpriteAnimation>();
-        lib.clips = names.Select(n => new tk2dSpriteAnimationClip
-        {
-            name = n.TrimEnd('!'), fps = 10, frames = new[] { new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame() },
-            wrapMode = n.EndsWith("!") ? tk2dSpriteAnimationClip.WrapMode.Once : tk2dSpriteAnimationClip.WrapMode.Loop
-        }).ToArray();
-        Resources.Register("Art/Clips" + go.GetInstanceID(), go);
-        return lib;
     }
 
     // A trigger box on its own kinematic body.

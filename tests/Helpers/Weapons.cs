@@ -34,14 +34,14 @@ public static class Weapons
 
     public static GameObject Effect(string name) => Register(New(name));
 
-    // Clips of two frames at 10 fps: "...Idle" loops, the others play once (0.2 s).
+    // Clips of two frames at 10 fps; a name ending in ! plays once (0.2 s) and raises AnimationCompleted.
     public static tk2dSpriteAnimation Clips(params string[] names)
     {
         var lib = New("Clips").AddComponent<tk2dSpriteAnimation>();
         lib.clips = Array.ConvertAll(names, n => new tk2dSpriteAnimationClip
         {
-            name = n, fps = 10,
-            wrapMode = n.EndsWith("Idle") ? tk2dSpriteAnimationClip.WrapMode.Loop : tk2dSpriteAnimationClip.WrapMode.Once,
+            name = n.TrimEnd('!'), fps = 10,
+            wrapMode = n.EndsWith("!") ? tk2dSpriteAnimationClip.WrapMode.Once : tk2dSpriteAnimationClip.WrapMode.Loop,
             frames = new[] { new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame { spriteId = 1 } }
         });
         Register(lib.gameObject);
@@ -72,7 +72,7 @@ public static class Weapons
     public static T Arm<T>(GameObject go, string name, Action<T> setup = null) where T : Weapon
     {
         go.AddComponent<tk2dSprite>();
-        go.AddComponent<tk2dSpriteAnimator>().Library = Clips(name + "_Fire", name + "_Idle");
+        go.AddComponent<tk2dSpriteAnimator>().Library = Clips(name + "_Fire!", name + "_Idle");
         Fighters.Set(go.AddComponent<WeaponAnimator>(), "WeaponName", name);
         var w = go.AddComponent<T>();
         w.CollectorToSpawn = Register(New("HitTargetCollector", typeof(HitTargetCollector))).GetComponent<HitTargetCollector>();
