@@ -19,7 +19,7 @@ public class MatchTests : EngineTest
     [Fact]
     public void SpawnGivesEachSlotItsFighterPaletteProfileBoundsAndUpgrade()
     {
-        Random.InitState(3); // picks Mecha, as slot 4
+        Random.InitState(354492); // its first seven picks are Mecha, as slot 4
         var m = Match(Gamemodes.Round, 2, null, PC.Ninja, PC.Random, PC.None, PC.Mecha);
         m.gd.Players[0].Palette = 3;
         m.gd.Players[3].Upgradelevel = 2;
@@ -352,7 +352,7 @@ public class MatchTests : EngineTest
         xp.transform.position = new Vector3(0.9f, Stand);
         xp.AddComponent<LerpScript>();
         xp.AddComponent<tk2dSprite>();
-        xp.AddComponent<tk2dSpriteAnimator>().Library = MatchScene.Lib("Pickup_EXP_Death!");
+        xp.AddComponent<tk2dSpriteAnimator>().Library = Weapons.Clips("Pickup_EXP_Death!");
         xp.AddComponent<XPPickup>();
         MatchScene.Trigger(xp, "Range", new Vector2(2, 2)).AddComponent<XPPickupHelper>();
         Step(4);
@@ -370,7 +370,7 @@ public class MatchTests : EngineTest
     [Fact]
     public void VictoryAnimationPlaysItsPartsInTurn()
     {
-        tk2dSpriteAnimation lib = MatchScene.Lib("VictoryAnimation!", "VictoryAnimation_Pt1!", "VictoryAnimation_Pt2!");
+        tk2dSpriteAnimation lib = Weapons.Clips("VictoryAnimation!", "VictoryAnimation_Pt1!", "VictoryAnimation_Pt2!");
         tk2dSpriteAnimator Victory(bool solo, bool twoParts)
         {
             var go = new GameObject("Victory");

@@ -33,29 +33,28 @@ public class MatchScene
     {
         this.setup = setup;
         Layers();
-        var go = new GameObject("GlobalData");
-        go.SetActive(false);
-        gd = go.AddComponent<GlobalData>();
-        gd.selectedMode = mode;
-        gd.RoundsToWin = roundsToWin;
-        gd.Players = Enumerable.Range(0, 4).Select(i => new PlayerManager
+        gd = NewGlobalData(g =>
         {
-            CharacterType = i < slots.Length ? slots[i] : PlayerCharacter.None,
-            Profile = new PlayerProfile { profileName = "P" + (i + 1) }
-        }).ToArray();
-        gd.PlayerPrefabs = new GameObject[10];
-        GameObject primary = Weapon(name: "Wep_BounceGun");
-        primary.GetComponent<tk2dSprite>().spriteId = 7;
-        GameObject[] upgrades = { Weapon(name: "Wep_Up1"), Weapon(name: "Wep_Up2") };
-        for (int c = 1; c <= 7; c++)
-            gd.PlayerPrefabs[c] = Prefab((PlayerCharacter)c, weapon: primary, setup: root =>
+            g.selectedMode = mode;
+            g.RoundsToWin = roundsToWin;
+            for (int i = 0; i < 4; i++)
             {
-                var swap = (PaletteSwapBase)root.AddComponent(Palettes[(int)root.GetComponent<KOpController>().GetPC()]);
-                swap.characterSprites = root.GetComponentsInChildren<tk2dSprite>(true);
-                root.GetComponent<KOpController>().UpgradePath = upgrades;
-            });
-        go.AddComponent<SteamCheeves>();
-        go.SetActive(true);
+                g.Players[i].CharacterType = i < slots.Length ? slots[i] : PlayerCharacter.None;
+                g.Players[i].Profile = new PlayerProfile { profileName = "P" + (i + 1) };
+            }
+            g.PlayerPrefabs = new GameObject[10];
+            GameObject primary = Weapon(name: "Wep_BounceGun");
+            primary.GetComponent<tk2dSprite>().spriteId = 7;
+            GameObject[] upgrades = { Weapon(name: "Wep_Up1"), Weapon(name: "Wep_Up2") };
+            for (int c = 1; c <= 7; c++)
+                g.PlayerPrefabs[c] = Prefab((PlayerCharacter)c, weapon: primary, setup: root =>
+                {
+                    var swap = (PaletteSwapBase)root.AddComponent(Palettes[(int)root.GetComponent<KOpController>().GetPC()]);
+                    swap.characterSprites = root.GetComponentsInChildren<tk2dSprite>(true);
+                    root.GetComponent<KOpController>().UpgradePath = upgrades;
+                });
+            g.gameObject.AddComponent<SteamCheeves>();
+        });
         new GameObject("Audio", typeof(audio_UiManager), typeof(audio_gameplayMusicPersister));
         Engine.Step(1f / 60f);
 
@@ -110,10 +109,10 @@ public class MatchScene
         h.SetActive(false);
         h.AddComponent<tk2dUIItem>();
         var hud = h.AddComponent<PlayerHUD>();
-        tk2dSpriteAnimation lib = Lib("RoundWin_Appear!", "HUD_UltBarGlint", "HUD_UltBarEmpty", "RoundWin_Hole", "RoundWin_Loop");
+        tk2dSpriteAnimation lib = Weapons.Clips("RoundWin_Appear!", "HUD_UltBarGlint", "HUD_UltBarEmpty", "RoundWin_Hole", "RoundWin_Loop");
         hud.specialBars = Enumerable.Range(0, 3).Select(k => Anim(h, "Bar" + k, lib, new Vector3(k + 1, 0)).Sprite as tk2dSprite).ToArray();
         Set(hud, "lightFill", Child(h, "LightFill").transform);
-        var head = Anim(h, "Head", Lib(PortraitCodes.SelectMany(c => new[] { "Idle1", "Idle2", "Idle3", "Attack", "Hurt" }.Select(s => c + "_" + s)).ToArray()));
+        var head = Anim(h, "Head", Weapons.Clips(PortraitCodes.SelectMany(c => new[] { "Idle1", "Idle2", "Idle3", "Attack", "Hurt" }.Select(s => c + "_" + s)).ToArray()));
         head.gameObject.AddComponent<PortraitScript>();
         Set(hud, "uiHeadSprite", head.Sprite);
         Set(hud, "uiGunSprite", Sprite(h, "Gun"));
@@ -155,7 +154,7 @@ public class MatchScene
         Set(re, "smokeParticleSpawner", elim.AddComponent<ParticleSpawner>());
         Resources.Register("UI/Elim", elim);
         Set(rt, "ElimSpritePrefab", elim);
-        tk2dSpriteAnimation lib = Lib("RoundWin_Appear!", "Crown_Appear!", "Crown_Disappear!", "RoundWin_Loop", "Crown_Empty", "Crown_Loop");
+        tk2dSpriteAnimation lib = Weapons.Clips("RoundWin_Appear!", "Crown_Appear!", "Crown_Disappear!", "RoundWin_Loop", "Crown_Empty", "Crown_Loop");
         rt.CharacterResults = Enumerable.Range(0, 4).Select(i =>
         {
             GameObject row = Child(root, "Row" + i);
@@ -189,20 +188,6 @@ public class MatchScene
         button.transform.SetParent(menu.transform, false);
         ((MenuController)menu.AddComponent(type)).buttonList = new[] { button.GetComponent<UIButton>() };
         return menu;
-    }
-
-    // Clips of two frames at 10 fps; a name ending in ! plays once (0.2 s) and raises AnimationCompleted.
-    public static tk2dSpriteAnimation Lib(params string[] names)
-    {
-        var go = new GameObject("Clips");
-        var lib = go.AddComponent<tk2dSpriteAnimation>();
-        lib.clips = names.Select(n => new tk2dSpriteAnimationClip
-        {
-            name = n.TrimEnd('!'), fps = 10, frames = new[] { new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame() },
-            wrapMode = n.EndsWith("!") ? tk2dSpriteAnimationClip.WrapMode.Once : tk2dSpriteAnimationClip.WrapMode.Loop
-        }).ToArray();
-        Resources.Register("Art/Clips" + go.GetInstanceID(), go);
-        return lib;
     }
 
     // A trigger box on its own kinematic body.
