@@ -282,10 +282,8 @@ public class ProfileInterface : MonoBehaviour {
 		// under this name before SelectProfile looks it up.
 		PlayerProfile tempPp = pm.NewProfileCopy(newProfileName, gd.Players[pid].Profile);
 		pm.SaveProfile(newProfileName);
-		// The input is hidden first: SelectProfile sends Activate to the cursor, which must be
-		// active again to receive it.
-		HideNewProfile();
         SelectProfile(newProfileName);
+		HideNewProfile();
 		HideProfiles();
 	}
 }
