@@ -2,13 +2,10 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Plays the fighter's body and head clips for the states KOpController sets: "Body_" + the
-/// BodyAnimState and "Head_" + the HeadAnimState, on the animators of BodySprite and HeadSprite;
-/// a clip the library lacks is skipped. The art faces right, and a facing mirrors the sprite.
-/// Every change of body state is passed to the VFXAnimator beside this. A full-body animation
-/// ("FullBody_" + the FullBodyAnim) plays on the body animator with the head hidden. Intro and an
-/// Ultimate played on a target end when their clip completes (at once when there is no clip); the
-/// others run until the game ends them.
+/// Plays "Body_" + the BodyAnimState and "Head_" + the HeadAnimState on the animators of BodySprite
+/// and HeadSprite; the art faces right, and a facing mirrors the sprite. A full-body animation
+/// ("FullBody_" + the FullBodyAnim) plays on the body with the head hidden. Intro and an Ultimate
+/// played on a target end when their clip completes; the others run until the game ends them.
 /// </summary>
 public class CharacterAnimControllerV2 : MonoBehaviour
 {
@@ -28,7 +25,6 @@ public class CharacterAnimControllerV2 : MonoBehaviour
 
     bool fullBodyPlaying;
     bool fullBodyEndsItself;
-    bool fullBodyMoved;
     FullBodyAnim curFullBody;
     tk2dSpriteAnimationClip fullBodyClip;
     Vector3 restLocalPosition;
@@ -39,15 +35,6 @@ public class CharacterAnimControllerV2 : MonoBehaviour
     void Start()
     {
         TurnOnBody();
-    }
-
-    void Update()
-    {
-        // Deferred to here because a hit Ultimate's UltimateTarget is set just after the call.
-        if (fullBodyPlaying && fullBodyEndsItself && fullBodyClip == null)
-        {
-            EndOwnFullBody();
-        }
     }
 
     public BodyAnimState GetAnimState()
@@ -66,10 +53,6 @@ public class CharacterAnimControllerV2 : MonoBehaviour
         Mirror(HeadSprite, facing);
     }
 
-    /// <summary>
-    /// The head looks the way the aim points. With no aim from the stick, KOpController's aim is
-    /// the facing, and with singleAxis it is the left stick (isAiming reads only the right one).
-    /// </summary>
     public void setHeadOrientation(Vector3 aim)
     {
         setHeadFacing(aim.x < 0 ? Facing.Left : Facing.Right);
@@ -81,13 +64,8 @@ public class CharacterAnimControllerV2 : MonoBehaviour
     /// </summary>
     public void ChangeArmAnimState(Vector3 aim)
     {
-        KOpController owner = Owner();
-        tk2dBaseSprite arm = owner != null && owner.GetArm() != null ? owner.GetArm().GetComponent<tk2dBaseSprite>() : null;
-        if (arm == null || BodySprite == null)
-            return;
-
         bool ahead = (aim.x < 0) == (curBodyFacing == Facing.Left);
-        arm.SortingOrder = BodySprite.SortingOrder + (ahead ? 1 : -1);
+        Owner().GetArm().GetComponent<tk2dBaseSprite>().SortingOrder = BodySprite.SortingOrder + (ahead ? 1 : -1);
     }
 
     /// <summary>
@@ -107,15 +85,12 @@ public class CharacterAnimControllerV2 : MonoBehaviour
         Mirror(BodySprite, state != BodyAnimState.WallSlide ? curBodyFacing
             : curWallSlideSide == WallSlideSide.Left ? Facing.Left : Facing.Right);
         if (!fullBodyPlaying)
-            Play(BodyAnimator(), "Body_" + state);
+            BodyAnimator().Play("Body_" + state);
 
         VFXAnimator vfx = GetComponent<VFXAnimator>();
-        if (vfx != null)
-        {
-            vfx.PlayVFXAnimation(state);
-            if (state == BodyAnimState.Land)
-                vfx.SpawnLandingSmoke();
-        }
+        vfx.PlayVFXAnimation(state);
+        if (state == BodyAnimState.Land)
+            vfx.SpawnLandingSmoke();
     }
 
     public void ChangeHeadAnimState(HeadAnimState state, float speed = 0f)
@@ -125,70 +100,51 @@ public class CharacterAnimControllerV2 : MonoBehaviour
 
         curHeadState = state;
         if (!fullBodyPlaying)
-            Play(HeadAnimator(), "Head_" + state);
+            HeadAnimator().Play("Head_" + state);
     }
 
     public void PlayFullBodyAnimation(FullBodyAnim anim)
     {
-        StartFullBody(anim, false, Vector3.zero);
+        StartFullBody(anim, anim == FullBodyAnim.Intro);
     }
 
     /// <summary>
-    /// Plays the animation at position (a hit Ultimate plays on its target); the animation object
-    /// goes back to its place when it ends.
+    /// Plays the animation at position (a hit Ultimate plays on its target).
     /// </summary>
     public void PlayFullBodyAnimation(FullBodyAnim anim, Vector3 position)
     {
-        StartFullBody(anim, true, position);
+        StartFullBody(anim, true);
+        transform.position = new Vector3(position.x, position.y, transform.position.z);
     }
 
-    void StartFullBody(FullBodyAnim anim, bool positioned, Vector3 position)
+    void StartFullBody(FullBodyAnim anim, bool endsItself)
     {
-        // A glitch repeats the call every frame; only the first one starts the animation.
+        // While glitching the call repeats every frame; only the first one starts the animation.
         if (fullBodyPlaying && curFullBody == anim)
             return;
-        EndFullBody();
+        EndFullBodyAnimationGeneric();
 
         fullBodyPlaying = true;
         curFullBody = anim;
-        fullBodyEndsItself = anim == FullBodyAnim.Intro || positioned;
-        if (positioned)
-        {
-            fullBodyMoved = true;
-            restLocalPosition = transform.localPosition;
-            transform.position = new Vector3(position.x, position.y, transform.position.z);
-        }
+        fullBodyEndsItself = endsItself;
+        restLocalPosition = transform.localPosition;
 
         SetVisible(BodySprite, true);
         SetVisible(HeadSprite, false);
-        tk2dSpriteAnimator body = BodyAnimator();
-        fullBodyClip = body != null ? body.GetClipByName("FullBody_" + anim) : null;
-        if (fullBodyClip != null)
-        {
-            body.AnimationCompleted += OnBodyClipCompleted;
-            body.Play(fullBodyClip);
-        }
+        fullBodyClip = BodyAnimator().GetClipByName("FullBody_" + anim);
+        BodyAnimator().AnimationCompleted += OnBodyClipCompleted;
+        BodyAnimator().Play(fullBodyClip);
 
         if (anim == FullBodyAnim.Ultimate)
-        {
             ChangeBodyAnimState(BodyAnimState.Ult);
-        }
-        else if (anim == FullBodyAnim.SpecialJump && GetComponent<VFXAnimator>() != null)
-        {
+        else if (anim == FullBodyAnim.SpecialJump)
             GetComponent<VFXAnimator>().SpawnSpecialJumpParticles();
-        }
     }
 
     void OnBodyClipCompleted(tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip)
     {
-        if (fullBodyPlaying && fullBodyEndsItself && clip == fullBodyClip)
-        {
-            EndOwnFullBody();
-        }
-    }
-
-    void EndOwnFullBody()
-    {
+        if (!fullBodyEndsItself || clip != fullBodyClip)
+            return;
         if (curFullBody == FullBodyAnim.Ultimate)
             EndUltimateAnimation();
         else
@@ -197,46 +153,30 @@ public class CharacterAnimControllerV2 : MonoBehaviour
 
     public void EndFullBodyAnimationGeneric()
     {
-        EndFullBody();
-    }
-
-    /// <summary>
-    /// Also received as a broadcast. A target held by a hit Ultimate is let go to fall, and the
-    /// owner's ult is over.
-    /// </summary>
-    public void EndUltimateAnimation()
-    {
-        EndFullBody();
-
-        if (UltimateTarget != null)
-        {
-            KOpController target = UltimateTarget.GetComponent<KOpController>();
-            if (target != null)
-                target.StopStayAtPosition();
-            if (Owner() != null)
-                Owner().amUlting = false;
-            UltimateTarget = null;
-        }
-    }
-
-    void EndFullBody()
-    {
         if (!fullBodyPlaying)
             return;
 
         fullBodyPlaying = false;
-        tk2dSpriteAnimator body = BodyAnimator();
-        if (body != null)
-            body.AnimationCompleted -= OnBodyClipCompleted;
-        if (fullBodyMoved)
-        {
-            fullBodyMoved = false;
-            transform.localPosition = restLocalPosition;
-        }
-
+        BodyAnimator().AnimationCompleted -= OnBodyClipCompleted;
+        transform.localPosition = restLocalPosition;
         TurnOnBody();
-        if (Owner() != null)
-            Owner().PlayDefaultAnim();
+        Owner().PlayDefaultAnim();
+    }
+
+    /// <summary>
+    /// Also received as a broadcast. A target held by a hit Ultimate is let go, and the owner's
+    /// ult is over.
+    /// </summary>
+    public void EndUltimateAnimation()
+    {
+        EndFullBodyAnimationGeneric();
+
+        if (UltimateTarget != null)
+        {
+            UltimateTarget.GetComponent<KOpController>().StopStayAtPosition();
+            Owner().amUlting = false;
+            UltimateTarget = null;
+        }
     }
 
     /// <summary>
@@ -246,17 +186,14 @@ public class CharacterAnimControllerV2 : MonoBehaviour
     {
         SetVisible(BodySprite, true);
         SetVisible(HeadSprite, true);
-        Play(BodyAnimator(), "Body_" + curAnimState);
-        Play(HeadAnimator(), "Head_" + curHeadState);
+        BodyAnimator().Play("Body_" + curAnimState);
+        HeadAnimator().Play("Head_" + curHeadState);
     }
 
     public void PlayFullBodyEffect(FullBodyEffects effect)
     {
-        if (effect == FullBodyEffects.TakeDamage)
-        {
-            StopAllCoroutines();
-            StartCoroutine(DamageFlash());
-        }
+        StopAllCoroutines();
+        StartCoroutine(DamageFlash());
     }
 
     IEnumerator DamageFlash()
@@ -273,7 +210,7 @@ public class CharacterAnimControllerV2 : MonoBehaviour
     /// </summary>
     public void ChangeCurDamageState()
     {
-        float damage = Owner() != null ? Owner().damage : 0f;
+        float damage = Owner().damage;
         damageTint = damage > 32f ? new Color(.65f, .35f, .35f)
             : damage > 16f ? new Color(.85f, .65f, .65f) : Color.white;
         if (!flashing)
@@ -287,25 +224,16 @@ public class CharacterAnimControllerV2 : MonoBehaviour
 
     tk2dSpriteAnimator BodyAnimator()
     {
-        return BodySprite != null ? BodySprite.GetComponent<tk2dSpriteAnimator>() : null;
+        return BodySprite.GetComponent<tk2dSpriteAnimator>();
     }
 
     tk2dSpriteAnimator HeadAnimator()
     {
-        return HeadSprite != null ? HeadSprite.GetComponent<tk2dSpriteAnimator>() : null;
-    }
-
-    static void Play(tk2dSpriteAnimator animator, string clipName)
-    {
-        if (animator != null && animator.GetClipByName(clipName) != null)
-            animator.Play(clipName);
+        return HeadSprite.GetComponent<tk2dSpriteAnimator>();
     }
 
     static void Mirror(tk2dBaseSprite sprite, Facing facing)
     {
-        if (sprite == null)
-            return;
-
         Vector3 scale = sprite.transform.localScale;
         scale.x = Mathf.Abs(scale.x) * (facing == Facing.Left ? -1f : 1f);
         sprite.transform.localScale = scale;
@@ -313,16 +241,12 @@ public class CharacterAnimControllerV2 : MonoBehaviour
 
     static void SetVisible(tk2dBaseSprite sprite, bool visible)
     {
-        Renderer r = sprite != null ? sprite.GetComponent<Renderer>() : null;
-        if (r != null)
-            r.enabled = visible;
+        sprite.GetComponent<Renderer>().enabled = visible;
     }
 
     void Tint(Color color)
     {
-        if (BodySprite != null)
-            BodySprite.color = color;
-        if (HeadSprite != null)
-            HeadSprite.color = color;
+        BodySprite.color = color;
+        HeadSprite.color = color;
     }
 }
