@@ -8,7 +8,7 @@ public class AfterimageScript : MonoBehaviour
 {
     public Vector3 direction;
 
-    [SerializeField] float lifetime = 0.25f;
+    const float lifetime = 0.25f;
     float age;
 
     void Update()
@@ -17,11 +17,8 @@ public class AfterimageScript : MonoBehaviour
         age += Time.deltaTime;
 
         tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
-        if (sprite != null)
-        {
-            Color c = sprite.color;
-            sprite.color = new Color(c.r, c.g, c.b, Mathf.Clamp01(1f - age / lifetime));
-        }
+        Color c = sprite.color;
+        sprite.color = new Color(c.r, c.g, c.b, Mathf.Clamp01(1f - age / lifetime));
 
         if (age >= lifetime)
         {

@@ -10,8 +10,8 @@ public class DashBehavior : MonoBehaviour {
     [HideInInspector]
     public KOpController _user;
 
-    public float Damage = 5f;
-    public float Knockback = 3f;
+    const float Damage = 5f;
+    const float Knockback = 3f;
 
     List<KOpController> HitTargets = new List<KOpController>();
 

@@ -11,9 +11,9 @@ public class Detonator : MonoBehaviour {
     [HideInInspector]
     public GameObject _user;
 
-    public float Radius = 1f;
-    public float Damage = 10f;
-    public float Knockback = 5f;
+    const float Radius = 1f;
+    const float Damage = 10f;
+    const float Knockback = 5f;
 
     void Update()
     {

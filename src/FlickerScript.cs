@@ -6,10 +6,8 @@ using UnityEngine;
 /// </summary>
 public class FlickerScript : MonoBehaviour {
 
-    [SerializeField]
-    float FadeTime = 2f;
-    [SerializeField]
-    float FlickerRate = 0.1f;
+    const float FadeTime = 2f;
+    const float FlickerRate = 0.1f;
 
     bool Flickering;
 

@@ -8,7 +8,7 @@ using System.Collections;
 /// </summary>
 public class LerpScript : MonoBehaviour
 {
-    [SerializeField] float lerpTime = 0.4f;
+    const float lerpTime = 0.4f;
 
     Vector3 startPosition;
     Vector3 endPosition;
