@@ -12,8 +12,8 @@ using System.Collections.Generic;
 public class CameraController : MonoBehaviour
 {
     public float _minZoom = 1.2f;
-    [SerializeField] float padding = 0.5f;
-    [SerializeField] float followSpeed = 4f;
+    const float padding = 0.5f;
+    const float followSpeed = 4f;
 
     List<GameObject> targets = new List<GameObject>();
     bool manual;
@@ -60,23 +60,23 @@ public class CameraController : MonoBehaviour
     /// </summary>
     public void ManualMoveCamera(Vector3 position, float zoom, float time)
     {
-        SetManualCamera(true);
+        manual = true;
         StopAllCoroutines();
-        StartCoroutine(MoveTo(position, zoom, time, false, false));
+        StartCoroutine(MoveTo(position, zoom, time, false));
     }
 
     /// <summary>
-    /// Runs on unscaled time, since the special portrait freezes the game while it shows.
-    /// releaseWhenDone hands the camera back to tracking once the move ends.
+    /// Runs on unscaled time, since the special portrait freezes the game while it shows. Its one
+    /// caller hands the camera back itself (releaseWhenDone false).
     /// </summary>
     public void SpecialPortraitMoveCamera(Vector3 position, float zoom, float time, bool releaseWhenDone)
     {
-        SetManualCamera(true);
+        manual = true;
         StopAllCoroutines();
-        StartCoroutine(MoveTo(position, zoom, time, true, releaseWhenDone));
+        StartCoroutine(MoveTo(position, zoom, time, true));
     }
 
-    IEnumerator MoveTo(Vector3 position, float zoom, float time, bool unscaled, bool release)
+    IEnumerator MoveTo(Vector3 position, float zoom, float time, bool unscaled)
     {
         Vector3 from = transform.position;
         Vector3 to = new Vector3(position.x, position.y, from.z);
@@ -92,9 +92,6 @@ public class CameraController : MonoBehaviour
         }
         transform.position = to;
         cam.orthographicSize = zoom;
-
-        if (release)
-            manual = false;
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public class PlayerCursor : MonoBehaviour
     [HideInInspector] public bool actionPressed;
     [HideInInspector] public bool setThisFrame;
 
-    [SerializeField] float speed = 5f;
+    const float speed = 5f;
 
     bool active = true;
     CharacterSelectController controller;
@@ -34,15 +34,8 @@ public class PlayerCursor : MonoBehaviour
     {
         origin = transform.position;
 
-        BoxCollider box = GetComponent<BoxCollider>();
-        if (!box)
-            box = gameObject.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-
-        Rigidbody body = GetComponent<Rigidbody>();
-        if (!body)
-            body = gameObject.AddComponent<Rigidbody>();
-        body.isKinematic = true;
+        GetComponent<BoxCollider>().isTrigger = true;
+        gameObject.AddComponent<Rigidbody>().isKinematic = true;
 
         controller = FindObjectOfType<CharacterSelectController>();
         if (controller.stageCursor == this)
