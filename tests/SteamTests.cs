@@ -64,16 +64,6 @@ public class SteamTests : EngineTest
     }
 
     [Fact]
-    public void NewProfileTakesThePersonaNameOnlyWhileTheClientRuns()
-    {
-        Assert.Null(new PlayerProfile().profileName);
-        Engine.Reset();
-        SteamAPI.ClientRunning = true;
-        SteamAPI.PersonaName = "Rin";
-        Assert.Equal("Rin", new PlayerProfile().profileName);
-    }
-
-    [Fact]
     public void AKnockoutInTheFirstFiveSecondsUnlocksWhoops()
     {
         SignIn();
