@@ -479,13 +479,12 @@ namespace UnityEngine
             return null;
         }
 
-        // SendMessage (dir 0), BroadcastMessage (1), SendMessageUpwards (-1).
-        internal static void Send(GameObject go, string name, object value, SendMessageOptions options, int dir)
+        // SendMessage (to go), BroadcastMessage (to go and everything below it).
+        internal static void Send(GameObject go, string name, object value, SendMessageOptions options, bool down)
         {
             var targets = new List<GameObject>();
-            if (dir > 0) { void Add(GameObject g) { targets.Add(g); foreach (var t in g.transform.children) Add(t.gameObject); } Add(go); }
-            else if (dir < 0) for (Transform t = go.transform; t != null; t = t.parent) targets.Add(t.gameObject);
-            else targets.Add(go);
+            void Add(GameObject g) { targets.Add(g); if (down) foreach (var t in g.transform.children) Add(t.gameObject); }
+            Add(go);
             bool any = false;
             foreach (var g in targets)
             {

@@ -35,7 +35,6 @@ namespace UnityEngine
         public bool activeInHierarchy => active && !asset && !dying && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) => Engine.SetActive(this, value);
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -51,7 +50,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.Find(c => !c.destroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => components.Find(c => !c.destroyed && c.GetType().Name == type);
         public T[] GetComponents<T>() => Engine.Collect<T>(this, true, false, true);
         public T GetComponentInChildren<T>(bool includeInactive = false) { var a = Engine.Collect<T>(this, includeInactive, true, false); return a.Length > 0 ? a[0] : default; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Engine.Collect<T>(this, includeInactive, true, true);
@@ -64,9 +62,8 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.Send(this, methodName, value, options, 0);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.Send(this, methodName, value, options, -1);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.Send(this, methodName, parameter, options, 1);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.Send(this, methodName, value, options, false);
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.Send(this, methodName, parameter, options, true);
 
         public static GameObject Find(string name) => Engine.FindByPath(name);
     }

@@ -13,9 +13,7 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
 
         public static Vector3 mousePosition => Vector3.zero;
-        public static bool GetKey(KeyCode key) => frame.Contains(key);
         public static bool GetKeyDown(KeyCode key) => frame.Contains(key) && !before.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => !frame.Contains(key) && before.Contains(key);
         public static void ResetInputAxes() { before.UnionWith(frame); }
 
         internal static void NewFrame()

@@ -40,12 +40,10 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (!Dead(obj)) Engine.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) => Engine.KeepOnLoad(target);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) { var all = Engine.FindAll(type, true); return all.Count > 0 ? all[0] : null; }
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(type: typeof(T), first: false).ConvertAll(o => (T)o).ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindAll(type, false).ToArray();
     }
 }
