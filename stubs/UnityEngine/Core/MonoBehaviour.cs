@@ -12,6 +12,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
+        public void Invoke(string methodName, float time) => Coroutines.Invoke(this, methodName, time);
 
         public static void print(object message) => Debug.Log(message);
     }
