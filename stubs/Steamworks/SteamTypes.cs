@@ -5,12 +5,7 @@ namespace Steamworks
     {
         public uint m_AppId;
 
-        public AppId_t(uint value)
-        {
-            m_AppId = value;
-        }
-
-        public static explicit operator AppId_t(uint value) => new AppId_t(value);
+        public static explicit operator AppId_t(uint value) => new AppId_t { m_AppId = value };
 
         public static explicit operator uint(AppId_t that) => that.m_AppId;
     }

@@ -24,7 +24,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
     [NonSerialized] int plays;          // counts starts, so a handler that starts a clip ends the step in progress
 
     public tk2dSpriteAnimation Library { get { return library; } set { library = value; } }
-    public int DefaultClipId { get { return defaultClipId; } set { defaultClipId = value; } }
     public tk2dSpriteAnimationClip DefaultClip
     {
         get { return library != null && defaultClipId >= 0 && defaultClipId < library.clips.Length ? library.clips[defaultClipId] : null; }

@@ -12,7 +12,6 @@ namespace FMODUnity
         [EventRef] public string Event = "";
         public EmitterGameEvent PlayEvent = EmitterGameEvent.None;
         public EmitterGameEvent StopEvent = EmitterGameEvent.None;
-        public bool AllowFadeout = true;
 
         [System.NonSerialized] EventInstance instance;
 
@@ -41,7 +40,7 @@ namespace FMODUnity
         public void Stop()
         {
             if (instance == null) return;
-            instance.stop(AllowFadeout ? STOP_MODE.ALLOWFADEOUT : STOP_MODE.IMMEDIATE);
+            instance.stop(STOP_MODE.ALLOWFADEOUT);
             instance.release();
             instance = null;
         }
@@ -52,6 +51,5 @@ namespace FMODUnity
             PLAYBACK_STATE state;
             instance.getPlaybackState(out state);
             return state != PLAYBACK_STATE.STOPPED;
-        }
-    }
+        }    }
 }

@@ -33,7 +33,7 @@ namespace UnityEngine
                 Time.unscaledDelta = seconds;
                 Time.frameDelta = seconds * Time.timeScale;
                 timeD += Time.frameDelta; unscaledD += seconds;
-                Time.time = (float)timeD; Time.unscaledTime = (float)unscaledD;
+                Time.time = (float)timeD;
                 fixedAcc += Time.frameDelta;
                 while (Time.fixedDeltaTime > 0f && fixedAcc >= Time.fixedDeltaTime - 1e-6)
                 {
@@ -311,7 +311,7 @@ namespace UnityEngine
                 foreach (var go in objects.ToArray())
                     if (!go.destroyed && go.transform.parent == null && !go.keep) DestroyNow(go);
                 doomed.RemoveAll(d => d.obj.destroyed);
-                SceneManager.active = new Scene { name = name, buildIndex = SceneManager.names.IndexOf(name) };
+                SceneManager.active = new Scene { name = name };
                 loading = true;
                 try { if (SceneManager.builders.TryGetValue(name, out Action build)) build(); }
                 finally { loading = false; }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public struct Resolution
     {
         public int width, height, refreshRate;
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
 
     public static class Screen

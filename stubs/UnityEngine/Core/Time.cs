@@ -11,13 +11,12 @@ namespace UnityEngine
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
         public static float unscaledDeltaTime => unscaledDelta;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
             inFixedStep = false; frameDelta = unscaledDelta = 0f;
-            timeScale = 1f; fixedDeltaTime = 0.02f; time = unscaledTime = 0f; frameCount = 0;
+            timeScale = 1f; fixedDeltaTime = 0.02f; time = 0f; frameCount = 0;
         }
     }
 }

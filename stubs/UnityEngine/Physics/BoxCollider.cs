@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = new Vector3(1f, 1f, 1f);
     }
 }

@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         /// <summary>The other collider.</summary>
         public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 }

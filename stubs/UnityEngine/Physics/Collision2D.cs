@@ -3,9 +3,8 @@ namespace UnityEngine
 {
     public class Collision2D
     {
-        /// <summary>The other collider; otherCollider is the receiver's own.</summary>
+        /// <summary>The other collider.</summary>
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
     }
 }

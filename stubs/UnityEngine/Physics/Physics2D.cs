@@ -26,7 +26,6 @@ namespace UnityEngine
                 Vector2 min, max;
                 PhysicsWorld.Box(c, out min, out max);
                 float near = 0f, far = distance;
-                Vector2 normal = -dir;
                 float[] o = { origin.x, origin.y }, d = { dir.x, dir.y }, lo = { min.x, min.y }, hi = { max.x, max.y };
                 bool hit = true;
                 for (int axis = 0; axis < 2 && hit; axis++)
@@ -34,16 +33,12 @@ namespace UnityEngine
                     if (d[axis] == 0f) { hit = o[axis] >= lo[axis] && o[axis] <= hi[axis]; continue; }
                     float t1 = (lo[axis] - o[axis]) / d[axis], t2 = (hi[axis] - o[axis]) / d[axis];
                     if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                    if (t1 > near)
-                    {
-                        near = t1;
-                        normal = axis == 0 ? new Vector2(-Mathf.Sign(d[0]), 0f) : new Vector2(0f, -Mathf.Sign(d[1]));
-                    }
+                    near = Mathf.Max(near, t1);
                     far = Mathf.Min(far, t2);
                     hit = near <= far;
                 }
                 if (hit)
-                    hits.Add(new RaycastHit2D { collider = c, point = origin + dir * near, normal = normal, distance = near });
+                    hits.Add(new RaycastHit2D { collider = c, point = origin + dir * near, distance = near });
             }
             // List.Sort is not stable; equal distances keep the colliders' order.
             return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(hits, h => h.distance));

@@ -74,8 +74,8 @@ namespace UnityEngine
         {
             bool twoD = a is Collider2D;
             string name = (trigger ? "OnTrigger" : "OnCollision") + phase + (twoD ? "2D" : "");
-            To(a, name, trigger ? b : twoD ? new Collision2D { collider = (Collider2D)b, otherCollider = (Collider2D)a } : (object)new Collision { collider = (Collider)b });
-            To(b, name, trigger ? a : twoD ? new Collision2D { collider = (Collider2D)a, otherCollider = (Collider2D)b } : (object)new Collision { collider = (Collider)a });
+            To(a, name, trigger ? b : twoD ? new Collision2D { collider = (Collider2D)b } : (object)new Collision { collider = (Collider)b });
+            To(b, name, trigger ? a : twoD ? new Collision2D { collider = (Collider2D)a } : (object)new Collision { collider = (Collider)a });
         }
 
         // To the collider's object, and to its rigidbody's object when that is another one.
@@ -123,7 +123,7 @@ namespace UnityEngine
             else
             {
                 var box = c as BoxCollider;
-                center = t.TransformPoint(box != null ? box.center : Vector3.zero);
+                center = t.position;
                 half = box != null ? new Vector2(Mathf.Abs(box.size.x * s.x), Mathf.Abs(box.size.y * s.y)) * 0.5f : Vector2.zero;
             }
             min = center - half;

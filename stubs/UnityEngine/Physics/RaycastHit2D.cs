@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; set; }
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
         public float distance { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
 

@@ -8,14 +8,13 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
         public bool isKinematic;
         public bool simulated = true;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (isKinematic) return;
-            velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
+            velocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
         Vector3[] m_Positions = { new Vector3(0, 0, 0), new Vector3(0, 0, 1) };
 
         public float widthMultiplier { get; set; } = 1f;
-        public int positionCount { get { return m_Positions.Length; } }
 
         public void SetPosition(int index, Vector3 position)
         {

@@ -3,14 +3,12 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public sealed class Texture2D : Texture
@@ -32,11 +30,10 @@ namespace UnityEngine
             if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color;
         }
 
-        // Coordinates outside repeat or clamp by wrapMode.
+        // Coordinates outside repeat (the default wrap mode).
         public Color GetPixel(int x, int y)
         {
-            if (wrapMode == TextureWrapMode.Repeat) { x = ((x % width) + width) % width; y = ((y % height) + height) % height; }
-            else { x = x < 0 ? 0 : x >= width ? width - 1 : x; y = y < 0 ? 0 : y >= height ? height - 1 : y; }
+            x = ((x % width) + width) % width; y = ((y % height) + height) % height;
             return m_Pixels[y * width + x];
         }
 

@@ -22,8 +22,6 @@ namespace UnityEngine.Events
             m_Calls.Add(new Call { d = d, target = o, method = (object)o != null ? d.Method.Name : null });
         }
 
-        protected void Remove(Delegate d) { m_Calls.RemoveAll(c => d.Equals(Get(c, d.GetType()))); }
-
         public void RemoveAllListeners() { m_Calls.Clear(); }
 
         static Delegate Get(Call c, Type type)
@@ -49,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (UnityAction a in Calls<UnityAction>()) a(); }
     }
 
@@ -57,7 +54,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls<UnityAction<T0>>()) a(arg0); }
     }
 }
