@@ -10,6 +10,6 @@ namespace FMOD
 
     public struct ATTRIBUTES_3D
     {
-        public VECTOR position, velocity, forward, up;
+        public VECTOR position;
     }
 }

@@ -2,11 +2,10 @@
 [System.Serializable]
 public class tk2dSpriteAnimationClip
 {
-    public enum WrapMode { Loop, LoopSection, Once, PingPong, RandomFrame, Single }
+    public enum WrapMode { Loop, Once, PingPong, RandomFrame, Single }
 
     public string name = "Default";
     public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
     public float fps = 30.0f;
-    public int loopStart;
     public WrapMode wrapMode = WrapMode.Loop;
 }

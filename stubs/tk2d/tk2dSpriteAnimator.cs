@@ -125,11 +125,10 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
     static int FrameAt(tk2dSpriteAnimationClip clip, int t)
     {
-        int n = clip.frames.Length, s = clip.loopStart;
+        int n = clip.frames.Length;
         switch (clip.wrapMode)
         {
             case tk2dSpriteAnimationClip.WrapMode.Loop: return t % n;
-            case tk2dSpriteAnimationClip.WrapMode.LoopSection: return t < s ? t : s + (t - s) % (n - s);
             case tk2dSpriteAnimationClip.WrapMode.PingPong:
                 if (n < 2) return 0;
                 t %= 2 * n - 2;

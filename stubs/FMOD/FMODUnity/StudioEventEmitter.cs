@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace FMODUnity
 {
-    public enum EmitterGameEvent { None, ObjectStart, ObjectDestroy, ObjectEnable, ObjectDisable }
+    public enum EmitterGameEvent { None, ObjectStart, ObjectDestroy }
 
     public class StudioEventEmitter : MonoBehaviour
     {
@@ -16,8 +16,6 @@ namespace FMODUnity
         [System.NonSerialized] EventInstance instance;
 
         void Start() { HandleGameEvent(EmitterGameEvent.ObjectStart); }
-        void OnEnable() { HandleGameEvent(EmitterGameEvent.ObjectEnable); }
-        void OnDisable() { HandleGameEvent(EmitterGameEvent.ObjectDisable); }
         void OnDestroy() { HandleGameEvent(EmitterGameEvent.ObjectDestroy); }
 
         void HandleGameEvent(EmitterGameEvent gameEvent)

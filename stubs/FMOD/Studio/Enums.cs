@@ -3,5 +3,5 @@ namespace FMOD.Studio
 {
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
 }

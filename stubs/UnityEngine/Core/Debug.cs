@@ -6,13 +6,12 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        // Host side: Log/LogWarning/print go to the console only when Echo is on; errors always go
-        // to stderr and are kept in Errors (cleared by Engine.Reset).
-        public static bool Echo;
+        // Host side: Log/LogWarning/print go nowhere; errors go to stderr and are kept in Errors
+        // (cleared by Engine.Reset).
         public static readonly List<string> Errors = new List<string>();
 
-        public static void Log(object message) { if (Echo) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (Echo) Console.WriteLine("Warning: " + message); }
+        public static void Log(object message) { }
+        public static void LogWarning(object message) { }
         public static void LogError(object message)
         {
             Errors.Add(message?.ToString());

@@ -31,11 +31,6 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected)
         {
             if (m_DummyData == null) m_DummyData = new BaseEventData(this);
-            SetSelectedGameObject(selected, m_DummyData);
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
             if (m_SelectionGuard)
             {
                 Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
@@ -44,9 +39,9 @@ namespace UnityEngine.EventSystems
             m_SelectionGuard = true;
             if (selected != m_CurrentSelected)
             {
-                foreach (IDeselectHandler h in Handlers<IDeselectHandler>(m_CurrentSelected)) h.OnDeselect(pointer);
+                foreach (IDeselectHandler h in Handlers<IDeselectHandler>(m_CurrentSelected)) h.OnDeselect(m_DummyData);
                 m_CurrentSelected = selected;
-                foreach (ISelectHandler h in Handlers<ISelectHandler>(m_CurrentSelected)) h.OnSelect(pointer);
+                foreach (ISelectHandler h in Handlers<ISelectHandler>(m_CurrentSelected)) h.OnSelect(m_DummyData);
             }
             m_SelectionGuard = false;
         }
@@ -58,7 +53,7 @@ namespace UnityEngine.EventSystems
             var list = new System.Collections.Generic.List<T>();
             if (go == null || !go.activeInHierarchy) return list;
             foreach (Component c in go.GetComponents<Component>())
-                if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled && b.enabledCalled)) list.Add(h);
+                if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) list.Add(h);
             return list;
         }
     }

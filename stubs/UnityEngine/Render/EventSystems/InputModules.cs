@@ -1,9 +1,7 @@
-// Stand-in for UnityEngine.EventSystems' BaseInputModule and StandaloneInputModule (engine; not the real library). State only.
+// Stand-in for UnityEngine.EventSystems' StandaloneInputModule (engine; not the real library). State only.
 namespace UnityEngine.EventSystems
 {
-    public abstract class BaseInputModule : MonoBehaviour { }
-
-    public class StandaloneInputModule : BaseInputModule
+    public class StandaloneInputModule : MonoBehaviour
     {
         public bool forceModuleActive;
     }

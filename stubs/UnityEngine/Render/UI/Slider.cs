@@ -10,17 +10,15 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
 
         public SliderEvent onValueChanged = new SliderEvent();
-        float m_MinValue, m_MaxValue = 1f, m_Value;
+        float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 
-        // Clamped to [minValue, maxValue]; a change tells onValueChanged's listeners.
+        // Clamped to [0, 1] (the default range); a change tells onValueChanged's listeners.
         public float value { get { return m_Value; } set { Set(value); } }
 
         void Set(float input)
         {
-            float v = input < m_MinValue ? m_MinValue : input > m_MaxValue ? m_MaxValue : input;
+            float v = Mathf.Clamp01(input);
             if (m_Value == v) return;
             m_Value = v;
             onValueChanged.Invoke(v);
