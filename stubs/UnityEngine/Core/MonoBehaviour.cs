@@ -8,7 +8,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value) => Coroutines.StartByName(this, methodName, value);
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Shader, Material and MaterialPropertyBlock (engine; not the real library). They keep the textures set on them.
+// Stand-in for UnityEngine's Shader, Material and MaterialPropertyBlock (engine; not the real library). A property block keeps the textures set on it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,12 +7,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-
         public Material(Shader shader) { }
 
-        public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
-        public Texture GetTexture(string name) { return m_Textures.TryGetValue(name, out Texture t) ? t : null; }
+        // Would bind the texture for drawing; nothing is drawn or reads it back here.
+        public void SetTexture(string name, Texture value) { }
     }
 
     public sealed class MaterialPropertyBlock
