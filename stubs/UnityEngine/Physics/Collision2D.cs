@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         /// <summary>The other collider.</summary>
         public Collider2D collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 }
