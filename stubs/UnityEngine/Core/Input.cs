@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, J = 106, Q = 113 }
+    public enum KeyCode { J = 106, Q = 113 }
 
     public static class Input
     {

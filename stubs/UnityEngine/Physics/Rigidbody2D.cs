@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's Rigidbody2D and ForceMode2D (engine; not the real library).
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public sealed class Rigidbody2D : Component
     {
@@ -11,10 +11,10 @@ namespace UnityEngine
         public bool isKinematic;
         public bool simulated = true;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        // An impulse (the only mode the game uses) changes the velocity by force / mass, and mass is 1.
+        public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            if (isKinematic) return;
-            velocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
+            if (!isKinematic) velocity += force;
         }
     }
 }

@@ -8,10 +8,9 @@ namespace UnityEngine
     {
         public float time, value, inTangent, outTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
+        public Keyframe(float time, float value)
         {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+            this.time = time; this.value = value; inTangent = outTangent = 0f;
         }
     }
 
@@ -20,13 +19,7 @@ namespace UnityEngine
     {
         readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
-        public AnimationCurve() { }
-
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set { m_Keys.Clear(); m_Keys.AddRange(value); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-        }
+        public Keyframe[] keys { get { return m_Keys.ToArray(); } }
 
         public int length { get { return m_Keys.Count; } }
 

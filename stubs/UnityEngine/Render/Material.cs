@@ -1,14 +1,10 @@
-// Stand-in for UnityEngine's Shader, Material and MaterialPropertyBlock (engine; not the real library). A property block keeps the textures set on it.
+// Stand-in for UnityEngine's Material and MaterialPropertyBlock (engine; not the real library). A property block keeps the textures set on it.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Shader : Object { }
-
     public class Material : Object
     {
-        public Material(Shader shader) { }
-
         // Would bind the texture for drawing; nothing is drawn or reads it back here.
         public void SetTexture(string name, Texture value) { }
     }

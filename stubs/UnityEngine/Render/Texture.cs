@@ -1,13 +1,12 @@
 // Stand-in for UnityEngine's Texture, Texture2D, Sprite and their enums (engine; not the real library). Texture2D keeps a real pixel array.
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public class Texture : Object
     {
-        public virtual int width { get; protected set; }
-        public virtual int height { get; protected set; }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
@@ -15,9 +14,7 @@ namespace UnityEngine
     {
         readonly Color[] m_Pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;

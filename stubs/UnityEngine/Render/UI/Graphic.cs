@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's Graphic and MaskableGraphic (engine; not the real library). Keeps state; draws nothing.
+// Stand-in for UnityEngine.UI's Graphic (engine; not the real library). Keeps state; draws nothing.
 namespace UnityEngine.UI
 {
     public abstract class Graphic : MonoBehaviour
@@ -9,10 +9,8 @@ namespace UnityEngine.UI
         Material m_Material;
         public virtual Material material
         {
-            get { return m_Material ?? (m_Material = new Material((Shader)null)); }
+            get { return m_Material ?? (m_Material = new Material()); }
             set { m_Material = value; }
         }
     }
-
-    public abstract class MaskableGraphic : Graphic { }
 }

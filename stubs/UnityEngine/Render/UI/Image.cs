@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI's Image (engine; not the real library). Keeps state; draws nothing.
 namespace UnityEngine.UI
 {
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
         public bool fillCenter { get; set; } = true;

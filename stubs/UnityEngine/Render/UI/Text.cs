@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI's Text (engine; not the real library). Keeps state; draws nothing.
 namespace UnityEngine.UI
 {
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         string m_Text = "";
 
