@@ -22,7 +22,7 @@ namespace UnityEngine
                 foreach (Camera c in FindObjectsOfType<Camera>())
                 {
                     if (!c.isActiveAndEnabled) continue;
-                    if (c.CompareTag("MainCamera")) return c;
+                    if (c.gameObject.tag == "MainCamera") return c;
                     if (first == null) first = c;
                 }
                 return first;
