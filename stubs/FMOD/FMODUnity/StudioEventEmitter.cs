@@ -5,20 +5,17 @@ using UnityEngine;
 
 namespace FMODUnity
 {
-    public enum EmitterGameEvent { None, ObjectStart, ObjectDestroy, ObjectEnable, ObjectDisable }
+    public enum EmitterGameEvent { None, ObjectStart, ObjectDestroy }
 
     public class StudioEventEmitter : MonoBehaviour
     {
         [EventRef] public string Event = "";
         public EmitterGameEvent PlayEvent = EmitterGameEvent.None;
         public EmitterGameEvent StopEvent = EmitterGameEvent.None;
-        public bool AllowFadeout = true;
 
         [System.NonSerialized] EventInstance instance;
 
         void Start() { HandleGameEvent(EmitterGameEvent.ObjectStart); }
-        void OnEnable() { HandleGameEvent(EmitterGameEvent.ObjectEnable); }
-        void OnDisable() { HandleGameEvent(EmitterGameEvent.ObjectDisable); }
         void OnDestroy() { HandleGameEvent(EmitterGameEvent.ObjectDestroy); }
 
         void HandleGameEvent(EmitterGameEvent gameEvent)
@@ -41,7 +38,7 @@ namespace FMODUnity
         public void Stop()
         {
             if (instance == null) return;
-            instance.stop(AllowFadeout ? STOP_MODE.ALLOWFADEOUT : STOP_MODE.IMMEDIATE);
+            instance.stop(STOP_MODE.ALLOWFADEOUT);
             instance.release();
             instance = null;
         }
@@ -52,6 +49,5 @@ namespace FMODUnity
             PLAYBACK_STATE state;
             instance.getPlaybackState(out state);
             return state != PLAYBACK_STATE.STOPPED;
-        }
-    }
+        }    }
 }
