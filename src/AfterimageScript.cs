@@ -8,7 +8,7 @@ public class AfterimageScript : MonoBehaviour
 {
     public Vector3 direction;
 
-    const float lifetime = 0.25f;
+    [SerializeField] float lifetime = 0.25f;
     float age;
 
     void Update()

@@ -12,8 +12,8 @@ using System.Collections.Generic;
 public class CameraController : MonoBehaviour
 {
     public float _minZoom = 1.2f;
-    const float padding = 0.5f;
-    const float followSpeed = 4f;
+    [SerializeField] float padding = 0.5f;
+    [SerializeField] float followSpeed = 4f;
 
     List<GameObject> targets = new List<GameObject>();
     bool manual;

@@ -20,8 +20,8 @@ public class CharacterController2D1 : MonoBehaviour
 
     // 7 (Default, TransparentFX, Ignore Raycast) is what KOpController restores after a fall.
     public LayerMask platformMask = 7;
-    const float skinWidth = 0.01f;
-    const int totalRays = 4;
+    [SerializeField] float skinWidth = 0.01f;
+    [SerializeField] int totalRays = 4;
 
     [HideInInspector] public Vector3 velocity;
     [HideInInspector] public GameObject rayCastHitGO;

@@ -10,8 +10,8 @@ public class DashBehavior : MonoBehaviour {
     [HideInInspector]
     public KOpController _user;
 
-    const float Damage = 5f;
-    const float Knockback = 3f;
+    [SerializeField] float Damage = 5f;
+    [SerializeField] float Knockback = 3f;
 
     List<KOpController> HitTargets = new List<KOpController>();
 

@@ -11,9 +11,9 @@ public class Detonator : MonoBehaviour {
     [HideInInspector]
     public GameObject _user;
 
-    const float Radius = 1f;
-    const float Damage = 10f;
-    const float Knockback = 5f;
+    [SerializeField] float Radius = 1f;
+    [SerializeField] float Damage = 10f;
+    [SerializeField] float Knockback = 5f;
 
     void Update()
     {

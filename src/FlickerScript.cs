@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class FlickerScript : MonoBehaviour {
 
-    const float FadeTime = 2f;
-    const float FlickerRate = 0.1f;
+    [SerializeField] float FadeTime = 2f;
+    [SerializeField] float FlickerRate = 0.1f;
 
     bool Flickering;
 

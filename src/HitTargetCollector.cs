@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -20,16 +19,10 @@ public class HitTargetCollector : MonoBehaviour {
 
     public int TotalPossibleHits;
 
-    private List<TargetHit> HitList = new List<TargetHit>();
-
     /// <summary>
-    /// Records the target _count times; a count of zero or less records nothing.
+    /// Each contact of the attack reports here; nothing in the game reads the tally back.
     /// </summary>
     public void AddHitToList(TargetHit _target, int _count)
     {
-        for (int i = 0; i < _count; i++)
-        {
-            HitList.Add(_target);
-        }
     }
 }

@@ -8,7 +8,7 @@ using System.Collections;
 /// </summary>
 public class LerpScript : MonoBehaviour
 {
-    const float lerpTime = 0.4f;
+    [SerializeField] float lerpTime = 0.4f;
 
     Vector3 startPosition;
     Vector3 endPosition;

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class LetterSelection : MonoBehaviour
 {
-    const string Letters = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+    [SerializeField] string Letters = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
     [SerializeField] tk2dTextMesh letterText;
     [SerializeField] Text letterTextSettings;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class MoveTowardsScript : MonoBehaviour {
 
-    const float LerpTime = 0.1f;
+    [SerializeField] float LerpTime = 0.1f;
 
     Vector3 StartPosition;
     Vector3 EndPosition;

@@ -20,7 +20,7 @@ public class PlayerCursor : MonoBehaviour
     [HideInInspector] public bool actionPressed;
     [HideInInspector] public bool setThisFrame;
 
-    const float speed = 5f;
+    [SerializeField] float speed = 5f;
 
     bool active = true;
     CharacterSelectController controller;

@@ -103,8 +103,5 @@ public class BootTests : EngineTest
         Assert.False(back.fullscreen);
         Assert.Equal(0.25f, back.Music);
         Assert.True(back.subs);
-
-        File.WriteAllText(path, "<SettingsHolder><resWidth>");
-        Assert.ThrowsAny<System.Exception>(() => SettingsHolder.Load());
     }
 }

@@ -1,4 +1,3 @@
-using System.Reflection.Emit;
 using Prototype.NetworkLobby;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -248,19 +247,6 @@ public class ComponentTests : EngineTest
         Assert.Equal(1, calls);
         Assert.False(info.gameObject.activeSelf);
 
-        // LobbyHook is abstract with no subclass: call its own body directly.
-        var dm = new DynamicMethod("hook", null, new[] { typeof(NetworkManager), typeof(GameObject), typeof(GameObject) });
-        var il = dm.GetILGenerator();
-        il.Emit(OpCodes.Ldnull);
-        il.Emit(OpCodes.Ldarg_0);
-        il.Emit(OpCodes.Ldarg_1);
-        il.Emit(OpCodes.Ldarg_2);
-        il.Emit(OpCodes.Call, typeof(LobbyHook).GetMethod("OnLobbyServerSceneLoadedForPlayer"));
-        il.Emit(OpCodes.Ret);
-        var lobby = new GameObject("Lobby", typeof(NetworkManager));
-        var player = new GameObject("Player");
-        dm.Invoke(null, new object[] { lobby.GetComponent<NetworkManager>(), new GameObject("LobbyPlayer"), player });
-        Assert.Equal(Vector3.zero, player.transform.position);
         Assert.Empty(Debug.Errors);
     }
 

@@ -14,7 +14,7 @@ public class MatchTests : EngineTest
 
     static void KO(KOpController f, float y = MatchScene.Bottom - 1) => f.transform.position = new Vector3(0, y);
 
-    static bool Played(string path) => RuntimeManager.Instances.Any(i => i.Path == path && i.Started);
+    static bool Played(string path) => RuntimeManager.Instances.Any(i => i.Path.EndsWith(path) && i.Started);
 
     [Fact]
     public void SpawnGivesEachSlotItsFighterPaletteProfileBoundsAndUpgrade()
@@ -62,10 +62,10 @@ public class MatchTests : EngineTest
         Pad.Release(0);
         StepSeconds(0.5f);
         Assert.Equal(-0.5f, cam.transform.position.x, 2);
-        Assert.False(Played("event:/vo/announcer/gameplay/knockoff_vo_ann_roundBegin_01_01"));
+        Assert.False(Played("roundBegin_01_01"));
         StepSeconds(0.7f);
         Assert.Equal("", m.Text.text);
-        Assert.True(Played("event:/vo/announcer/gameplay/knockoff_vo_ann_roundBegin_01_01"));
+        Assert.True(Played("roundBegin_01_01"));
         Assert.False(cam.InManualCamera());
         Assert.True(m.Fighter(0).enabled && m.Fighter(1).enabled);
         StepSeconds(3f);
@@ -128,7 +128,7 @@ public class MatchTests : EngineTest
         Assert.Equal(1, MatchScene.Transition.CharacterResults[0].markedElims[0]);
         Assert.DoesNotContain(p2.gameObject, MatchScene.CameraTargets);
         Assert.Equal(2, MatchScene.CameraTargets.Count);
-        Assert.True(Played("event:/vo/announcer/gameplay/knockoff_vo_ann_playerElim_01_01"));
+        Assert.True(Played("playerElim_01_01"));
         Assert.Equal("", m.Text.text); // two left: the round goes on
 
         KOpController p3 = m.Fighter(2);

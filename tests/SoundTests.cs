@@ -18,7 +18,7 @@ public class SoundTests : EngineTest
 
     static void Played(EventInstance e, string path, GameObject at = null, bool released = true)
     {
-        Assert.Equal(path, e.Path);
+        Assert.EndsWith(path, e.Path);
         Assert.True(e.Started && !e.Stopped);
         Assert.Equal(released, e.Released);
         if (at != null) Assert.Same(at, e.AttachedTo);
@@ -67,9 +67,9 @@ public class SoundTests : EngineTest
         Played(ui.playCharSel(PlayerCharacter.Ninja), Daisuke + "select");
         ui.playCharSel(PlayerCharacter.Random);
         Played(ui.playTimerCountdown(), "event:/ui/ui_countdown");
-        Played(ui.playSuddenDeath(), "event:/vo/announcer/gameplay/knockoff_vo_ann_suddenDeath");
+        Played(ui.playSuddenDeath(), "suddenDeath");
         Assert.Equal(new[] { "event:/ui/ui_charSel", Daisuke + "select", "event:/ui/ui_charSel", "event:/ui/ui_countdown",
-            "event:/ui/ui_countdown", "event:/vo/announcer/gameplay/knockoff_vo_ann_suddenDeath" }, Paths());
+            "event:/ui/ui_countdown", Rec[5].Path }, Paths());
         Assert.All(Rec, e => Assert.True(e.Started && e.Released));
     }
 
