@@ -25,6 +25,17 @@ public class ProjectileTests : DuelTest
     }
 
     [Fact]
+    public void EveryShotOfAVolleyFromOneMuzzleHits()
+    {
+        Duel(Weapons.Ranged(w => w.iBulletsPerAttack = 3));
+        Tap();
+        StepSeconds(.3f);
+        Assert.Equal(3 * 2, target.damage);
+        Assert.Equal(3, Named("BulletDeath(Clone)").Length);
+        OnlyUnreceivedDamage();
+    }
+
+    [Fact]
     public void ShotBreaksABlockAndAnIceShotFreezes()
     {
         Projectile ice = Weapons.Projectile<Projectile>("Ice", p => { Fighters.Set(p, "InflictsFreeze", true); p.fStunDuration = .5f; });

@@ -242,6 +242,24 @@ public class WeaponTests : DuelTest
     }
 
     [Fact]
+    public void TwoTurretsPlacedAtOnePointEachHit()
+    {
+        Duel(Weapons.Gun<TurretWeapon>("TurretGun", w =>
+        {
+            w.bFireOnTriggerRelease = true; w.iChargeRate = 10; w.iChargeMax = 1;
+            w.Turret = Weapons.Ranged().gameObject; w.iTotalTurrets = 2;
+            w.TurretList = new List<GameObject>();
+        }));
+        Charge(.2f);
+        Charge(.2f);
+        Assert.Equal(2, ((TurretWeapon)Held).TurretList.Count);
+        Tap();
+        StepSeconds(.3f);
+        Assert.Equal(2 * 2, target.damage);
+        OnlyUnreceivedDamage();
+    }
+
+    [Fact]
     public void CyclingWeaponTakesTurnsSlowsItsUserAndItsShotsDie()
     {
         Duel(Weapons.Gun<ProjectileCyclingWeapon>("Cycler", w =>

@@ -48,10 +48,11 @@ public static class Weapons
         return lib;
     }
 
-    // A projectile: its sprite, a rigidbody, a small trigger, a tinted child sprite, its death particle.
+    // A projectile on the Weapon layer: its sprite, a rigidbody, a small trigger, a tinted child sprite, its death particle.
     public static T Projectile<T>(string name = "Bullet", Action<T> setup = null, Type collider = null) where T : Projectile
     {
         GameObject go = New(name, typeof(Rigidbody2D), typeof(tk2dSprite));
+        go.layer = Fighters.WeaponLayer;
         var col = (Collider2D)go.AddComponent(collider ?? typeof(BoxCollider2D));
         col.isTrigger = true;
         if (col is BoxCollider2D box) box.size = new Vector2(.05f, .05f);
@@ -95,7 +96,7 @@ public static class Weapons
         return w;
     }
 
-    // Extra muzzles, 0.1 apart in y, so shots of one volley do not touch.
+    // Extra muzzles, 0.1 apart in y.
     public static GameObject[] Muzzles(Weapon w, int n) =>
         w.ShootLocations = Enumerable.Range(0, n).Select(i => Child(w.gameObject, "Muzzle", new Vector3(.05f, .1f * i))).ToArray();
 

@@ -6,6 +6,14 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0f, -9.81f);
+        // The layer collision matrix: bit b of ignored[a] keeps layers a and b from touching.
+        internal static int[] ignored = new int[32];
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignored[layer1] |= 1 << layer2; ignored[layer2] |= 1 << layer1; }
+            else { ignored[layer1] &= ~(1 << layer2); ignored[layer2] &= ~(1 << layer1); }
+        }
 
         // Unity's DefaultRaycastLayers: every layer but 2, "Ignore Raycast".
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = ~4)

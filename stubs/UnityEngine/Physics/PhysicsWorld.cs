@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>Moves rigidbodies by velocity and gravity and sends the trigger and collision
-    /// messages of overlapping axis-aligned boxes (x/y only). Nothing is pushed apart.</summary>
+    /// messages of overlapping axis-aligned boxes (x/y only), but for layers the matrix keeps
+    /// apart. Nothing is pushed apart.</summary>
     internal static class PhysicsWorld
     {
         // Pairs touching after the last step, with whether they touch as triggers.
@@ -14,6 +15,7 @@ namespace UnityEngine
         {
             pairs.Clear();
             Physics2D.gravity = new Vector2(0f, -9.81f);
+            Physics2D.ignored = new int[32];
             LayerMask.ResetNames();
         }
 
@@ -59,6 +61,8 @@ namespace UnityEngine
                     Behaviour a = live[i], b = live[j];
                     Component ra = Body(a), rb = Body(b);
                     if ((ra == null && rb == null) || ra == rb) continue;
+                    // Physics2D's layer collision matrix (3D physics has its own, never set here).
+                    if (a is Collider2D && (Physics2D.ignored[a.gameObject.layer] & 1 << b.gameObject.layer) != 0) continue;
                     bool trigger = Trigger(a) || Trigger(b);
                     // A collision needs a dynamic body; a trigger needs any body.
                     if (!trigger && !Dynamic(ra) && !Dynamic(rb)) continue;
