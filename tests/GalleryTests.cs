@@ -144,13 +144,13 @@ public class GalleryTests : EngineTest
         var m = new GameObject("MenuMusic");
         var e = m.AddComponent<StudioEventEmitter>();
         e.Event = "event:/music/menu";
-        e.PlayEvent = EmitterGameEvent.ObjectStart;
+        e.PlayEvent = EmitterGameEvent.ObjectEnable;
         e.enabled = false;
         m.AddComponent<audioPersistScript>();
     }
 
     [Fact]
-    public void MenuMusicPersistsIsSilencedWhileAGalleryIsUpAndTheStageSelectRemovesIt()
+    public void MenuMusicPersistsIsSilencedWhileAGalleryIsUpComesBackAfterAndTheStageSelectRemovesIt()
     {
         GameObject panel = null;
         StageSelectController select = null;
@@ -188,6 +188,9 @@ public class GalleryTests : EngineTest
         Assert.False(music.gameObject.activeSelf);
         panel.SetActive(false);
         Assert.True(music.gameObject.activeSelf);
+        EventInstance again = RuntimeManager.Instances.Last();
+        Assert.Equal(2, RuntimeManager.Instances.Count);
+        Assert.True(again.Started && !again.Stopped);
 
         SceneManager.LoadScene("CharacterSelect");
         Step(2);

@@ -12,6 +12,8 @@ public class MenuTests : EngineTest
 {
     static bool Played(string path) => RuntimeManager.Instances.Any(i => i.Path == path && i.Started);
 
+    static int Hovers() => RuntimeManager.Instances.Count(i => i.Path == "event:/ui/ui_menu_hover_1" && i.Started);
+
     static MenuController Other(MenuController m) => Object.FindObjectsOfType<MenuController>().Single(o => o != m);
 
     static void PressB(int pad)
@@ -39,15 +41,29 @@ public class MenuTests : EngineTest
         Assert.True(first.expanded);
         Assert.Same(first.transform, root.transform.GetChild(2));
         Assert.True(first.transform.localScale.x > 1.04f);
-        Assert.True(Played("event:/ui/ui_menu_hover_1"));
+        int hovers = Hovers();
+        Assert.True(hovers > 0);
 
-        EventSystem.current.SetSelectedGameObject(second.gameObject);
+        Pad.Set(0, Pad.State(ly: -0.9f));
         Step(8);
+        Pad.Release(0);
+        Assert.Same(second.gameObject, EventSystem.current.currentSelectedGameObject);
+        Assert.Equal(hovers + 1, Hovers());
         Assert.True(second.expanded);
         Assert.False(first.expanded);
         Assert.Same(second.transform, root.transform.GetChild(2));
         Assert.Same(first.transform, root.transform.GetChild(0));
         Assert.Equal(1f, first.transform.localScale.x, 2);
+
+        Menus.Tap(Pad.State(a: true));
+        Step(20);
+        Assert.False(root.gameObject.activeSelf);
+        var settings = Object.FindObjectOfType<SettingsMenuController>();
+        Assert.Same(root, settings.lastMenu);
+        PressB(1);
+        Step(20);
+        Assert.True(settings == null);
+        Assert.True(root.active && root.gameObject.activeSelf);
 
         Menus.Press(root, 0);
         Step(20);
@@ -181,7 +197,7 @@ public class MenuTests : EngineTest
         SettingsMenuController s = OpenSettings(root);
         Menus.Press(s, 2);
         Assert.True(s.displayMenuHolder.activeSelf);
-        s.resolutionFullscreenToggle.isOn = false;
+        Menus.Press(s.resolutionFullscreenToggle.gameObject);
         Assert.False(Screen.fullScreen);
         Assert.False(SettingsHolder.Load().fullscreen);
 
@@ -213,6 +229,8 @@ public class MenuTests : EngineTest
         Assert.Empty(Debug.Errors);
     }
 
+    static float[] Round(params float[] v) => v.Select(f => System.MathF.Round(f, 3)).ToArray();
+
     static float[] Volumes()
     {
         var v = new float[4];
@@ -232,24 +250,26 @@ public class MenuTests : EngineTest
         Assert.True(s.audioMenuHolder.activeSelf);
         Assert.False(s.displayMenuHolder.activeSelf);
         var levels = new[] { 0.5f, 0.25f, 0.75f, 0f };
-        var sliders = new[] { s.setting_audioMaster, s.setting_audioMus, s.setting_audioSfx, s.setting_audioVox };
-        for (int i = 0; i < 4; i++) sliders[i].GetComponent<Slider>().value = levels[i];
-        Assert.Equal(levels, Volumes());
+        var sliders = new[] { s.setting_audioMus, s.setting_audioSfx, s.setting_audioVox };
+        Menus.Press(s.setting_audioMaster);
+        for (int i = 0; i < 5; i++) Menus.Tap(Pad.State(left: true));
+        for (int i = 0; i < 3; i++) sliders[i].GetComponent<Slider>().value = levels[i + 1];
+        Assert.Equal(levels, Round(Volumes()));
         SettingsHolder cur = Object.FindObjectOfType<GlobalData>().currentSettings;
-        Assert.Equal(levels, new[] { cur.Master, cur.Music, cur.SFX, cur.Voice });
+        Assert.Equal(levels, Round(cur.Master, cur.Music, cur.SFX, cur.Voice));
 
         Menus.Press(s, 0);
         Step(40);
         Assert.True(s == null);
         Assert.True(root.gameObject.activeSelf && root.active);
         SettingsHolder saved = SettingsHolder.Load();
-        Assert.Equal(levels, new[] { saved.Master, saved.Music, saved.SFX, saved.Voice });
+        Assert.Equal(levels, Round(saved.Master, saved.Music, saved.SFX, saved.Voice));
 
         Engine.Reset();
         Application.persistentDataPath = dataPath;
         Menus.Boot();
         Step();
-        Assert.Equal(levels, Volumes());
+        Assert.Equal(levels, Round(Volumes()));
         Assert.Empty(Debug.Errors);
     }
 

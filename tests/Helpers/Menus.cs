@@ -3,9 +3,11 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using XInputDotNetPure;
 
 // Menus as their prefabs and scenes hold them: a RectTransform root with the MenuController (and
-// the Canvas it requires), its UIButtons as children in buttonList, onClick wired to menu methods.
+// the Canvas it requires), its UIButtons as children in buttonList from the top down, onClick wired
+// to menu methods; the scene's EventSystem carries its StandaloneInputModule.
 public static class Menus
 {
     public static T Menu<T>(string name, params string[] buttons) where T : MenuController
@@ -13,30 +15,47 @@ public static class Menus
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
         T m = go.AddComponent<T>();
-        m.buttonList = buttons.Select(b =>
+        m.buttonList = buttons.Select((b, i) =>
         {
-            var u = Child(go, b).AddComponent<UIButton>();
+            var u = Child(go, b, -100 * i).AddComponent<UIButton>();
             u.audio_hoverSF = TKFM.audioUI.hover_1;
             return u;
         }).ToArray();
         return m;
     }
 
-    public static GameObject Child(GameObject parent, string name)
+    public static GameObject Child(GameObject parent, string name, float y = 0)
     {
         var go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = new Vector3(0, y);
         return go;
     }
 
     public static void Wire(MenuController m, int button, UnityAction call) =>
         m.buttonList[button].GetComponent<Button>().onClick.AddListener(call);
 
-    // A submit as the input module sends it: only an active, interactable button clicks.
-    public static void Press(MenuController m, int button)
+    // A player's press: pad 1's D-pad moves the selection up or down the menu's column until it is
+    // on the target, then A.
+    public static void Press(MenuController m, int button) => Press(m.buttonList[button].gameObject);
+
+    public static void Press(GameObject target)
     {
-        Button b = m.buttonList[button].GetComponent<Button>();
-        if (b.isActiveAndEnabled && b.interactable) b.onClick.Invoke();
+        for (int n = 0; n < 8 && EventSystem.current.currentSelectedGameObject != target; n++)
+        {
+            float from = EventSystem.current.currentSelectedGameObject.transform.position.y;
+            Tap(Pad.State(down: target.transform.position.y < from, up: target.transform.position.y > from));
+        }
+        Tap(Pad.State(a: true));
+    }
+
+    // Pad 1 held for a frame, then released for a frame.
+    public static void Tap(GamePadState state)
+    {
+        Pad.Set(0, state);
+        Engine.Step(1f / 60f);
+        Pad.Release(0);
+        Engine.Step(1f / 60f);
     }
 
     public static GameObject Prefab(string path, Component c)
@@ -55,7 +74,7 @@ public static class Menus
 
     public static Canvas Canvas()
     {
-        new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
         return new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
     }
 
@@ -67,8 +86,8 @@ public static class Menus
         Wire(s, 1, s.SettingsAudio);
         Wire(s, 2, s.SettingsDisplay);
         s.prefabRoot = s.gameObject;
-        s.displayMenuHolder = Child(s.gameObject, "Display");
-        s.audioMenuHolder = Child(s.gameObject, "Audio");
+        s.displayMenuHolder = Child(s.gameObject, "Display", -300);
+        s.audioMenuHolder = Child(s.gameObject, "Audio", -300);
         s.profilesMenuHolder = Child(s.gameObject, "Profiles");
         s.audioMenuHolder.SetActive(false);
         s.profilesMenuHolder.SetActive(false);
@@ -80,7 +99,7 @@ public static class Menus
         GameObject[] sliders = new UnityAction<float>[] { audio.updateMaster, audio.updateMusic, audio.updateSFX, audio.updateVO }
             .Select((f, i) =>
             {
-                var sl = Child(s.audioMenuHolder, "Slider" + i).AddComponent<Slider>();
+                var sl = Child(s.audioMenuHolder, "Slider" + i, -100 * i).AddComponent<Slider>();
                 sl.onValueChanged.AddListener(f);
                 return sl.gameObject;
             }).ToArray();

@@ -1,11 +1,12 @@
 // Stand-in for FMOD's Unity StudioEventEmitter (audio engine; not the real library): plays its Event through
-// RuntimeManager, attached to its GameObject, on the PlayEvent it is set to, and stops it on StopEvent.
+// RuntimeManager, attached to its GameObject, on the PlayEvent it is set to (its start, or each time it is
+// enabled), and stops it on StopEvent.
 using FMOD.Studio;
 using UnityEngine;
 
 namespace FMODUnity
 {
-    public enum EmitterGameEvent { None, ObjectStart, ObjectDestroy }
+    public enum EmitterGameEvent { None, ObjectStart, ObjectDestroy, ObjectEnable }
 
     public class StudioEventEmitter : MonoBehaviour
     {
@@ -16,6 +17,7 @@ namespace FMODUnity
         [System.NonSerialized] EventInstance instance;
 
         void Start() { HandleGameEvent(EmitterGameEvent.ObjectStart); }
+        void OnEnable() { HandleGameEvent(EmitterGameEvent.ObjectEnable); }
         void OnDestroy() { HandleGameEvent(EmitterGameEvent.ObjectDestroy); }
 
         void HandleGameEvent(EmitterGameEvent gameEvent)

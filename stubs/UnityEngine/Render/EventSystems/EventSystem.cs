@@ -28,6 +28,14 @@ namespace UnityEngine.EventSystems
 
         void OnEnable() { s_Current = this; }
 
+        // Only the current EventSystem runs its object's input module.
+        void Update()
+        {
+            if (current != this) return;
+            StandaloneInputModule module = GetComponent<StandaloneInputModule>();
+            if (module != null && module.isActiveAndEnabled) module.Process(this);
+        }
+
         public void SetSelectedGameObject(GameObject selected)
         {
             if (m_DummyData == null) m_DummyData = new BaseEventData(this);
