@@ -19,7 +19,7 @@ public class MenuTests : EngineTest
     static void PressB(int pad)
     {
         Pad.Set(pad, Pad.State(b: true));
-        Step();
+        Step(5);
         Pad.Release(pad);
     }
 

@@ -49,11 +49,11 @@ public static class Menus
         Tap(Pad.State(a: true));
     }
 
-    // Pad 1 held for a frame, then released for a frame.
+    // Pad 1 held for five frames, as a hand holds a button, then released for a frame.
     public static void Tap(GamePadState state)
     {
         Pad.Set(0, state);
-        Engine.Step(1f / 60f);
+        for (int i = 0; i < 5; i++) Engine.Step(1f / 60f);
         Pad.Release(0);
         Engine.Step(1f / 60f);
     }
