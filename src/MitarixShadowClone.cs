@@ -88,8 +88,8 @@ public class MitarixShadowClone : MonoBehaviour {
             if (wep) wep.manualAim = recordedAims[currArrayPosition];
 
             arm.rotation = recordedAims[currArrayPosition];
-            // A negative x component in the recorded rotation flips the arm and weapon vertically.
-            if (arm.rotation.x < 0)
+            // A recorded aim to the left (x < 0, as the owner tests it) flips the arm and weapon.
+            if (arm.right.x < 0)
             {
                 arm.transform.localScale = new Vector3(OGArmScale.x, -OGArmScale.y);
                 if (wep) wep.transform.localScale = new Vector3(OGArmScale.x, -OGArmScale.y);

@@ -513,7 +513,7 @@ public class Projectile : MonoBehaviour
     public float BounceAngle;
 
     /// <summary>
-    /// The reflector becomes the owner, and knockback is measured from its equipped weapon. The
+    /// The reflector becomes the owner, and knockback is measured from the weapon it holds. The
     /// remaining hits are added to TotalPossibleHits so accuracy counts the returned shot.
     /// </summary>
     public void ReflectProjectile(GameObject _Reflector)
@@ -521,7 +521,7 @@ public class Projectile : MonoBehaviour
         StartCoroutine(WaitToHitAgain());
 
         SetUser(_Reflector);
-        _weaponPosition = _user.GetComponent<KOpController>().EquippedWeapon.transform.position;
+        _weaponPosition = _user.GetComponent<KOpController>().CurrentWep.transform.position;
 
         // Rotation is reset before Kickoff re-aims along the reversed original direction.
         transform.Rotate(-transform.rotation.eulerAngles);

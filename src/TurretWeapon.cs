@@ -239,9 +239,8 @@ public class TurretWeapon : Weapon {
 
     public IEnumerator PlaceTurret(GameObject _TurretToPlace)
     {
-        // iNumberOfTurrets only ever grows. With a limit of 2, three turrets are made (0, 1 and 2
-        // all pass the check), and every placement after that replaces one.
-        if (iNumberOfTurrets <= iTotalTurrets)
+        // iNumberOfTurrets only ever grows: once iTotalTurrets are made, every placement replaces one.
+        if (iNumberOfTurrets < iTotalTurrets)
         {
             MakeTurret(_TurretToPlace);
         }

@@ -191,7 +191,7 @@ public class Weapon : MonoBehaviour {
             switch (WhichSlowValueToUse)
             {
                 case 0:
-                    if (fSlowOnWindup < 1.0f) //If the slow is less than 1
+                    if (fSlowOnWindup <= 1.0f) //Saved even at 1, as RevertSpeed restores after every phase
                     {
                         fMaxSpeedHolder = pcParentGunHolder.moveForce;                        
                         pcParentGunHolder.moveForce = pcParentGunHolder.moveForce * fSlowOnWindup; //Then slow the player down
@@ -200,7 +200,7 @@ public class Weapon : MonoBehaviour {
                     }
                     break;
                 case 1:
-                    if (fSlowOnShoot < 1.0f) //If the slow is less than 1
+                    if (fSlowOnShoot <= 1.0f) //Saved even at 1, as RevertSpeed restores after every phase
                     {
                         fMaxSpeedHolder = pcParentGunHolder.moveForce;
                         pcParentGunHolder.moveForce = pcParentGunHolder.moveForce * fSlowOnShoot; //Then slow the player down
@@ -209,7 +209,7 @@ public class Weapon : MonoBehaviour {
                     }
                     break;
                 case 2:
-                    if (fSlowOnCooldown < 1.0f) //If the slow is less than 1
+                    if (fSlowOnCooldown <= 1.0f) //Saved even at 1, as RevertSpeed restores after every phase
                     {
                         fMaxSpeedHolder = pcParentGunHolder.moveForce;
                         pcParentGunHolder.moveForce = pcParentGunHolder.moveForce * fSlowOnCooldown; //Then slow the player down

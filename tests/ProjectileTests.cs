@@ -90,6 +90,7 @@ public class ProjectileTests : DuelTest
         Tap();
         StepSeconds(.4f);
         Assert.Equal(2, user.damage);
+        Assert.True(user.transform.position.x < 0); // pushed away from the reflector's weapon
         Assert.Equal(0, target.damage);
         Assert.Equal(5, target.CurrentPoints);
         Assert.Equal(0, user.CurrentPoints);

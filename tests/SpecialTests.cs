@@ -506,6 +506,9 @@ public class SpecialTests : EngineTest
         Step(50);
         Assert.Equal(f.transform.position.x - at.x, clone.transform.position.x - at.x, 3);
         Assert.Equal(idle, cloneBody.spriteId);
+        Pad.Set(0, Pad.State(rx: -1));
+        Step(35);
+        Assert.True(clone.arm.localScale.y < 0); // mirrored, as the owner's arm is when aiming left
         NoErrors();
     }
 

@@ -206,12 +206,11 @@ public class WeaponTests : DuelTest
         Assert.Same(gun.transform, first.transform.parent);
         Charge(.2f);
         Charge(.2f);
-        // The count check is "<=", so it keeps iTotalTurrets + 1, replacing one from then on.
-        Assert.Equal(2, gun.TurretList.Count);
+        Assert.Single(gun.TurretList);
         Assert.False(first);
         Tap();
         StepSeconds(.05f);
-        Assert.Equal(2 * 2, target.damage);
+        Assert.Equal(2, target.damage);
         Assert.Empty(Debug.Errors);
     }
 
@@ -266,6 +265,21 @@ public class WeaponTests : DuelTest
         StepSeconds(.15f);
         Assert.Single(Named("Blue(Clone)"));
         OnlyUnreceivedDamage();
+    }
+
+    [Fact]
+    public void WeaponThatSlowsOnlyAfterItsWindupGivesBackTheForces()
+    {
+        Duel(Weapons.Ranged(w => { w.fWinduptoAttack = .1f; w.fSlowOnShoot = .5f; }), targetX: float.NaN);
+        (float move, float jump) = (user.moveForce, user.jumpForce);
+        Tap();
+        StepSeconds(.12f);
+        Assert.Equal(move * .5f, user.moveForce, 4);
+        StepSeconds(.4f);
+        Assert.Equal((move, jump), (user.moveForce, user.jumpForce));
+        Pad.Set(0, Pad.State(lx: 1));
+        Step(10);
+        Assert.True(user.transform.position.x > .05f);
     }
 
     [Fact]
