@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// On each fighter. A fighter whose height leaves every stage's StageYBounds (falling off the
 /// bottom or launched over the top) is knocked out: its cleanup runs, its object goes inactive
-/// (which is how Gamemode counts it out), and Gamemode scores the death. In Stock mode a fighter
-/// with stocks left is brought back by Gamemode after its spawn delay; OnEnable then puts it back
-/// on its spawn point with the fall undone.
+/// (which is how Gamemode counts it out), and outside the sandbox Gamemode scores the death. In
+/// Stock mode a fighter with stocks left is brought back by Gamemode after its spawn delay;
+/// OnEnable then puts it back on its spawn point with the fall undone.
 /// </summary>
 public class Killbox : MonoBehaviour
 {
@@ -46,7 +46,8 @@ public class Killbox : MonoBehaviour
 
         SendMessage("DeathCleanup");
         gameObject.SetActive(false);
-        gamemode.PlayerDeath(pc.playerIndex);
+        if (!gamemode.sandbox)
+            gamemode.PlayerDeath(pc.playerIndex);
 
         // The respawn runs on Gamemode, since coroutines on this inactive object would not run.
         if (gamemode.SelectedGamemode == Gamemodes.Stock && FindObjectOfType<GlobalData>().Players[pc.playerIndex].Stocks > 0)

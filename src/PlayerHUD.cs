@@ -373,7 +373,7 @@ public class PlayerHUD : MonoBehaviour {
 	void UpdateHeadSprite(BodyAnimState newAnimState) {
 		myPortraitScript = uiHeadSprite.gameObject.GetComponent<PortraitScript> ();
 		// The damage is passed in before the animation starts, so the portrait can react to it.
-		myPortraitScript.curDamage = recordedDamage;
+		myPortraitScript.curDamage = pc.damage;
 		myPortraitScript.StartCoroutine("PlayPortraitAnim", newAnimState);
 	}
 

@@ -269,6 +269,7 @@ public class MatchTests : EngineTest
         KO(m.Fighter(0));
         Step(2);
         Assert.Equal(2, m.loads);
+        Assert.False(SteamCheeves.instance.Cheeve_Whoops); // no round runs, so no round's first 5 s
         Step(2);
         Assert.True(m.Mode.sandbox);
         Input.SetKey(KeyCode.Q, true);
@@ -332,6 +333,15 @@ public class MatchTests : EngineTest
         Assert.Equal(2f, fill.localPosition.x, 2);
         Assert.Equal("HUD_UltBarGlint", MatchScene.Clip(h1.specialBars[1]));
         Assert.Equal("HUD_UltBarEmpty", MatchScene.Clip(h2.specialBars[0]));
+
+        StepSeconds(1f); // the opening portrait has played out
+        tk2dSprite face = Get<tk2dSprite>(h1, "uiHeadSprite");
+        foreach ((float hit, string idle) in new[] { (20f, "N_Idle2"), (15f, "N_Idle3") })
+        {
+            m.Fighter(0).Knockback(0, new Vector3(-5, 0), hit);
+            StepSeconds(1.6f);
+            Assert.Equal(idle, MatchScene.Clip(face));
+        }
 
         m.Mode.timeRemaining = 7.45f;
         Step();
