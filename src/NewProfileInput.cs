@@ -34,8 +34,11 @@ public class NewProfileInput : MonoBehaviour {
         letterSelectObjects[1].HideArrows();
         letterSelectObjects[2].HideArrows();
         letterSelectObjects[3].HideArrows();
-        // A first reading, or the first Update compares with the all-Pressed default state and
-        // takes A and B as released.
+    }
+
+    // A fresh reading each time the input shows, or the first Update compares with the all-Pressed
+    // default state (taking A and B as released) or with the state from when it was last shown.
+    void OnEnable () {
         curState = GamePad.GetState(playerID);
     }
 	
@@ -45,8 +48,8 @@ public class NewProfileInput : MonoBehaviour {
         prevState = curState;
         curState = GamePad.GetState(playerID);
 
-        // A and B act on release, on the frame after the button was down.
-        actionPressed = curState.Buttons.A == ButtonState.Released && prevState.Buttons.A == ButtonState.Pressed;
+        // A acts when it goes down, as the cursor's A that opens this input does; B acts on release.
+        actionPressed = curState.Buttons.A == ButtonState.Pressed && prevState.Buttons.A == ButtonState.Released;
         cancelPressed = curState.Buttons.B == ButtonState.Released && prevState.Buttons.B == ButtonState.Pressed;
 
         var v2normalizedInput = new Vector3(curState.ThumbSticks.Left.X, curState.ThumbSticks.Left.Y);

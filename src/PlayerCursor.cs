@@ -48,6 +48,8 @@ public class PlayerCursor : MonoBehaviour
     {
         prevState = curState;
         curState = GamePad.GetState((PlayerIndex)pid);
+        // A button hidden under the cursor sends no OnTriggerExit; it is no longer under it.
+        hovered.RemoveAll(c => c == null || !c.gameObject.activeInHierarchy);
 
         if (pressSeenByPhysics)
             actionPressed = false;
@@ -132,6 +134,12 @@ public class PlayerCursor : MonoBehaviour
     void OnTriggerExit(Collider other)
     {
         hovered.Remove(other);
+    }
+
+    // Shown again with a button still held (B back from stage select), that button is no new press.
+    void OnEnable()
+    {
+        curState = GamePad.GetState((PlayerIndex)pid);
     }
 
     void OnDisable()

@@ -22,7 +22,7 @@ public class CharacterSelectTests : EngineTest
     internal static void Press(int pad, GamePadState down)
     {
         Pad.Set(pad, down);
-        Step();
+        Step(5);
         Pad.Release(pad);
         Step();
     }
@@ -183,6 +183,10 @@ public class CharacterSelectTests : EngineTest
         Assert.Equal(Color.white, s.Base(1).color);
         Assert.False(s.gData.Players[1].Profile.disabled);
         Assert.True(s.ReadyText.activeSelf);
+        // The Disable button hid under cursor 3 and showed again when Mecha was picked.
+        Pick(s, 2, PlayerCharacter.Mecha);
+        Pick(s, 2, PlayerCharacter.Fencergal);
+        Assert.Equal(PlayerSelectState.Ready, s.panels[2].playerState);
         Press(0, Pad.State(start: true));
         Assert.True(s.controller.stageSelect);
     }
@@ -223,6 +227,7 @@ public class CharacterSelectTests : EngineTest
         Step();
         Press(0, Pad.State(b: true));
         StepSeconds(0.7f);
+        Assert.Equal("", SceneManager.GetActiveScene().name);
         Assert.Equal("Character Select", s.stages.topBarText.text);
         Assert.Equal(new Vector3(6, 0, 0), s.stages.transform.position);
         Assert.False(s.stageCursor.GetComponent<SpriteRenderer>().enabled);

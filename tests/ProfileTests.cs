@@ -20,10 +20,10 @@ public class ProfileTests : EngineTest
         Tap(a: true);
     }
 
-    static void Tap(bool a = false, bool b = false, float lx = 0, float ly = 0)
+    static void Tap(bool a = false, bool b = false, float lx = 0, float ly = 0, bool down = false)
     {
-        Pad.Set(0, Pad.State(a: a, b: b, lx: lx, ly: ly));
-        Step();
+        Pad.Set(0, Pad.State(a: a, b: b, lx: lx, ly: ly, down: down));
+        Step(5);
         Pad.Release(0);
         Step();
     }
@@ -141,6 +141,12 @@ public class ProfileTests : EngineTest
         Assert.Equal(page1[5], pi.profileTextSelection.text);
         Assert.False(s.panel.profilesActive);
         Assert.Empty(Shown(pi));
+
+        // The chosen slot hid under the cursor; shown again elsewhere, it takes no press.
+        s.panel.ShowProfileManager();
+        Click(s, pi.nextProfilesButton);
+        Assert.True(s.panel.profilesActive);
+        Assert.Equal(page2, Shown(pi));
         Assert.Empty(Debug.Errors);
     }
 
@@ -153,10 +159,7 @@ public class ProfileTests : EngineTest
         Step();
         s.profiles.SelectProfile("KAI");
         PlayerProfile p = s.gd.Players[0].Profile;
-        Pad.Set(0, Pad.State(down: true));
-        Step();
-        Pad.Release(0);
-        Step();
+        Tap(down: true);
         Assert.True(s.panel.remapping);
         Assert.True(s.standard.activeSelf);
         Assert.False(s.simple.activeSelf);
@@ -210,6 +213,13 @@ public class ProfileTests : EngineTest
         Assert.False(s.panel.remapping);
         Assert.True(s.panel.transform.Find("Bubble").gameObject.activeSelf);
         Assert.Equal(ButtonAction.Jump, Load("KAI").playerActions[2]);
+        // Confirm hid under the cursor; reopened with the cursor on X, A edits X.
+        s.cursor.transform.position = x.transform.position;
+        Tap(down: true);
+        Click(s, x.gameObject);
+        Assert.True(s.panel.remapping);
+        Assert.True(s.remapper.activeArrow.activeSelf);
+        Tap(b: true);
         Assert.Empty(Debug.Errors);
 
         Fighters.Floor();
