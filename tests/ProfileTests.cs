@@ -264,13 +264,11 @@ public class ProfileTests : EngineTest
 
         c.OpenNewProfile();
         EventSystem es = EventSystem.current;
-        es.SetSelectedGameObject(m.up[0].gameObject);
-        StepSeconds(0.1f);
+        Tap(ly: 1);
         Assert.Same(m.letters[0].gameObject, es.currentSelectedGameObject);
-        es.SetSelectedGameObject(m.down[1].gameObject);
-        StepSeconds(0.1f);
-        es.SetSelectedGameObject(m.down[1].gameObject);
-        StepSeconds(0.1f);
+        Tap(lx: 1);
+        Tap(down: true);
+        Tap(down: true);
         Assert.Equal("C", m.letters[1].GetComponent<Text>().text);
         m.newName.SubmitNewProfile();
         Assert.False(c.newNameEdit.activeSelf);

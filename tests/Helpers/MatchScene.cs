@@ -79,7 +79,7 @@ public class MatchScene
         cam.tag = "MainCamera";
         cam.GetComponent<Camera>().orthographic = true;
         cam.transform.position = new Vector3(0, 0, -10);
-        new GameObject("EventSystem", typeof(EventSystem));
+        new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
         var canvas = new GameObject("Canvas", typeof(Canvas));
         Floor(width: 10);
 

@@ -179,7 +179,7 @@ public static class ProfilePanels
     {
         var m = new ProfilesMenu();
         ProfileManager pm = Manager();
-        Add<EventSystem>("EventSystem", null);
+        Add<EventSystem>("EventSystem", null).gameObject.AddComponent<StandaloneInputModule>();
         var root = Go("ProfilesMenu", null, false);
         var c = m.menu = root.AddComponent<ProfileSettingsMenuController>();
         c.pm = pm;
@@ -203,14 +203,14 @@ public static class ProfilePanels
         n.psmc = c;
         n.letters = m.letters = Enumerable.Range(0, 4).Select(i =>
         {
-            var l = Add<LetterSelection>("Letter" + i, c.newNameEdit);
+            var l = Go("Letter" + i, c.newNameEdit, x: i).AddComponent<LetterSelection>();
             l.gameObject.AddComponent<Button>();
             Set(l, "letterTextSettings", l.gameObject.AddComponent<Text>());
             return l;
         }).ToArray();
         NewProfileInputArrowSelectable Arrow(LetterSelection l, bool up)
         {
-            var a = Add<NewProfileInputArrowSelectable>(up ? "Up" : "Down", l.gameObject);
+            var a = Go(up ? "Up" : "Down", l.gameObject, y: up ? 1 : -1).AddComponent<NewProfileInputArrowSelectable>();
             a.gameObject.AddComponent<Button>();
             a.letters = l;
             a.pointUp = up;
