@@ -222,6 +222,7 @@ public class MenuController : MonoBehaviour
     public void GoToCharacterSelect()
     {
         Destroy(FindObjectOfType<audio_gameplayMusicPersister>().gameObject);
+        Time.timeScale = 1f;
         Application.LoadLevel("CharacterSelect");
     }
 
@@ -290,6 +291,7 @@ public class MenuController : MonoBehaviour
             elapsedTime += Time.fixedDeltaTime;
             yield return null;
         }
+        rt.localPosition = endPos;
 
         if (endPos == offscreenRight)
         {
@@ -321,7 +323,8 @@ public class MenuController : MonoBehaviour
         // already selected.
         events.SetSelectedGameObject(null);
 
-        events.SetSelectedGameObject(buttonList[0].gameObject);
+        if (buttonList.Length > 0)
+            events.SetSelectedGameObject(buttonList[0].gameObject);
     }
 
     public IEnumerator KillMenuDelay()

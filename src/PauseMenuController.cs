@@ -14,9 +14,9 @@ public class PauseMenuController : MenuController {
         if (OldResolution.x > 0)
         {
             print("please");
-            gameObject.GetComponent<RectTransform>().sizeDelta.Set(OldResolution.x, OldResolution.y);
-            transform.GetComponent<RectTransform>().sizeDelta.Set(OldResolution.x, OldResolution.y);
-            GetComponent<RectTransform>().sizeDelta.Set(OldResolution.x, OldResolution.y);
+            gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(OldResolution.x, OldResolution.y);
+            transform.GetComponent<RectTransform>().sizeDelta = new Vector2(OldResolution.x, OldResolution.y);
+            GetComponent<RectTransform>().sizeDelta = new Vector2(OldResolution.x, OldResolution.y);
         }
         StopPlayerNoises();
     }

@@ -121,8 +121,8 @@ public class StageSelectController : MonoBehaviour {
         // if random was picked, pick a random
         if (currSelection == 8) {   // THIS HARD-CODES THE MAX STAGE ID. BAD? YEAH TOTALLY.
             // The int overload of Random.Range excludes its upper bound, so this picks a stage ID
-            // from 0 to 6.
-            currSelection = Random.Range(0, 7);
+            // from 0 to 7.
+            currSelection = Random.Range(0, 8);
         }
             levelLoader.LoadLevelByString(stageNames[currSelection]);
     }
@@ -138,7 +138,7 @@ public class StageSelectController : MonoBehaviour {
 
         // if random was picked, pick a random
         if (stageID == 8) {   // THIS HARD-CODES THE MAX STAGE ID. BAD? YEAH TOTALLY.
-            stageID = Random.Range(0,7);
+            stageID = Random.Range(0,8);
         }
         levelLoader.LoadLevelByString(stageNames[stageID]);
 

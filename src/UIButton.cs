@@ -61,6 +61,7 @@ public class UIButton : MonoBehaviour, ISelectHandler, IDeselectHandler {
 			elapsedTime += Time.fixedDeltaTime;
 			yield return null;
 		}
+		rt.localScale = newScale;
 	}
 
 	public void OnSelect(BaseEventData eventData) {
@@ -75,7 +76,7 @@ public class UIButton : MonoBehaviour, ISelectHandler, IDeselectHandler {
         }
 
         if (select_fillCenter)
-			img.fillCenter = false;
+			img.fillCenter = true;
 
 		if(select_lerpScale)
 			StartCoroutine(ChangeScale(0.1f, new Vector2(1.05f, 1.05f)));

@@ -157,9 +157,11 @@ public class MenuTests : EngineTest
         Step();
         SceneManager.LoadScene("Results");
         Step(20);
+        Time.timeScale = 0;
         Menus.Press(menu, 0);
         Step();
         Assert.Equal("CharacterSelect", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
         Assert.Null(Object.FindObjectOfType<audio_gameplayMusicPersister>());
 
         SceneManager.LoadScene("Results");
@@ -177,6 +179,18 @@ public class MenuTests : EngineTest
         Menus.Press(menu, 2);
         Assert.True(Application.quitRequested);
         Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void SlidesEndOnTheirTargetWhateverTheStep()
+    {
+        Time.fixedDeltaTime = 1f / 60f;
+        MenuController root = Menus.MainMenu(Menus.Boot());
+        Step(25);
+        Assert.Equal(0f, root.transform.localPosition.x, 3);
+        Menus.Press(root, 0);
+        Step(25);
+        Assert.Equal(0f, Other(root).transform.localPosition.x, 3);
     }
 
     static SettingsMenuController OpenSettings(MenuController root)
@@ -278,6 +292,8 @@ public class MenuTests : EngineTest
     {
         SceneManager.RegisterScene("MainMenu", () => { });
         PlayerStart player = Menus.Stage(Menus.Boot());
+        var size = new Vector2(1280, 720);
+        ((GameObject)Resources.Load("UI/PauseMenu")).GetComponent<RectTransform>().sizeDelta = size;
         var sfx = player.GetComponent<audio_playerAudioManager>();
         Step(2);
         var dash = sfx.playLooping3DAction(ELDATO.playerAction.dash);
@@ -300,10 +316,12 @@ public class MenuTests : EngineTest
         Assert.False(pause.gameObject.activeSelf);
         var settings = Object.FindObjectOfType<SettingsMenuController>();
         Assert.Same(pause, settings.lastMenu);
+        pause.GetComponent<RectTransform>().sizeDelta = new Vector2(1600, 900);
         Menus.Press(settings, 0);
         Step(40);
         Assert.True(settings == null);
         Assert.True(pause.gameObject.activeSelf);
+        Assert.Equal(size, pause.GetComponent<RectTransform>().sizeDelta);
         Assert.Equal(0f, pause.transform.localPosition.x, 1);
         Assert.Equal(0f, Time.timeScale);
 

@@ -32,7 +32,7 @@ public class StageSelectTests : EngineTest
     }
 
     [Fact]
-    public void RandomStagePicksOneOfTheSevenStages()
+    public void RandomStagePicksOneOfTheEightStages()
     {
         var picked = new System.Collections.Generic.HashSet<string>();
         for (int n = 0; n < 30; n++)
@@ -43,7 +43,7 @@ public class StageSelectTests : EngineTest
             s.stages.SendMessage("StageLoad", 8);
             picked.Add(SceneManager.GetActiveScene().name);
         }
-        Assert.Subset(new System.Collections.Generic.HashSet<string>(Enumerable.Range(0, 7).Select(j => "Stage" + j)), picked);
+        Assert.Subset(new System.Collections.Generic.HashSet<string>(Enumerable.Range(0, 8).Select(j => "Stage" + j)), picked);
         Assert.True(picked.Count > 1);
     }
 
