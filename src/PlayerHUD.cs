@@ -58,6 +58,7 @@ public class PlayerHUD : MonoBehaviour {
 
 	Transform[] cTransforms;
 	Vector3[] origin;
+	Coroutine shake;
 	bool transparent;
 	float colorLerpCount;
 
@@ -218,8 +219,8 @@ public class PlayerHUD : MonoBehaviour {
 				UpdateHeadSprite(BodyAnimState.Stun);
 				recordedDamage = pc.damage;
 
-				StopCoroutine("HUDShake");
-				StartCoroutine(HUDShake(0.26f, pc.damage));
+				if (shake != null) StopCoroutine(shake);
+				shake = StartCoroutine(HUDShake(0.26f, pc.damage));
 			}
 			if (pc.GetShootHeldState()) {
 				UpdateHeadSprite(BodyAnimState.Attack);
@@ -441,8 +442,8 @@ public class PlayerHUD : MonoBehaviour {
 	}
 
 	void HUDShake() {
-		StopCoroutine("HUDShake");
-		StartCoroutine(HUDShake(0.26f, pc.damage));
+		if (shake != null) StopCoroutine(shake);
+		shake = StartCoroutine(HUDShake(0.26f, pc.damage));
 	}
 
 	void SetTransparency(bool transparency) {

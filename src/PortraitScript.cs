@@ -27,8 +27,8 @@ public class PortraitScript : MonoBehaviour {
     bool isWinner;
 
     /// <summary>
-    /// A new reaction starts only while this is true. It is cleared while a reaction plays and set
-    /// again when the idle portrait returns.
+    /// A new reaction other than death starts only while this is true. It is cleared while a
+    /// reaction plays and set again when the idle portrait returns.
     /// </summary>
     bool isDefault = true;
 
@@ -68,7 +68,7 @@ public class PortraitScript : MonoBehaviour {
     /// Idle3. Each upper bound is inclusive, and the tint darkens at each tier.
     /// </summary>
     void PlayDefaultPortrait() {
-        if(!isDead || !isWinner) {
+        if(!isDead && !isWinner) {
             isDefault = true;
             if(curDamage <= Portrait_Idle2Threshhold) {
                 // The old state is saved before the new one is set, so ManagePortraitEffects can
@@ -129,8 +129,8 @@ public class PortraitScript : MonoBehaviour {
 
 
         // Reactions are ignored while dead, after winning, or while another reaction is still
-        // playing.
-        if(!isDead && !isWinner && isDefault) {
+        // playing; death cuts such a reaction short.
+        if(!isDead && !isWinner && (isDefault || newAnimState == BodyAnimState.Dead)) {
             isDefault = false;
 
             if(newAnimState == BodyAnimState.Idle) {

@@ -161,7 +161,7 @@ public class RoundTransition : MonoBehaviour
 	}
 	public void StartLerpBGColor(float _time, Color _color)
 	{
-		StartCoroutine(LerpBGColor(0.5f, _color));
+		StartCoroutine(LerpBGColor(_time, _color));
 	}
 	public void StartPlayDropAnimations()
 	{

@@ -17,6 +17,7 @@ public class RoundTransitionCrown : MonoBehaviour {
     {
         this.spriteAnimator.GetComponent<tk2dSprite>().color = Color.white;
         this.spriteAnimator.Play("Crown_Appear");
+        this.spriteAnimator.AnimationCompleted -= PlayEmptyAnimation;
         // The loop clip starts only once the appear clip completes. crownActive becomes true at
         // once, not when the clip ends.
         this.spriteAnimator.AnimationCompleted += PlayLoopAnimation;
@@ -29,6 +30,7 @@ public class RoundTransitionCrown : MonoBehaviour {
     public void PlayBreakAnimation()
     {
         this.spriteAnimator.Play("Crown_Disappear");
+        this.spriteAnimator.AnimationCompleted -= PlayLoopAnimation;
         // crownActive is cleared at once, while the disappear clip is still playing.
         this.spriteAnimator.AnimationCompleted += PlayEmptyAnimation;
         crownActive = false;

@@ -110,7 +110,6 @@ public class SpecialPortraitBehavior : MonoBehaviour {
             // Vector3.Lerp clamps t to 1, so overshooting timeIn on the last frame lands exactly
             // on endPos.
             GetComponent<RectTransform>().localPosition = Vector3.Lerp(startPos, endPos, elapsedTime / timeIn); // lerp the UI position
-            elapsedTime += Time.fixedDeltaTime;
             yield return null;
         }
 
@@ -132,7 +131,6 @@ public class SpecialPortraitBehavior : MonoBehaviour {
 
             GetComponent<RectTransform>().localPosition = Vector3.Lerp(endPos, startPos, elapsedTime / timeOut); // keep lerping the UI back to offscreen
 
-            elapsedTime += Time.fixedDeltaTime;
             yield return null;
         }
 

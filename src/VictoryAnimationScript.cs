@@ -36,6 +36,7 @@ public class VictoryAnimationScript : MonoBehaviour
 
     void PlaySecondPart(tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip)
     {
+        VictoryAnimator.AnimationCompleted -= PlaySecondPart;
         VictoryAnimator.Play("VictoryAnimation_Pt2");
     }
 

@@ -349,6 +349,15 @@ public class MatchTests : EngineTest
         Assert.Equal("7.4", timer.text);
         Assert.True(timer.color.g < 0.8f && timer.color.r > 0.9f);
         Assert.Equal(Color.white, GameObject.Find("TimerShadow").GetComponent<tk2dTextMesh>().color);
+
+        tk2dSprite face2 = Get<tk2dSprite>(h2, "uiHeadSprite");
+        m.Fighter(1).Knockback(0, new Vector3(5, 0), 5f);
+        Step(5);
+        Assert.Equal("G_Hurt", MatchScene.Clip(face2));
+        KO(m.Fighter(1));
+        Step(3); // death cuts the hurt reaction short
+        Assert.Equal("G_Idle3", MatchScene.Clip(face2));
+        Assert.Equal(new Color(.65f, .35f, .35f), face2.color);
         Assert.Empty(Debug.Errors);
     }
 

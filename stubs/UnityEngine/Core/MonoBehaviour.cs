@@ -9,6 +9,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value) => Coroutines.StartByName(this, methodName, value);
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
+        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Coroutines.Invoke(this, methodName, time);
