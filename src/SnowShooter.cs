@@ -36,6 +36,7 @@ public class SnowShooter : MonoBehaviour {
                 // The sound starts once per hazard, on the first firing frame.
                 FMOD.Studio.EventInstance SnowAbilityIns = FMODUnity.RuntimeManager.CreateInstance("event:/sfx/weapons/weapon_magicalGirl_ult");
                 SnowAbilityIns.start();
+                SnowAbilityIns.release();
                 audioActive = true;
             }
 

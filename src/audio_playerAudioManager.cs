@@ -63,6 +63,7 @@ public class audio_playerAudioManager : class_audiotools
         {
             fmodInstSpecialJumpCharge = createInstance(movementSpecJumpCharge);
             FMODUnity.RuntimeManager.AttachInstanceToGameObject(fmodInstSpecialJumpCharge, playerTransform, playerRigidbody);
+            fmodInstSpecialJumpCharge.release();
         }
     }
    
@@ -87,7 +88,7 @@ public class audio_playerAudioManager : class_audiotools
         selfDestruct();
     }
 
-    public void onDestroy()
+    public void OnDestroy()
     {
         selfDestruct();
     }
@@ -97,7 +98,8 @@ public class audio_playerAudioManager : class_audiotools
     }
     /// <summary>
     /// Stops the held one-shot and looping instances with no fade and releases them. Reached
-    /// through suspend, onDestroy and onSuspend.
+    /// through suspend, OnDestroy and onSuspend. Clearing the flags makes the next play create a new
+    /// instance.
     /// </summary>
     public void selfDestruct()
     {
@@ -129,7 +131,7 @@ public class audio_playerAudioManager : class_audiotools
             fmodInstSpecialJumpCharge.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
             fmodInstSpecialJumpCharge.release();
         }
-       
+        isDashing = isWallSlide = bIsSpecJump = bIsSpecJumpCharging = false;
     }
 
     string getPlayerActionEvent(ELDATO.playerAction _action)
@@ -191,7 +193,7 @@ public class audio_playerAudioManager : class_audiotools
                 }
                 return fmodInstSpecialJump;
             case ELDATO.playerAction.chargeSpecJump:
-                if (!bIsSpecJumpCharging)
+                if (!bIsSpecJumpCharging && movementSpecJumpCharge != null && movementSpecJumpCharge != "null")
                 {
                     fmodInstSpecialJumpCharge = FMODUnity.RuntimeManager.CreateInstance(movementSpecJumpCharge);
                     fmodInstSpecialJumpCharge.start();

@@ -108,10 +108,10 @@ public class audio_playerVOManager : class_audiotools
             // Integer Random.Range excludes the max, so chance is 1..99.
             int chance = Random.Range(1, 100);
 
-            // Plays when _probability is at most chance, or when the counter forces it. E.g.
-            // _probability 30 plays for chance 30..99, 70 of 99 outcomes. After a play, at most
+            // Plays when chance is at most _probability, or when the counter forces it. E.g.
+            // _probability 30 plays for chance 1..30, 30 of 99 outcomes. After a play, at most
             // three skips follow.
-            if (randomCount % randomLimiter == 0 || _probability <= chance)
+            if (randomCount % randomLimiter == 0 || chance <= _probability)
             {
                 if (isolateSubLinesCheck(_line) && playerVOSUBComp != null)
                 {

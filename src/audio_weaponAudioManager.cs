@@ -77,10 +77,12 @@ public class audio_weaponAudioManager : class_audiotools
 	}
 
 	/// <summary>
-	/// Stops and releases both instances so a disabled weapon leaves no sound playing.
+	/// Stops and releases both instances so a disabled weapon leaves no sound playing. The flags
+	/// are cleared too (its waitAndRenable stops with it), so it sounds again once enabled.
 	/// </summary>
 	void OnDisable()
 	{
+		bBurstPreventBool = bIsChargePlaying = false;
 		if (inst_charge != null)
 		{
 			inst_charge.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);

@@ -105,6 +105,18 @@ public class SoundTests : EngineTest
     }
 
     [Fact]
+    public void LoopsEndWithTheFighterAndNoChargeEventPlaysNothing()
+    {
+        var am = Fighter().TKFM_comp;
+        am.playLooping3DAction(ELDATO.playerAction.chargeSpecJump); // Reset leaves the charge event "null"
+        am.stopLooping3DAction(ELDATO.playerAction.chargeSpecJump);
+        Assert.Empty(Rec);
+        var loops = new[] { am.playLooping3DAction(ELDATO.playerAction.dash), am.playLooping3DAction(ELDATO.playerAction.wallSlide) };
+        SceneManager.LoadScene("MainMenu");
+        Assert.All(loops, e => Assert.True(e.Stopped && e.Released));
+    }
+
+    [Fact]
     public void VoiceLinesPlayWithVariantsAndWinDelays()
     {
         var f = Fighter();
@@ -135,12 +147,12 @@ public class SoundTests : EngineTest
     public void VoiceChanceRule()
     {
         var vo = Fighter().TKFM_vo;
-        UnityEngine.Random.InitState(3); // no 99 in its first 24 draws: only the counter plays
-        var played = Enumerable.Range(0, 9).Select(i => { int n = Rec.Count; vo.playVO(voCharLine.landing, 99); return Rec.Count > n; });
+        UnityEngine.Random.InitState(3); // no 1 in its first 24 draws: only the counter plays
+        var played = Enumerable.Range(0, 9).Select(i => { int n = Rec.Count; vo.playVO(voCharLine.landing, 1); return Rec.Count > n; });
         Assert.Equal(new[] { true, false, false, false, true, false, false, false, true }, played.ToArray());
 
         Rec.Clear();
-        for (int i = 0; i < 10; i++) vo.playVO(voCharLine.landing, 1);
+        for (int i = 0; i < 10; i++) vo.playVO(voCharLine.landing, 99);
         vo.playVO(voCharLine.landing, 100);
         vo.playVO(voCharLine.landing, -1);
         Assert.Equal(10, Rec.Count);
@@ -214,6 +226,15 @@ public class SoundTests : EngineTest
         StepSeconds(0.1f);
         Assert.NotNull(wa.playShoot());
         Assert.Equal(2, Rec.Count(e => e.Path == "event:/test/test_1"));
+        // Knocked out (inactive) charging within the interval, then back: the weapon still sounds.
+        wa.playCharge();
+        f.gameObject.SetActive(false);
+        f.gameObject.SetActive(true);
+        StepSeconds(0.3f);
+        wa.bWeaponStartsUnloaded = true;
+        f.GetComponentInChildren<Weapon>().GetandIncreaseChargeNumber(1f);
+        Played(Rec.Last(), "event:/test/test_loop_1", gun, released: false);
+        Assert.NotNull(wa.playShoot());
         Assert.Empty(Debug.Errors);
     }
 
