@@ -98,6 +98,7 @@ public class AstroSpecial : SpecialMovement {
     /// Restores control without the upward push and without spending the charge.
     /// </summary>
     public void ForceEndGlitch() {
+        StopAllCoroutines();
         _controller.enabled = true;
         _pcon.glitching = false;
         _pcon.PlayerAnimController.EndFullBodyAnimationGeneric();

@@ -18,6 +18,7 @@ public class DriverSpecial : SpecialMovement
     private int dashCurrHeldFrames = 0;
 
     private GameObject dashClone;
+    private GameObject dashParticle;
     private GameObject dashIndicator;
 
     private Vector3 vDash;
@@ -141,14 +142,17 @@ public class DriverSpecial : SpecialMovement
     public void StopDash()
     {
         // This halts every coroutine on this component, including windup, dash, hitbox timer and
-        // the freeze started in rDashWindup, so the flags and hitbox they would clear are handled
-        // by hand.
+        // the freeze and gravity change started on it, so the flags, gravity, particle and hitbox
+        // they would clear are handled by hand.
         StopAllCoroutines();
         MoveActivated = false;
         _pcon.controls_frozen = false;
         _pcon.teleporting = false;
+        _pcon.gravity = _pcon.gravityDefault;
         if (dashClone)
             Destroy(dashClone);
+        if (dashParticle)
+            Destroy(dashParticle);
     }
 
     /// <summary>
@@ -189,8 +193,8 @@ public class DriverSpecial : SpecialMovement
     IEnumerator rDashWindup(float time, Vector3 vec)
     {
         _pcon.teleporting = true;
-        GameObject particle = Instantiate(Resources.Load("DashChargeParticle"), transform.position, new Quaternion(0, 0, 0, 0)) as GameObject;
-        particle.transform.SetParent(transform, true);
+        dashParticle = Instantiate(Resources.Load("DashChargeParticle"), transform.position, new Quaternion(0, 0, 0, 0)) as GameObject;
+        dashParticle.transform.SetParent(transform, true);
         StartCoroutine(freezeControls);
         StartCoroutine(changeGravity);
         yield return new WaitForSeconds(time);
@@ -228,7 +232,7 @@ public class DriverSpecial : SpecialMovement
 
         Instantiate(Resources.Load("PsyFighter_SmokeExplosion"), transform.position, new Quaternion(0, 0, 0 , 0));
         _pcon.teleporting = false;
-        Destroy(particle);
+        Destroy(dashParticle);
         dashCharged = true;
     }
 

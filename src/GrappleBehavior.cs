@@ -109,12 +109,11 @@ public class GrappleBehavior : MonoBehaviour
             }
         }
 
-        // For velocityAdjustCD after firing, y is held at 0.5. The timer adds fixedDeltaTime per
-        // Update, so it counts frames: with a 0.02 step it lasts 8 frames.
+        // For velocityAdjustCD seconds after firing, y is held at 0.5.
         if (hookShooting)
         {
             _controller.velocity.y = 0.5f;
-            velocityAdjustTimer += Time.fixedDeltaTime;
+            velocityAdjustTimer += Time.deltaTime;
             if (velocityAdjustTimer > velocityAdjustCD)
             {
                 hookShooting = false;

@@ -143,9 +143,11 @@ public class KOpController : MonoBehaviour
         PlayerAnimController.setBodyFacing(curFacing);
         _controller = GetComponent<CharacterController2D1>();
 
-        if (profile == null && FindObjectOfType<GlobalData>().Players[GetPIDInt()].Profile != null)
+        // playerID is set from playerIndex below, so the slot is taken from playerIndex when set.
+        int slot = playerIndex < 4 ? playerIndex : GetPIDInt();
+        if (profile == null && FindObjectOfType<GlobalData>().Players[slot].Profile != null)
         {
-            profile = FindObjectOfType<GlobalData>().Players[GetPIDInt()].Profile;
+            profile = FindObjectOfType<GlobalData>().Players[slot].Profile;
         }
         // profile must be set by this point, from the inspector or from GlobalData.
         singleAxis = profile.singleAxis;
@@ -715,7 +717,7 @@ public class KOpController : MonoBehaviour
             }
         }
 
-        if (_controller.isGrounded && StoredKnockback == Vector3.zero && !grappling && grappleHooked)
+        if (_controller.isGrounded && StoredKnockback == Vector3.zero && !grappling && !grappleHooked)
         {
             Velocity.x = 0;
         }
@@ -1480,11 +1482,11 @@ public class KOpController : MonoBehaviour
             source -= gameObject.transform.position;
         }
 
-        if (source.x > gameObject.transform.position.x)
+        if (source.x > 0)
         {
             StartCoroutine(vibrateController(.3f, .15f, .35f));
         }
-        else if (source.x < gameObject.transform.position.x)
+        else if (source.x < 0)
         {
             StartCoroutine(vibrateController(.3f, .35f, .15f));
         }

@@ -55,7 +55,7 @@ public class MitarixShadowClone : MonoBehaviour {
 
         if (user.dead)
         {
-            wep.StartSelfDestruct();
+            if (wep) wep.StartSelfDestruct();
 
             Destroy(this.gameObject);
         }

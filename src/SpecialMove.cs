@@ -67,7 +67,7 @@ public class SpecialMove : MonoBehaviour {
                     }
 
                     if(spawnedWeapon.GetComponent<TurretWeapon>()) {
-                        if(!User.GetComponent<KOpController>().EquippedWeapon) {
+                        if(User.GetComponent<KOpController>().EquippedWeapon) {
                             spawnedWeapon.GetComponent<TurretWeapon>().MakeTurret(User.GetComponent<KOpController>().EquippedWeapon);
                         }
                         else {

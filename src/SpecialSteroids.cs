@@ -87,7 +87,7 @@ public class SpecialSteroids : SpecialMove
             RoidsOn = true;
             Clock = 0;
             User.GetComponent<KOpController>().CurrentPoints = 0;
-            User2.jumpsLeft = 3;
+            User2.jumpsLeft = NewJumpNumber;
         }
         else
         {

@@ -112,20 +112,24 @@ public class VFXAnimator : MonoBehaviour
     private Vector3 UltEffectVFXAnimatorPos;
 
     /// <summary>
-    /// These are the restore targets for ResetUpThrusterEffect.
+    /// These are the restore targets for ResetUpThrusterEffect, and the up animator's for the XP
+    /// sparkle.
     /// </summary>
     private Vector3 OriginalLeftVFXPos;
     private Vector3 OriginalRightVFXPos;
+    private Vector3 OriginalUpVFXPos;
 
     /// <summary>
     /// Start captures the animators' scene-set local positions before any effect code moves them.
-    /// ResetUpThrusterEffect and StartUltimateReadyEffect rely on these cached values.
+    /// ResetUpThrusterEffect, StartUltimateReadyEffect and PlayXPPickupEffect rely on these cached
+    /// values.
     /// </summary>
     private void Start()
     {
         UltEffectVFXAnimatorPos = UltEffectVFXAnimator.transform.localPosition;
         OriginalLeftVFXPos = LeftVFXAnimator.transform.localPosition;
         OriginalRightVFXPos = RightVFXAnimator.transform.localPosition;
+        OriginalUpVFXPos = UpVFXAnimator.transform.localPosition;
         myCharacterAnimController = gameObject.GetComponent<CharacterAnimControllerV2>();
         // GetComponentInParent also checks this GameObject itself before walking up through the
         // parents.
@@ -1306,10 +1310,9 @@ public class VFXAnimator : MonoBehaviour
     /// </summary>
     public void SpawnUltSmoke(float SpawnRate)
     {
-        // This is the int overload again, so the roll is 0, 1, 2 or 3. Rolls 0, 1 and 2 each pick
-        // one smoke prefab. A roll of 3 matches no branch, so about one call in four leaves
-        // UltEffectParticleSpawner as the previous call set it.
-        float randomnumberselector = UnityEngine.Random.Range(0, 4);
+        // This is the int overload again, so the roll is 0, 1 or 2, and each picks one smoke
+        // prefab.
+        float randomnumberselector = UnityEngine.Random.Range(0, 3);
 
         if (randomnumberselector >= 0 && randomnumberselector < 1)
         {
@@ -1335,10 +1338,9 @@ public class VFXAnimator : MonoBehaviour
 
     public void PlayXPPickupEffect()
     {
-        // The new Y comes from the current local position, not a cached one, and nothing in this
-        // class sets it back. Each call moves the animator a further 0.1 down, so three pickups
-        // leave it 0.3 below its starting Y.
-        float UpVFXAnimatorYPos = UpVFXAnimator.transform.localPosition.y;
+        // The new Y comes from the position cached in Start, so every pickup plays the sparkle
+        // 0.1 below the animator's starting Y.
+        float UpVFXAnimatorYPos = OriginalUpVFXPos.y;
 
         UpVFXAnimatorYPos = UpVFXAnimatorYPos - 0.1f;
 
@@ -1354,7 +1356,7 @@ public class VFXAnimator : MonoBehaviour
     {
         // The UltReady guard makes repeat calls do nothing while the glow is showing. The sparkle
         // is spawned once, and the completion handler is subscribed once per start.
-        // EndUltimateReadyEffect clears the flag so the next start can run.
+        // EndUltimateReadyEffect clears the flag and unsubscribes it so the next start can run.
         if (!UltReady)
         {
             UltReady = true;
@@ -1401,6 +1403,7 @@ public class VFXAnimator : MonoBehaviour
     {
         UltReady = false;
         UltEffectParticleSpawner.Reset();
+        UltEffectVFXAnimator.AnimationCompleted -= ManageUltimateEffectTransitions;
 
         UltEffectVFXAnimator.Play("UltReadyEffect_End");
     }

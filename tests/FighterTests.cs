@@ -392,6 +392,31 @@ public class FighterTests : EngineTest
     }
 
     [Fact]
+    public void AFighterSetOnTheSecondSlotWithoutAProfileTakesThatSlotsProfile()
+    {
+        Fighters.Scene().Players[1].Profile.singleAxis = true; // A jumps
+        Fighters.Floor();
+        GameObject prefab = Fighters.Prefab(setup: p => p.GetComponent<KOpController>().playerIndex = 1);
+        var f = ((GameObject)Object.Instantiate(prefab, new Vector3(0, Fighters.Stand), Quaternion.identity)).GetComponent<KOpController>();
+        Step(3);
+        Pad.Set(1, Pad.State(a: true));
+        Step();
+        Assert.Equal(1, f.jumpsLeft);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void EveryXPPickupPlaysTheSparkleAtTheSameSpot()
+    {
+        KOpController f = Fighter();
+        Transform up = f.PlayerAnimController.transform.Find("UpVFX");
+        f.PlayXPPickupEffect(); // as a crystal's trigger does
+        f.PlayXPPickupEffect();
+        Assert.Equal(-.1f, up.localPosition.y, 3);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
     public void IntroPlaysOnTheWholeBodyAndEndsWithItsClip()
     {
         KOpController f = Fighter();

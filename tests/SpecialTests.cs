@@ -123,6 +123,7 @@ public class SpecialTests : EngineTest
             s.WeaponToUse = roids;
             s.NewMoveSpeed = 4f;
             s.NewJumpForce = 5f;
+            s.NewJumpNumber = 3f;
             s.RoidTimer = 2f;
             p.AddComponent<ParticleSpawner>();
         });
@@ -293,6 +294,26 @@ public class SpecialTests : EngineTest
         NoErrors();
     }
 
+    [Fact]
+    public void PsyFighterUltimateFiredDuringTheDashGivesGravityBack()
+    {
+        Prefab("DashHitbox", typeof(DashBehavior));
+        KOpController f = Fighter(PlayerCharacter.PsyFighter, typeof(DriverSpecial), p => p.GetComponent<SpecialMove>().WeaponToUse = Fighters.Weapon(typeof(UltProbe), "Ult"));
+        f.CurrentPoints = 50;
+        Pad.Set(0, Pad.State(a: true, lx: 1));
+        Step();
+        Pad.Set(0, Pad.State(lx: 1));
+        StepSeconds(0.6f); // the windup's freeze is over, the dash still runs
+        Assert.True(f.GetComponent<DriverSpecial>().MoveActivated);
+        Assert.Equal(0f, f.gravity);
+        Tap(Pad.State(x: true));
+        Assert.NotNull(f.GetComponentInChildren<UltProbe>());
+        PortraitEnds();
+        StepSeconds(0.5f);
+        Assert.Equal(f.gravityDefault, f.gravity);
+        NoErrors();
+    }
+
     static KOpController Fencer(float other)
     {
         var rose = Prefab("Rose", typeof(tk2dSprite), typeof(StepIndicator));
@@ -351,7 +372,6 @@ public class SpecialTests : EngineTest
     public void FencergalsGrappleOnAFighterPullsBothTogether()
     {
         KOpController f = Fencer(1.6f);
-        Tap(Pad.State(lt: 1)); // a grounded fighter pulled level is held in x (MovementInput)
         Step(5);
         Vector3 aim = (Other.transform.position - f.transform.position).normalized;
         Pad.Set(0, Pad.State(a: true, rx: aim.x, ry: aim.y));
@@ -486,6 +506,7 @@ public class SpecialTests : EngineTest
         clone = Object.FindObjectOfType<MitarixShadowClone>();
         Assert.Same(f, clone.user);
         Assert.Same(clone.transform, Object.FindObjectOfType<TurretWeapon>().transform.parent);
+        Assert.Equal("BasicWeapon(Clone)", Object.FindObjectOfType<TurretWeapon>().TurretList.Single().name); // the owner's weapon
         Assert.Equal(new[] { true, false, false, false }, clone.pIndicator.Indicators.Select(g => g.activeSelf));
         Vector3 at = clone.transform.position;
         Step(40);

@@ -233,7 +233,7 @@ public class WeaponTests : DuelTest
         Assert.Equal(0, user.CurrentPoints);
         Tap();
         StepSeconds(.05f);
-        Assert.Equal(2 + 3, target.damage);
+        Assert.Equal(2 + 2, target.damage); // the turret is a copy of the holder's weapon
         StepSeconds(.6f);
         Assert.False(yoko);
         Assert.Single(Named("Ninja_SmokeExplosion(Clone)"));
