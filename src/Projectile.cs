@@ -220,7 +220,7 @@ public class Projectile : MonoBehaviour
             // its way out.
             if (bDeathOnCollision && iNumberofCollisions <= 1)
             {
-                if (col.gameObject == _weapon)
+                if (_weapon && col.gameObject == _weapon.gameObject)
                 {
                     return;
                 }
@@ -255,7 +255,7 @@ public class Projectile : MonoBehaviour
             }
             else if (iNumberofCollisions > 1)
             {
-                if (col.gameObject == _weapon)
+                if (_weapon && col.gameObject == _weapon.gameObject)
                 {
                     return;
                 }
@@ -440,25 +440,24 @@ public class Projectile : MonoBehaviour
     string ProjectileAnimName;
 
     /// <summary>
-    /// Blocks collisions for one physics step.
+    /// Blocks collisions for one physics step, or for good once the projectile is dying.
     /// </summary>
     public IEnumerator WaitToHitAgain()
     {
         CanCollide = false;
         yield return new WaitForFixedUpdate();
-        CanCollide = true;
+        CanCollide = !Dying;
     }
 
     /// <summary>
-    /// Moves ownership and recolors the first child. Unlike Start, this does not check that the
-    /// child has a tk2dSprite.
+    /// Moves ownership and recolors the first child when, as in Start, it has a tk2dSprite.
     /// </summary>
     public void SetUser(GameObject _NewUser)
     {
         _user = _NewUser;
         _pindex = _user.GetComponent<KOpController>().playerIndex;
 
-        if (transform.childCount > 0)
+        if (transform.childCount > 0 && transform.GetChild(0).GetComponent<tk2dSprite>())
         {
             tk2dSprite _child = transform.GetChild(0).GetComponent<tk2dSprite>();
             switch (_pindex)
@@ -484,12 +483,15 @@ public class Projectile : MonoBehaviour
         ProjectileDeath();
     }
 
+    bool Dying;
     /// <summary>
-    /// With a death animation, collisions stop and destruction waits for the
+    /// Runs once. With a death animation, collisions stop and destruction waits for the
     /// "&lt;ProjectileAnimName&gt;Die" clip to complete.
     /// </summary>
     public void PlayProjectileDeathAnim()
     {
+        if (Dying) { return; }
+        Dying = true;
         if (HasDeathAnim)
         {
             CanCollide = false;

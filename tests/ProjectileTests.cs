@@ -93,10 +93,10 @@ public class ProjectileTests : DuelTest
         OnlyUnreceivedDamage();
     }
 
-    [Fact]
-    public void EnemyReflectorSendsTheShotBackForItsOwner()
+    [Theory, InlineData(false), InlineData(true)]
+    public void EnemyReflectorSendsTheShotBackForItsOwner(bool untintedChild)
     {
-        Duel(Weapons.Ranged());
+        Duel(Weapons.Ranged(bullet: untintedChild ? Weapons.Bullet(p => Object.Destroy(p.transform.GetChild(0).GetComponent<tk2dSprite>())) : null));
         Thing("Mirror", new Vector3(.6f, .16f), typeof(ReflectorScript)).GetComponent<ReflectorScript>().User = target.gameObject;
         Tap();
         StepSeconds(.4f);
@@ -122,6 +122,51 @@ public class ProjectileTests : DuelTest
         StepSeconds(.6f);
         Assert.True(target.transform.position.y < 0);
         OnlyUnreceivedDamage();
+    }
+
+    // A shot that is also a bomb block; with a death clip, "BulletDie" plays 2 frames at fps.
+    static Projectile BombShot(bool deathClip, float fps = 10) => Weapons.Bullet(p =>
+    {
+        p.gameObject.AddComponent<ParticleSpawner>();
+        p.gameObject.AddComponent<BlockBehavior>().chosenBlockType = BlockType.Bomb;
+        if (!deathClip) return;
+        p.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Weapons.Clips("BulletDie!");
+        p.GetComponent<tk2dSpriteAnimator>().Library.clips[0].fps = fps;
+        Fighters.Set(p, "HasDeathAnim", true);
+        Fighters.Set(p, "ProjectileAnimName", "Bullet");
+        p.AllowTriggeredDestruction = true;
+    });
+
+    [Theory, InlineData(false), InlineData(true)]
+    public void ABlockShotEndsOnceOnItsHitAndHitsNothingWhileDying(bool deathClip)
+    {
+        Duel(Weapons.Ranged(w => w.Knockback = .5f, BombShot(deathClip)));
+        BlockBehavior block = BlockTests.Block(BlockType.Brick, new Vector3(1.4f, .16f));
+        Tap();
+        StepSeconds(.5f);
+        Assert.Equal(2, target.damage);
+        Assert.True(block);
+        Assert.Single(Named("Explosion(Clone)"));
+        OnlyUnreceivedDamage();
+    }
+
+    [Fact]
+    public void APickupPressedAgainWhileTheShotDiesEndsItOnce()
+    {
+        Duel(Weapons.Ranged(bullet: BombShot(true, fps: 2)), targetX: float.NaN);
+        Tap();
+        Step(5);
+        for (int press = 0; press < 2; press++)
+        {
+            Pad.Set(0, Pad.State(rb: true));
+            Step(5);
+            Pad.Release(0);
+            Step(5);
+        }
+        StepSeconds(1f);
+        Assert.Empty(All<Projectile>());
+        Assert.Single(Named("Explosion(Clone)"));
+        Assert.Empty(Debug.Errors);
     }
 
     static MineLayerWeapon MineLayer() => Weapons.Gun<MineLayerWeapon>("MineLayer", w => w.ProjectileList = new[]
