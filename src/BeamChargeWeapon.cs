@@ -187,11 +187,14 @@ public class BeamChargeWeapon : Weapon
         SelfKnockback();
         RevertSpeed();
 
+        // Saved because charge accuracy changes fAccuracyRating for this attack only. It is
+        // restored after the last attack.
+        float fOldAccHolder = fAccuracyRating;
         if (bChargeAccuracy != 0 && GetandIncreaseChargeNumber(0) > iChargeMax * 0.25f)                                  //Charge Accuracy is on and we are charged
         {
             if (bChargeAccuracy > 0)                                                                                    //Charge is postive, we have better Accuracy
             {
-                fAccuracyRating += bChargeAccuracy * (GetandIncreaseChargeNumber(0) / (float)iChargeMax);               //Add our charged accuracy
+                fAccuracyRating = Mathf.Max(0, fAccuracyRating - bChargeAccuracy * (GetandIncreaseChargeNumber(0) / (float)iChargeMax)); //Narrow the spread, down to none
             }
             else                                                                                                        //Charge is negative, we have worse accuracy.
             {
@@ -215,10 +218,10 @@ public class BeamChargeWeapon : Weapon
                 
                 Vector3 v3DummyRotationHolder = attackVec;                                                              //set holder
                 v3DummyRotationHolder.Normalize();                                                                      //normalize
-                float xVariancePos = attackVec.x + fAccuracyRating;                                                     //get accuracy
-                float xVarianceNeg = attackVec.x - fAccuracyRating;
-                float yVariancePos = attackVec.y + fAccuracyRating;
-                float yVarianceNeg = attackVec.y - fAccuracyRating;
+                float xVariancePos = fAccuracyRating;                                                                   //get accuracy
+                float xVarianceNeg = -fAccuracyRating;
+                float yVariancePos = fAccuracyRating;
+                float yVarianceNeg = -fAccuracyRating;
                 v3DummyRotationHolder = new Vector3(v3DummyRotationHolder.x + Random.Range(xVarianceNeg, xVariancePos),
                                                     v3DummyRotationHolder.y + Random.Range(yVarianceNeg, yVariancePos),
                                                     v3DummyRotationHolder.z);                                           //get final vector
@@ -290,8 +293,8 @@ public class BeamChargeWeapon : Weapon
                                 float separationDistance = Vector3.Distance(Dist, raycastHitCollider.transform.position); //get distance
                                 // Falloff is linear in the distance from the weapon to the
                                 // target's transform: knockback 20, beam 10 and a target 2.5 away
-                                // give 15.
-                                separationDistance /= fBeamLength;              //get distance relative to beam
+                                // give 15; a target whose center lies past the beam's end gets none.
+                                separationDistance = Mathf.Min(separationDistance / fBeamLength, 1);              //get distance relative to beam
                                 KOpController target = raycastHitCollider.transform.GetComponent<KOpController>();          
                                 target.Knockback(fNewKnockback - (fNewKnockback * separationDistance), transform.position, fNewDamage);//do knockback using distance
                             }
@@ -307,10 +310,10 @@ public class BeamChargeWeapon : Weapon
                             dummyNumberofHitsPerBeam--;
                         }
                     }                                                                                                               //if deflector
-                    else if (raycastHitCollider.transform.GetComponent<Deflector>())
+                    else if (dummyNumberofHitsPerBeam != 0 && raycastHitCollider.transform.GetComponent<Deflector>())
                     {
-                        // Deflectors are damaged regardless of the hit limit and receive the user
-                        // as source.
+                        // Deflectors take damage within the hit limit, like blocks and players, and
+                        // receive the user as source.
                         raycastHitCollider.transform.gameObject.SendMessage("OnTakeDamage", new DamagePacket(user, null, Damage));
                         dummyNumberofHitsPerBeam--;
                     }
@@ -327,6 +330,7 @@ public class BeamChargeWeapon : Weapon
             //Per attack changes..
             attackVec = UpdateAimDirection(); 
                 }
+                fAccuracyRating = fOldAccHolder;
         
                 ChangeSpeedWhenAttacking(2); //call event 2, which is end of beam
                 if (DestroyAfterFire)

@@ -234,15 +234,15 @@ public class BeamWeapon : Weapon
 
                 
 
-                // TotalPossibleHits is the limit when it is positive, else one less than the hits
-                // found: 3 hits give 2, and no hits give -1.
+                // TotalPossibleHits is the limit when it is positive, else the hits found, and at
+                // least one: 3 hits give 3, and no hits give 1.
                 if (iNumberOfHitsPerBeam > 0)
                 {
                     SpawnedCollector.TotalPossibleHits = iNumberOfHitsPerBeam;
                 }
                 else
                 {
-                    SpawnedCollector.TotalPossibleHits = HitColliders.Count - 1;
+                    SpawnedCollector.TotalPossibleHits = Mathf.Max(HitColliders.Count, 1);
                 }
                 // Fresh copies for each ray set. As a damage limit, -1 or -2 only go further
                 // negative, so damage is unlimited; 0 stops blocks and players taking damage.
@@ -302,11 +302,14 @@ public class BeamWeapon : Weapon
                     else
                     {
                         // With a limit N the beam ends at the Nth collider, or at the last one if
-                        // fewer were hit.
+                        // fewer were hit; the unused hits are recorded once, at the first hit.
                         if (HitColliders.Count < iNumberOfHitsPerBeam)  //beam limited but our hits do not exceed limit
                         {
                             curIndex = HitColliders.Count - 1;//since the list isn't cleared and this is a loop we need to sanity check for this.
-                            SpawnedCollector.AddHitToList(HitTargetCollector.TargetHit.Nothing, (iNumberOfHitsPerBeam - HitColliders.Count));
+                            if (dummyHitsLeftPerBeam == iHitsLeftPerBeam)
+                            {
+                                SpawnedCollector.AddHitToList(HitTargetCollector.TargetHit.Nothing, (iNumberOfHitsPerBeam - HitColliders.Count));
+                            }
                         }
                         else
                         {
@@ -356,8 +359,9 @@ public class BeamWeapon : Weapon
                                 Vector3 Dist = transform.position;
                                 float separationDistance = Vector3.Distance(Dist, raycastHitCollider.transform.position); //get distance
                                 // Linear falloff from the weapon to the target's transform:
-                                // knockback 20, beam 10 and a target 2.5 away give 15.
-                                separationDistance /= fBeamLength;              //get distance relative to beam
+                                // knockback 20, beam 10 and a target 2.5 away give 15; a target
+                                // whose center lies past the beam's end gets none.
+                                separationDistance = Mathf.Min(separationDistance / fBeamLength, 1);              //get distance relative to beam
                                 KOpController target = raycastHitCollider.transform.GetComponent<KOpController>();          
                                 target.Knockback(Knockback - (Knockback * separationDistance), transform.position, Damage);//do knockback using distance
                             }
@@ -373,10 +377,10 @@ public class BeamWeapon : Weapon
                             dummyNumberofHitsPerBeam--;
                         }
                     }                                                                                                               //if deflector
-                    else if (raycastHitCollider.transform.GetComponent<Deflector>())
+                    else if (dummyNumberofHitsPerBeam != 0 && raycastHitCollider.transform.GetComponent<Deflector>())
                     {
-                        // Deflectors are damaged regardless of the hit limit, with the user as
-                        // source.
+                        // Deflectors take damage within the hit limit, like blocks and players, with
+                        // the user as source.
                         raycastHitCollider.transform.gameObject.SendMessage("OnTakeDamage", new DamagePacket(user, null, Damage));
                         dummyNumberofHitsPerBeam--;
                     }

@@ -133,9 +133,9 @@ public class RangedChargeWeapon : Weapon {
         {
             if (bChargeAccuracy > 0)
             {
-                // Both branches widen the spread: a negative value is subtracted, so its size is
-                // added.
-                fAccuracyRating += bChargeAccuracy * (GetandIncreaseChargeNumber(0) / iChargeMax);
+                // A positive value narrows the spread, down to none; a negative value is
+                // subtracted below, so its size widens it.
+                fAccuracyRating = Mathf.Max(0, fAccuracyRating - bChargeAccuracy * (GetandIncreaseChargeNumber(0) / iChargeMax));
             }
             else
             {
@@ -164,13 +164,13 @@ public class RangedChargeWeapon : Weapon {
                 _vDirection.Normalize();
 
                 GameObject attackProj;
-                // With several spawn points, shot i uses point i. ShootLocations must then hold at
-                // least as many entries as the charged shot count.
+                // With several spawn points, shot i uses point i; charged shots beyond the last
+                // point start again from the first.
                 if (ShootLocations.Length == 1) {
                     attackProj = Instantiate(Projectile, ShootLocations[0].transform.position, Quaternion.identity) as GameObject;
                 }
                 else {
-                    attackProj = Instantiate(Projectile, ShootLocations[i].transform.position, Quaternion.identity) as GameObject;
+                    attackProj = Instantiate(Projectile, ShootLocations[i % ShootLocations.Length].transform.position, Quaternion.identity) as GameObject;
                 }
                 Projectile proj = attackProj.GetComponent<Projectile>();
                 proj.CollectorToReportTo = SpawnedCollector;

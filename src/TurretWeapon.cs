@@ -45,7 +45,8 @@ public class TurretWeapon : Weapon {
     private GameObject shadowClone;
 
     /// <summary>
-    /// Turrets are destroyed whenever this weapon is disabled, so none of them outlive it.
+    /// Turrets are destroyed whenever this weapon is disabled, so none of them outlive it, and the
+    /// list starts empty again.
     /// </summary>
     void OnDisable()
     {
@@ -53,6 +54,8 @@ public class TurretWeapon : Weapon {
         {
             Destroy(turret.gameObject);
         }
+        TurretList.Clear();
+        iNumberOfTurrets = 0;
     }
 
     void Update()
@@ -71,7 +74,8 @@ public class TurretWeapon : Weapon {
                 transform.rotation = Quaternion.identity;
             }
 
-            foreach (GameObject turret in TurretList)
+            // A copy, as an empty turret is replaced in the list below.
+            foreach (GameObject turret in TurretList.ToArray())
             {
                 #region Aiming
                 // A destroyed turret in the list ends the whole Update for this frame, so the
@@ -106,13 +110,13 @@ public class TurretWeapon : Weapon {
                             turret.SendMessage("Attack", Vector3.zero, SendMessageOptions.DontRequireReceiver);
                         else
                             turret.SendMessage("Attack", PlayerCon.CurrentWep.GetComponent<Weapon>().UpdateAimDirection(), SendMessageOptions.DontRequireReceiver);                        
-                        if (turret.GetComponent<Weapon>().iAmmo <= 0)
+                        if (turret.GetComponent<Weapon>().iAmmo == 0)
                         {
                             // A TimedLife of -1 means there is no timer. In that case an empty
                             // turret ends the whole weapon after Cooldown.
                             if (TimedLife > -1f)
                             {
-                                PlaceTurret(Turret);
+                                StartCoroutine(PlaceTurret(Turret));
                             }
                             else
                             {
@@ -144,11 +148,14 @@ public class TurretWeapon : Weapon {
                 StartCoroutine(PlaceTurret(PlayerCon.EquippedWeapon));
             }
         }
-        // Only the turrets are removed when the user goes inactive; this weapon stays.
+        // Only the turrets are removed when the user goes inactive; this weapon stays, and its
+        // lifetime counts on.
         if (!user.activeSelf) {
             foreach (GameObject turret in TurretList) {
                 Destroy(turret.gameObject);
             }
+            TurretList.Clear();
+            iNumberOfTurrets = 0;
         }
     }
 
@@ -180,8 +187,8 @@ public class TurretWeapon : Weapon {
     }
 
     /// <summary>
-    /// Every turret fires once. This also takes one more ammo, so a normal shot costs two ammo in
-    /// total together with Attack.
+    /// Every turret fires once. This also takes one more ammo while more than one is left, so a
+    /// normal shot costs two ammo in total together with Attack, and the last one lands on zero.
     /// </summary>
     public IEnumerator ShootingGun(Vector3 attackVec)
     {
@@ -189,7 +196,10 @@ public class TurretWeapon : Weapon {
         {
             turret.SendMessage("Attack", attackVec, SendMessageOptions.DontRequireReceiver);
         }
-        iAmmo -= 1;
+        if (iAmmo > 1)
+        {
+            iAmmo -= 1;
+        }
         yield return new WaitForSeconds(0);
     }
 
@@ -270,16 +280,17 @@ public class TurretWeapon : Weapon {
         switch(_ActionToTakeNExt)
         {
             case 1:
-                foreach (GameObject turret in TurretList)
+                // A copy, as an empty turret is replaced in the list below.
+                foreach (GameObject turret in TurretList.ToArray())
                 {
                     UpdateTurretBody();
                     turret.transform.rotation = PlayerCon.CurrentWep.transform.rotation;
                     turret.SendMessage("Attack", PlayerCon.CurrentWep.GetComponent<Weapon>().UpdateAimDirection(), SendMessageOptions.DontRequireReceiver);
-                    if (turret.GetComponent<Weapon>().iAmmo <= 0)
+                    if (turret.GetComponent<Weapon>().iAmmo == 0)
                     {
                         if (TimedLife > -1f)
                         {
-                            PlaceTurret(Turret);
+                            StartCoroutine(PlaceTurret(Turret));
                             SwappedWeaponName = Turret;
                         }
                         else

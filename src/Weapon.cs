@@ -318,8 +318,8 @@ public class Weapon : MonoBehaviour {
         while (time < Speed)
         {
             time += Time.deltaTime;
-            float angle = 120 / Speed;
-            target.RotateAround(user.position, new Vector3(0, 0, 1), Mathf.Deg2Rad * angle);
+            float angle = 120 / Speed * Time.deltaTime;
+            target.RotateAround(user.position, new Vector3(0, 0, 1), angle);
             yield return null;
         }
         // Waits out the rest of Cooldown; for example, Speed 0.3 and Cooldown 0.5 wait another 0.2
@@ -337,8 +337,8 @@ public class Weapon : MonoBehaviour {
         while (time < Speed)
         {
             time += Time.deltaTime;
-            float angle = -120 / Speed;
-            target.RotateAround(user.position, new Vector3(0, 0, 1), Mathf.Deg2Rad * angle);
+            float angle = -120 / Speed * Time.deltaTime;
+            target.RotateAround(user.position, new Vector3(0, 0, 1), angle);
             yield return null;
         }
         yield return new WaitForSeconds(Cooldown - Speed);

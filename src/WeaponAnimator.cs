@@ -70,6 +70,7 @@ public class WeaponAnimator : MonoBehaviour {
                         {
                             ArmAnimator.Play("Arm_Attack");
                         }
+                        ArmAnimator.AnimationCompleted -= OnAnimComplete;
                         ArmAnimator.AnimationCompleted += OnAnimComplete;
                     }
                 }
@@ -79,7 +80,8 @@ public class WeaponAnimator : MonoBehaviour {
                     curClip = myAnimator.CurrentClip;
 
                     // When the Fire clip finishes, OnAnimComplete switches the weapon back to its
-                    // Idle clip.
+                    // Idle clip. Taken off first, so repeated shots keep one handler.
+                    myAnimator.AnimationCompleted -= OnAnimComplete;
                     myAnimator.AnimationCompleted += OnAnimComplete;
                     ShootEffectAnimator.Play();
                 }               
@@ -109,6 +111,15 @@ public class WeaponAnimator : MonoBehaviour {
 
     void Update()
     {
+    }
+
+    // The arm outlives this weapon, so its handler goes with the weapon.
+    void OnDestroy()
+    {
+        if (ArmAnimator)
+        {
+            ArmAnimator.AnimationCompleted -= OnAnimComplete;
+        }
     }
 
 }

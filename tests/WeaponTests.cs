@@ -36,6 +36,18 @@ public class WeaponTests : DuelTest
     }
 
     [Fact]
+    public void VerticalSwingTurnsAThirdOfATurnAtALowFrameRate()
+    {
+        Duel(Weapons.Ranged(w => { w.Speed = .25f; w.Cooldown = .5f; }), targetX: float.NaN);
+        Fire();
+        Step(8, 1 / 32f);
+        Vector3 swing = user.GetComponentInChildren<SpriteRenderer>().transform.position - user.transform.position;
+        // From straight above the user, a third of a turn down towards the aim.
+        Assert.Equal(.0866f, swing.x, 3);
+        Assert.Equal(-.05f, swing.y, 3);
+    }
+
+    [Fact]
     public void ChargeGrowsWhileHeldAndStopsAtMax()
     {
         Duel(Weapons.Gun<RangedChargeWeapon>("Charger", w =>
@@ -126,6 +138,23 @@ public class WeaponTests : DuelTest
     }
 
     [Fact]
+    public void ChargedShotsBeyondTheMuzzlesTakeThemInTurnAndChargeTightensTheSpread()
+    {
+        Duel(Weapons.Gun<RangedChargeWeapon>("Charger", w =>
+        {
+            w.bFireOnTriggerRelease = true; w.iChargeRate = 10; w.iChargeMax = 3; w.bChargeProjectiles = true;
+            w.fAccuracyRating = w.bChargeAccuracy = .5f; w.Projectile = Weapons.Bullet().gameObject; Weapons.Muzzles(w, 2);
+        }), targetX: float.NaN);
+        Charge(.5f);
+        Step();
+        Projectile[] shots = All<Projectile>();
+        Assert.Equal(4, shots.Length);
+        Assert.Equal(2, shots.Count(p => p.transform.position == Held.ShootLocations[1].transform.position));
+        Assert.All(shots, p => Assert.Equal(0, p.GetComponent<Rigidbody2D>().velocity.y, 3));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
     public void BeamHitsTheTargetAndTheBlockBehindButNotItsUser()
     {
         // The beam starts inside its user.
@@ -157,6 +186,7 @@ public class WeaponTests : DuelTest
             w.Projectile = Weapons.Register(Weapons.New("Bolt", typeof(MoveTowardsScript)));
         }));
         Thing("Deflector", new Vector3(.5f, .16f), typeof(Deflector));
+        Thing("Deflector", new Vector3(.7f, .16f), typeof(Deflector));
         Tap();
         StepSeconds(.05f);
         Assert.Equal(0, target.damage);
@@ -192,6 +222,19 @@ public class WeaponTests : DuelTest
     }
 
     [Fact]
+    public void FullChargeAccuracyFiresTheUltimateBeamStraightForThisAttackOnly()
+    {
+        BeamChargeWeapon ult = Weapons.Beam<BeamChargeWeapon>(w => { w.iChargeMax = 1; w.iBulletsPerAttack = 4; w.fAccuracyRating = w.bChargeAccuracy = .5f; });
+        Weapons.Portrait();
+        Duel(Weapons.Ranged(), f => f.GetComponent<SpecialMove>().WeaponToUse = ult.gameObject);
+        user.IncreasePoints(50);
+        Ultimate();
+        StepSeconds(.2f);
+        Assert.Equal(4 * 2, target.damage);
+        Assert.Equal(.5f, All<BeamChargeWeapon>().Single().fAccuracyRating);
+    }
+
+    [Fact]
     public void MaxChargePlacesTurretsThatFireWithTheirHolder()
     {
         Duel(Weapons.Gun<TurretWeapon>("TurretGun", w =>
@@ -211,6 +254,10 @@ public class WeaponTests : DuelTest
         Tap();
         StepSeconds(.05f);
         Assert.Equal(2, target.damage);
+        user.gameObject.SetActive(false);
+        user.gameObject.SetActive(true);
+        Charge(.2f);
+        Assert.True(gun.TurretList.Single());
         Assert.Empty(Debug.Errors);
     }
 
@@ -238,6 +285,49 @@ public class WeaponTests : DuelTest
         Assert.False(yoko);
         Assert.Single(Named("Ninja_SmokeExplosion(Clone)"));
         Assert.Empty(Debug.Errors);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void EmptyUltimateTurretIsReplacedAndItsTimedLifeRunsOnWhenItsUserIsGone(bool tracking)
+    {
+        TurretWeapon_Yoko ult = Weapons.Gun<TurretWeapon_Yoko>("Yoko", w =>
+        {
+            w.UltimateTurret = true; w.TrackingTurret = tracking; w.TimedLife = 2; w.Cooldown = .1f;
+            w.Turret = Weapons.Beam<BeamWeapon>(b => b.iAmmo = 2).gameObject;
+            w.TurretList = new List<GameObject>();
+        });
+        Weapons.Portrait();
+        Duel(Weapons.Beam<BeamWeapon>(), f => f.GetComponent<SpecialMove>().WeaponToUse = ult.gameObject);
+        user.IncreasePoints(50);
+        Ultimate();
+        TurretWeapon_Yoko yoko = All<TurretWeapon_Yoko>().Single();
+        GameObject first = yoko.TurretList.Single();
+        Tap();
+        StepSeconds(.4f);
+        Tap();
+        StepSeconds(.9f);
+        Assert.False(first);
+        Assert.True(yoko.TurretList.Single());
+        user.gameObject.SetActive(false);
+        StepSeconds(1);
+        Assert.False(yoko);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TurretGunShotsSpendTwoAmmoAndTheLastEmptiesIt()
+    {
+        TurretWeapon gun = Weapons.Gun<TurretWeapon>("TurretGun", w => { w.iAmmo = 3; w.TurretList = new List<GameObject>(); });
+        Duel(Weapons.Ranged(name: "Primary"), targetX: float.NaN);
+        user.EquipWeapon(gun.gameObject);
+        Step();
+        Fire();
+        Step(5);
+        Pad.Release(0);
+        Step();
+        Assert.Same(user.PrimaryWeapon, user.EquippedWeapon);
     }
 
     [Fact]
@@ -423,6 +513,10 @@ public class WeaponTests : DuelTest
         Assert.Equal("Pistol_Fire", anim.CurrentClip.name);
         StepSeconds(.25f);
         Assert.Equal("Pistol_Idle", anim.CurrentClip.name);
+        StepSeconds(.1f);
+        Tap();
+        StepSeconds(.3f);
+        Assert.Single(anim.AnimationCompleted.GetInvocationList());
 
         user.EquipWeapon(knife.gameObject);
         var arm = user.GetArm().GetComponent<tk2dSpriteAnimator>();
@@ -433,6 +527,15 @@ public class WeaponTests : DuelTest
         Assert.False(user.CurrentWep.GetComponent<MeshRenderer>().enabled);
         StepSeconds(.25f);
         Assert.Equal("Arm_Idle", arm.CurrentClip.name);
+        Assert.True(user.CurrentWep.GetComponent<MeshRenderer>().enabled);
+        StepSeconds(.1f);
+        Tap();
+        StepSeconds(.3f);
+        Assert.Single(arm.AnimationCompleted.GetInvocationList());
+        user.EquipWeapon(knife.gameObject);
+        Step();
+        Tap();
+        StepSeconds(.3f);
         Assert.True(user.CurrentWep.GetComponent<MeshRenderer>().enabled);
         Assert.Empty(Debug.Errors);
     }
