@@ -218,10 +218,10 @@ public class BeamChargeWeapon : Weapon
                 
                 Vector3 v3DummyRotationHolder = attackVec;                                                              //set holder
                 v3DummyRotationHolder.Normalize();                                                                      //normalize
-                float xVariancePos = fAccuracyRating;                                                                   //get accuracy
-                float xVarianceNeg = -fAccuracyRating;
-                float yVariancePos = fAccuracyRating;
-                float yVarianceNeg = -fAccuracyRating;
+                float xVariancePos = attackVec.x + fAccuracyRating;                                                     //get accuracy
+                float xVarianceNeg = attackVec.x - fAccuracyRating;
+                float yVariancePos = attackVec.y + fAccuracyRating;
+                float yVarianceNeg = attackVec.y - fAccuracyRating;
                 v3DummyRotationHolder = new Vector3(v3DummyRotationHolder.x + Random.Range(xVarianceNeg, xVariancePos),
                                                     v3DummyRotationHolder.y + Random.Range(yVarianceNeg, yVariancePos),
                                                     v3DummyRotationHolder.z);                                           //get final vector
