@@ -299,7 +299,7 @@ public class WeaponTests : DuelTest
             w.TurretList = new List<GameObject>();
         });
         Weapons.Portrait();
-        Duel(Weapons.Beam<BeamWeapon>(), f => f.GetComponent<SpecialMove>().WeaponToUse = ult.gameObject);
+        Duel(Weapons.Beam<BeamWeapon>(b => b.iAmmo = 2), f => f.GetComponent<SpecialMove>().WeaponToUse = ult.gameObject);
         user.IncreasePoints(50);
         Ultimate();
         TurretWeapon_Yoko yoko = All<TurretWeapon_Yoko>().Single();
