@@ -232,13 +232,13 @@ public class KOpController : MonoBehaviour
     /// Replaces the current weapon instance with a new one under the anchor. The old instance is
     /// destroyed, so code holding it must not use it afterwards.
     /// </summary>
-    public void EquipWeapon(GameObject eqi)
+    public void EquipWeapon(GameObject weaponPrefab)
     {
         if (CurrentWep != null)
         {
             Destroy(CurrentWep);
         }
-        EquippedWeapon = eqi;
+        EquippedWeapon = weaponPrefab;
         CurrentWep = Instantiate(EquippedWeapon, WeaponAnchor.transform);
 
         Weapon temp = CurrentWep.GetComponent<Weapon>();
