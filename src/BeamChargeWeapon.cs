@@ -166,11 +166,11 @@ public class BeamChargeWeapon : Weapon
         // charge 5 of 10 give 11.
         if (fChargeDamageBoost > 0)
         {
-            fNewDamage += fChargeDamageBoost * (GetandIncreaseChargeNumber(0) / (float)iChargeMax); //increase Charge and get the number. 
+            fNewDamage += fChargeDamageBoost * (GetandIncreaseChargeNumber(0) / iChargeMax); //increase Charge and get the number. 
         }
         if (fKnockbackBoost > 0)
         {
-            fNewKnockback += fKnockbackBoost * (GetandIncreaseChargeNumber(0) / (float)iChargeMax); //increase Charge and get the number. 
+            fNewKnockback += fKnockbackBoost * (GetandIncreaseChargeNumber(0) / iChargeMax); //increase Charge and get the number. 
         }
         // Above a quarter of iChargeMax, StartSetGravity gets a duration of windup plus all
         // attacks: 3 attacks, a 0.2 s delay and a 0.5 s windup give 1.1 s.
@@ -194,11 +194,11 @@ public class BeamChargeWeapon : Weapon
         {
             if (bChargeAccuracy > 0)                                                                                    //Charge is postive, we have better Accuracy
             {
-                fAccuracyRating = Mathf.Max(0, fAccuracyRating - bChargeAccuracy * (GetandIncreaseChargeNumber(0) / (float)iChargeMax)); //Narrow the spread, down to none
+                fAccuracyRating = Mathf.Max(0, fAccuracyRating - bChargeAccuracy * (GetandIncreaseChargeNumber(0) / iChargeMax)); //Narrow the spread, down to none
             }
             else                                                                                                        //Charge is negative, we have worse accuracy.
             {
-                fAccuracyRating -= bChargeAccuracy * (GetandIncreaseChargeNumber(0) / (float)iChargeMax);               //Subtract our charged accuracy
+                fAccuracyRating -= bChargeAccuracy * (GetandIncreaseChargeNumber(0) / iChargeMax);               //Subtract our charged accuracy
             }
         }
 

@@ -130,7 +130,7 @@ public class BeamWeapon : Weapon
 
     private void SpawnProjectile(Vector3 Pos)
     {
-        LerpProjectile = Instantiate(Projectile, gameObject.transform) as GameObject;
+        LerpProjectile = Instantiate(Projectile, gameObject.transform);
         LerpProjectile.GetComponent<MoveTowardsScript>().SetLerpInfo(Pos);
     }
 

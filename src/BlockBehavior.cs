@@ -186,7 +186,7 @@ public class BlockBehavior : MonoBehaviour {
 	}
 	public void SpawnDrop(int Amount){
 		for (int i = 0; i < Amount; ++i) {
-			GameObject D =	Instantiate(Drop, this.transform.position, Quaternion.identity) as GameObject;
+			GameObject D =	Instantiate(Drop, this.transform.position, Quaternion.identity);
 		}
 	}
 	public void Die(){
@@ -207,7 +207,7 @@ public class BlockBehavior : MonoBehaviour {
 		else if (chosenBlockType == BlockType.Bomb) {
 			//	spawn bubbles
 			particlespawner.Spawn(4);
-			GameObject D =	Instantiate(Drop, this.transform.position, Quaternion.identity) as GameObject;
+			GameObject D =	Instantiate(Drop, this.transform.position, Quaternion.identity);
 		}
 		else if (chosenBlockType == BlockType.Crate)
 		{

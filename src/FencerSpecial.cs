@@ -25,7 +25,7 @@ public class FencerSpecial : SpecialMovement {
         // The rose is created on the first call and kept until Cleanup.
         if (!roseIndicator)
         {
-            roseIndicator = Instantiate(rose, transform.position, Quaternion.identity) as GameObject;
+            roseIndicator = Instantiate(rose, transform.position, Quaternion.identity);
             roseIndicator.SendMessage("SetOwner", this.gameObject);
         }
 

@@ -154,7 +154,7 @@ public class GrappleBehavior : MonoBehaviour
 
     void ShootGrapple(Vector3 aim)
     {
-        hook = (GameObject)Instantiate(grappleLine, pc.CurrentWep.GetComponent<Weapon>().ShootLocations[0].transform.position, Quaternion.identity);
+        hook = Instantiate(grappleLine, pc.CurrentWep.GetComponent<Weapon>().ShootLocations[0].transform.position, Quaternion.identity);
         hookShooting = true;
 
         // With no aim input, the hook goes straight up.

@@ -20,7 +20,7 @@ public class JiroSpecial : SpecialMovement {
         {
             _pcon.TKFM_comp.playLooping3DAction(ELDATO.playerAction.specJump);
 
-            ((Component)_pcon.PlayerAnimController).GetComponent<VFXAnimator>().PlayUpThrusterEffect();
+            _pcon.PlayerAnimController.GetComponent<VFXAnimator>().PlayUpThrusterEffect();
 
             if (!specialMeter)
             {
@@ -51,7 +51,7 @@ public class JiroSpecial : SpecialMovement {
         else if (_controller.isGrounded)
         {
             _pcon.TKFM_comp.stopLooping3DAction(ELDATO.playerAction.specJump);
-            ((Component)_pcon.PlayerAnimController).GetComponent<VFXAnimator>().ResetUpThrusterEffect();
+            _pcon.PlayerAnimController.GetComponent<VFXAnimator>().ResetUpThrusterEffect();
 
        	    if(specialMeter)
 				specialMeter.SendMessage("HideMeter");

@@ -85,11 +85,11 @@ public class ProjectileCyclingWeapon : Weapon
                 // iBulletsPerAttack entries.
                 if(ShootLocations.Length == 1)
                 {
-                    _Projectile = (GameObject)Instantiate(ProjectileList[CurrentProjectile], ShootLocations[0].transform.position, Quaternion.identity);
+                    _Projectile = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[0].transform.position, Quaternion.identity);
                 }
                 else
                 {
-                    _Projectile = (GameObject)Instantiate(ProjectileList[CurrentProjectile], ShootLocations[i].transform.position, Quaternion.identity);
+                    _Projectile = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[i].transform.position, Quaternion.identity);
                 }
 
                 if (tkfm_emitter != null)

@@ -38,7 +38,7 @@ public class RangedChargeWeapon : Weapon {
             // resets. No ammo is spent and no volley runs here.
             switch (iChangeAtMaxCharge) {
                 case 1:{
-                        GameObject SpecialRanged = Instantiate(WeapChangeAtMaxCharge, this.transform.position, this.transform.rotation, transform) as GameObject;
+                        GameObject SpecialRanged = Instantiate(WeapChangeAtMaxCharge, this.transform.position, this.transform.rotation, transform);
                         SpecialRanged.GetComponent<Weapon>().user = user;
                         SpecialRanged.SendMessage("Attack", attackVec);
                         SetChargeNumber(0);
@@ -167,10 +167,10 @@ public class RangedChargeWeapon : Weapon {
                 // With several spawn points, shot i uses point i; charged shots beyond the last
                 // point start again from the first.
                 if (ShootLocations.Length == 1) {
-                    attackProj = Instantiate(Projectile, ShootLocations[0].transform.position, Quaternion.identity) as GameObject;
+                    attackProj = Instantiate(Projectile, ShootLocations[0].transform.position, Quaternion.identity);
                 }
                 else {
-                    attackProj = Instantiate(Projectile, ShootLocations[i % ShootLocations.Length].transform.position, Quaternion.identity) as GameObject;
+                    attackProj = Instantiate(Projectile, ShootLocations[i % ShootLocations.Length].transform.position, Quaternion.identity);
                 }
                 Projectile proj = attackProj.GetComponent<Projectile>();
                 proj.CollectorToReportTo = SpawnedCollector;

@@ -90,13 +90,13 @@ public class RangedWeapon : Weapon {
                 {
                     // Every shot of this attack uses the same list entry. The index only advances
                     // once the volleys are done.
-                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[0].transform.position, Quaternion.identity) as GameObject;
+                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[0].transform.position, Quaternion.identity);
                 }
                 else
                 {
                     // With several spawn points, ShootLocations needs at least iBulletsPerAttack
                     // entries.
-                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[i].transform.position, Quaternion.identity) as GameObject;
+                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[i].transform.position, Quaternion.identity);
                 }
                 Projectile proj = attackProj.GetComponent<Projectile>();
                 proj.CollectorToReportTo = SpawnedCollector;

@@ -82,7 +82,7 @@ public class SaitoGun : Weapon {
 
                 // All shots spawn at ProjSpawnPoint with the held rotation, whatever the
                 // ShootLocations are.
-                GameObject attackProj = Instantiate(Projectile, ProjSpawnPoint.transform.position, DummyRotationHolder) as GameObject;
+                GameObject attackProj = Instantiate(Projectile, ProjSpawnPoint.transform.position, DummyRotationHolder);
 
                 // Only while the user is grounded, the collider is shifted down when firing left
                 // and up otherwise. This applies to circle offsets of ±0.12 and box offsets of
@@ -121,7 +121,7 @@ public class SaitoGun : Weapon {
                 }
 
                 //Gravity 
-                GameObject gravProj = Instantiate(ReflectorToMake, ProjSpawnPoint.transform.position, DummyRotationHolder) as GameObject;
+                GameObject gravProj = Instantiate(ReflectorToMake, ProjSpawnPoint.transform.position, DummyRotationHolder);
                 gravProj.GetComponent<ReflectorScript>().User = user;
                 gravProj.GetComponent<ReflectorScript>().Destroy();
 

@@ -78,7 +78,7 @@ public class SaitoGunUlt : Weapon {
 
                 // All shots spawn at ProjSpawnPoint with the held rotation, whatever the
                 // ShootLocations are.
-                GameObject attackProj = Instantiate(Projectile, ProjSpawnPoint.transform.position, DummyRotationHolder) as GameObject;
+                GameObject attackProj = Instantiate(Projectile, ProjSpawnPoint.transform.position, DummyRotationHolder);
 
                 // Only while the user is grounded, the collider is shifted down when firing left
                 // and up otherwise. This applies to circle offsets of ±0.12 and box offsets of

@@ -206,7 +206,7 @@ public class TurretWeapon : Weapon {
     public void MakeTurret(GameObject _TurretToPlace)
     {
         PlayerCon = user.GetComponent<KOpController>();
-        GameObject TemporaryTurret = Instantiate(_TurretToPlace, this.transform.position, this.transform.rotation, this.transform) as GameObject;
+        GameObject TemporaryTurret = Instantiate(_TurretToPlace, this.transform.position, this.transform.rotation, this.transform);
         var w = TemporaryTurret.GetComponent<Weapon>();
         w.user = this.user;
         w._pindex = _pindex;
