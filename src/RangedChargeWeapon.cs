@@ -51,11 +51,11 @@ public class RangedChargeWeapon : Weapon {
         // A zero aim falls back to the user's facing. If facing is neither Left nor Right, the
         // vector stays zero.
         if (attackVec == new Vector3(0.0f, 0.0f, 0.0f)) {
-            KOpController y = user.GetComponent<KOpController>();
-            if (y.curFacing == Facing.Right) {
+            KOpController kop = user.GetComponent<KOpController>();
+            if (kop.curFacing == Facing.Right) {
                 attackVec = new Vector3(1.0f, 0.0f, 0.0f);
             }
-            else if (y.curFacing == Facing.Left) {
+            else if (kop.curFacing == Facing.Left) {
                 attackVec = new Vector3(-1.0f, 0.0f, 0.0f);
             }
         }

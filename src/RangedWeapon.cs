@@ -36,12 +36,12 @@ public class RangedWeapon : Weapon {
         // zero.
         if (attackVec == new Vector3(0.0f, 0.0f, 0.0f))
         {
-            KOpController y = user.GetComponent<KOpController>();
-            if (y.curFacing == Facing.Right)
+            KOpController kop = user.GetComponent<KOpController>();
+            if (kop.curFacing == Facing.Right)
             {
                 attackVec = new Vector3(1.0f, 0.0f, 0.0f);
             }
-            else if (y.curFacing == Facing.Left)
+            else if (kop.curFacing == Facing.Left)
             {
                 attackVec = new Vector3(-1.0f, 0.0f, 0.0f);
             }
