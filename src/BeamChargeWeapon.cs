@@ -289,8 +289,7 @@ public class BeamChargeWeapon : Weapon
                         {/*taking damage code.*/
                             if (bDistanceBasedKnockBack)//if distance knockback excludes pound and grapple attacks
                             {
-                                Vector3 Dist = transform.position;
-                                float separationDistance = Vector3.Distance(Dist, raycastHitCollider.transform.position); //get distance
+                                float separationDistance = Vector3.Distance(transform.position, raycastHitCollider.transform.position); //get distance
                                 // Falloff is linear in the distance from the weapon to the
                                 // target's transform: knockback 20, beam 10 and a target 2.5 away
                                 // give 15; a target whose center lies past the beam's end gets none.

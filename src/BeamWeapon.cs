@@ -96,8 +96,7 @@ public class BeamWeapon : Weapon
         // tenths; with fBeamPlayTime 1 the line is hidden for its last 0.8 s.
         if (UseScaleLerpAnim == true)
         {
-            IEnumerator Lerp = LerpScaleBeamAnimation(beamParticle);
-            StartCoroutine(Lerp);
+            StartCoroutine(LerpScaleBeamAnimation(beamParticle));
         }
         beamParticle.transform.GetComponent<LineRenderer>().SetPosition(0, transform.position);                         //set beam start position
         beamParticle.transform.GetComponent<LineRenderer>().SetPosition(1, transform.position + (v3DummyRotationHolder * (fBeamLength / 2)));  //set beam end position
@@ -149,8 +148,7 @@ public class BeamWeapon : Weapon
         GameObject beamParticle = Instantiate(BeamParticle, transform);                                                 //create beam
         if (UseScaleLerpAnim == true)
         {
-            IEnumerator Lerp = LerpScaleBeamAnimation(beamParticle);
-            StartCoroutine(Lerp);
+            StartCoroutine(LerpScaleBeamAnimation(beamParticle));
         }
         beamParticle.transform.GetComponent<LineRenderer>().SetPosition(0, transform.position);                         //set start
         beamParticle.transform.GetComponent<LineRenderer>().SetPosition(1, hitcollider.transform.position);             //set end
@@ -356,8 +354,7 @@ public class BeamWeapon : Weapon
                         {/*taking damage code.*/
                             if (bDistanceBasedKnockBack)//if distance knockback excludes pound and grapple attacks
                             {
-                                Vector3 Dist = transform.position;
-                                float separationDistance = Vector3.Distance(Dist, raycastHitCollider.transform.position); //get distance
+                                float separationDistance = Vector3.Distance(transform.position, raycastHitCollider.transform.position); //get distance
                                 // Linear falloff from the weapon to the target's transform:
                                 // knockback 20, beam 10 and a target 2.5 away give 15; a target
                                 // whose center lies past the beam's end gets none.
