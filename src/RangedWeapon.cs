@@ -36,12 +36,12 @@ public class RangedWeapon : Weapon {
         // zero.
         if (attackVec == new Vector3(0.0f, 0.0f, 0.0f))
         {
-            KOpController y = user.GetComponent<KOpController>();
-            if (y.curFacing == Facing.Right)
+            KOpController kop = user.GetComponent<KOpController>();
+            if (kop.curFacing == Facing.Right)
             {
                 attackVec = new Vector3(1.0f, 0.0f, 0.0f);
             }
-            else if (y.curFacing == Facing.Left)
+            else if (kop.curFacing == Facing.Left)
             {
                 attackVec = new Vector3(-1.0f, 0.0f, 0.0f);
             }
@@ -90,13 +90,13 @@ public class RangedWeapon : Weapon {
                 {
                     // Every shot of this attack uses the same list entry. The index only advances
                     // once the volleys are done.
-                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[0].transform.position, Quaternion.identity) as GameObject;
+                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[0].transform.position, Quaternion.identity);
                 }
                 else
                 {
                     // With several spawn points, ShootLocations needs at least iBulletsPerAttack
                     // entries.
-                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[i].transform.position, Quaternion.identity) as GameObject;
+                    attackProj = Instantiate(ProjectileList[CurrentProjectile], ShootLocations[i].transform.position, Quaternion.identity);
                 }
                 Projectile proj = attackProj.GetComponent<Projectile>();
                 proj.CollectorToReportTo = SpawnedCollector;

@@ -28,11 +28,11 @@ public class SaitoGunUlt : Weapon {
         
 
         if (attackVec == new Vector3(0.0f, 0.0f, 0.0f)) {
-            KOpController y = user.GetComponent<KOpController>();
-            if (y.curFacing == Facing.Right) {
+            KOpController kop = user.GetComponent<KOpController>();
+            if (kop.curFacing == Facing.Right) {
                 attackVec = new Vector3(1.0f, 0.0f, 0.0f);
             }
-            else if (y.curFacing == Facing.Left) {
+            else if (kop.curFacing == Facing.Left) {
                 attackVec = new Vector3(-1.0f, 0.0f, 0.0f);
             }
         }
@@ -78,7 +78,7 @@ public class SaitoGunUlt : Weapon {
 
                 // All shots spawn at ProjSpawnPoint with the held rotation, whatever the
                 // ShootLocations are.
-                GameObject attackProj = Instantiate(Projectile, ProjSpawnPoint.transform.position, DummyRotationHolder) as GameObject;
+                GameObject attackProj = Instantiate(Projectile, ProjSpawnPoint.transform.position, DummyRotationHolder);
 
                 // Only while the user is grounded, the collider is shifted down when firing left
                 // and up otherwise. This applies to circle offsets of ±0.12 and box offsets of
