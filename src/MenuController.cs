@@ -147,7 +147,7 @@ public class MenuController : MonoBehaviour
         tkfm_uiCom.playUI(TKFM.audioUI.sel_1);
         // The new menu slides in from its own Awake. This one slides left and hides when its tween
         // ends.
-        GameObject newMenu = (GameObject) Instantiate(_menu);
+        GameObject newMenu = Instantiate(_menu);
         this.active = false;
         StartCoroutine(tweenTo(Vector3.zero, offscreenLeft, transitionTime));
         newMenu.transform.parent = this.transform.parent;
@@ -159,7 +159,7 @@ public class MenuController : MonoBehaviour
     public void OpenMenu01()
     {
         GameObject menuContainer = Resources.Load("UI/MenuTest") as GameObject;
-        GameObject tempContainer = Instantiate(menuContainer, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject tempContainer = Instantiate(menuContainer, Vector3.zero, Quaternion.identity);
         this.active = false;
         StartCoroutine(tweenTo(Vector3.zero, offscreenLeft, transitionTime));
         tempContainer.transform.parent = this.transform.parent;
@@ -170,7 +170,7 @@ public class MenuController : MonoBehaviour
     public void OpenMenu02()
     {
         GameObject menuContainer = Resources.Load("UI/MenuTest2") as GameObject;
-        GameObject tempContainer = Instantiate(menuContainer, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject tempContainer = Instantiate(menuContainer, Vector3.zero, Quaternion.identity);
         this.active = false;
         StartCoroutine(tweenTo(Vector3.zero, offscreenLeft, transitionTime));
         tempContainer.transform.parent = this.transform.parent;

@@ -458,7 +458,7 @@ public class PlayerHUD : MonoBehaviour {
 			pText.SetTextUpgrade ();
 			pText.blinkActive = false;
 		} else {
-			pText = (PopText)GameObject.Instantiate(PopTextObj, pc.transform.position, Quaternion.identity);
+			pText = GameObject.Instantiate(PopTextObj, pc.transform.position, Quaternion.identity);
 			pText.SetParent (pc.gameObject);
 			pText.SetTextUpgrade ();
 		}
@@ -469,7 +469,7 @@ public class PlayerHUD : MonoBehaviour {
 			pText.SetTextAmmo(recordedAmmo);
 			pText.blinkActive = false;
 		} else {
-			pText = (PopText)GameObject.Instantiate(PopTextObj, pc.transform.position, Quaternion.identity);
+			pText = GameObject.Instantiate(PopTextObj, pc.transform.position, Quaternion.identity);
 			pText.SetParent (pc.gameObject);
 			pText.SetTextAmmo(recordedAmmo);
 		}
@@ -480,7 +480,7 @@ public class PlayerHUD : MonoBehaviour {
 			pText.SetTextWeapon(currWeapon.name);
 			pText.blinkActive = false;
 		} else {
-			pText = (PopText)GameObject.Instantiate(PopTextObj, pc.transform.position, Quaternion.identity);
+			pText = GameObject.Instantiate(PopTextObj, pc.transform.position, Quaternion.identity);
 			pText.SetParent (pc.gameObject);
 			pText.SetTextWeapon(currWeapon.name);
 		}
