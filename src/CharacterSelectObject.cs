@@ -692,17 +692,13 @@ public class CharacterSelectObject : MonoBehaviour
         if (c)
         {
 
-            GameObject cObj = c;
-
-            cObj.GetComponent<PaletteSwapBase>().SendMessage("SetIndex", pNum);
+            c.GetComponent<PaletteSwapBase>().SendMessage("SetIndex", pNum);
         }
 
         if (portraitRef)
         {
 
-            GameObject pObj = portraitRef;
-
-            pObj.GetComponent<PaletteSwapBase>().SendMessage("SetIndex", pNum);
+            portraitRef.GetComponent<PaletteSwapBase>().SendMessage("SetIndex", pNum);
         }
     }
 
