@@ -45,9 +45,9 @@ public class StageSelectController : MonoBehaviour {
     /// Sets a portrait per player slot. playerPortraits needs at least as many entries as
     /// spawnInfo.playerTypes, and SpritePortraits[0] is the empty slot.
     /// </summary>
-    void SetSpawnInfo(GameObject obj)
+    void SetSpawnInfo(GameObject infoObject)
     {
-        spawnInfoObj = obj;
+        spawnInfoObj = infoObject;
         spawnInfo = spawnInfoObj.GetComponent<SelectSpawnInfo>();
 
         for(int x = 0; x < spawnInfo.playerTypes.Length; x++)
