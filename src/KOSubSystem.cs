@@ -27,8 +27,7 @@ public class KOSubSystem : MonoBehaviour {
 		characterMap = new List<string> ();
 		displayTimes = new List<float> ();
 
-		string fileContents = xmlSubsFile.text;
-		LoadSubs (fileContents);
+		LoadSubs (xmlSubsFile.text);
 
 		DisplaySubtitles = GameObject.Find ("GlobalData").GetComponent<GlobalData> ().currentSettings.subs;
 		DisplayText.text = ":p";

@@ -21,8 +21,7 @@ public class audio_busCleanse : MonoBehaviour
     /// </summary>
     public void selfDestruct()
     {
-        FMOD.Studio.Bus tempBus = FMODUnity.RuntimeManager.GetBus("bus:/gameplay bus/gameplayCharacterSounds");
-        tempBus.stopAllEvents(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        FMODUnity.RuntimeManager.GetBus("bus:/gameplay bus/gameplayCharacterSounds").stopAllEvents(FMOD.Studio.STOP_MODE.IMMEDIATE);
     }
 
     private void OnDestroy()

@@ -82,10 +82,9 @@ public class audio_playerVOManager : class_audiotools
         {
             if(isolateSubLinesCheck(_line) && playerVOSUBComp != null)
             {
-                string tempLine = playerVOSUBComp.playSubbedLine(_line);
                 // Variant lines go through audio_playerVOSUBS, and the chosen event path is
                 // logged.
-                print(tempLine);
+                print(playerVOSUBComp.playSubbedLine(_line));
             }
             else
             {
@@ -115,8 +114,7 @@ public class audio_playerVOManager : class_audiotools
             {
                 if (isolateSubLinesCheck(_line) && playerVOSUBComp != null)
                 {
-                    string tempLine = playerVOSUBComp.playSubbedLine(_line);
-                    print(tempLine);
+                    print(playerVOSUBComp.playSubbedLine(_line));
 
                 }
                 else
@@ -158,8 +156,7 @@ public class audio_playerVOManager : class_audiotools
     public FMOD.Studio.EventInstance getVO(ELDATO.voCharLine _line)
     {
         // Returns an unstarted instance; callers start it and release it.
-        FMOD.Studio.EventInstance fmodInst = createInstance(vo_lines[(int)_line]);
-        return fmodInst;
+        return createInstance(vo_lines[(int)_line]);
     }
 
 
@@ -176,14 +173,12 @@ public class audio_playerVOManager : class_audiotools
     {
         // Plays after a 2 second wait. The coroutine stops if this object is disabled or destroyed
         // first.
-        IEnumerator win_coroutine = win_delay(2f);
-        StartCoroutine(win_coroutine);
+        StartCoroutine(win_delay(2f));
     }
     public void playFinalWin()
     {
         
-            IEnumerator final_coroutine = final_delay(2f);
-            StartCoroutine(final_coroutine);
+            StartCoroutine(final_delay(2f));
         
     }
 

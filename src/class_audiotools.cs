@@ -10,8 +10,6 @@ public class class_audiotools : MonoBehaviour
 
     public FMOD.Studio.EventInstance createInstance(string _fmodEvent)
     {
-        FMOD.Studio.EventInstance instance = FMODUnity.RuntimeManager.CreateInstance(_fmodEvent);
-       
-        return instance;
+        return FMODUnity.RuntimeManager.CreateInstance(_fmodEvent);
     }
 }
