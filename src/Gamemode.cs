@@ -162,7 +162,7 @@ public class Gamemode : MonoBehaviour
 
 
         GameObject uiObject = Resources.Load("UI/EndGameMenu") as GameObject;
-        GameObject uiComponent = Instantiate(uiObject, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject uiComponent = Instantiate(uiObject, new Vector3(0, 0, 0), Quaternion.identity);
 
         transitionBehavior.GetComponent<RoundTransition>().offscreen = false;
         transitionBehavior.GetComponent<RoundTransition>().StartLerpBGColor(0.1f, Color.clear);
@@ -508,7 +508,7 @@ public class Gamemode : MonoBehaviour
             GameSettings.Players[i].Instance = Instantiate(
                 GameSettings.PlayerPrefabs[(int)GameSettings.Players[i].CharacterType],
                 LevelSettings.SpawnLocations[i].position,
-                LevelSettings.SpawnLocations[i].rotation) as GameObject;
+                LevelSettings.SpawnLocations[i].rotation);
             // Initialize reads both PlayerNumber and Instance, so they must be set before the
             // call.
             GameSettings.Players[i].PlayerNumber = i;
