@@ -33,8 +33,7 @@ public class ProfileManager : MonoBehaviour
     /// </summary>
     public List<string> GetAvailableProfiles()
     {
-        var returner = availableProfiles.Keys;
-        List<string> returnedList = new List<string>(returner);
+        List<string> returnedList = new List<string>(availableProfiles.Keys);
 
         if(availableProfiles.Count == 0)
         {
@@ -49,9 +48,9 @@ public class ProfileManager : MonoBehaviour
     private void LoadAllProfiles()
     {
         //loads saved files from default profile path and organizes them into the dictionary
-        string[] list = Directory.GetFiles(totalSavePath, "*.xml");
+        string[] files = Directory.GetFiles(totalSavePath, "*.xml");
 
-        foreach(var next in list)
+        foreach(var next in files)
         {
             // GetFiles already returns full paths, and Path.Combine returns its second argument
             // when that is rooted, so this is the listed path.
