@@ -180,7 +180,7 @@ public class BeamChargeWeapon : Weapon
         }
         // Speed events are 0 at windup start, 1 after each attack and 2 at the end; RevertSpeed
         // follows the first two.
-        ChangeSpeedWhenAttacking(0); //call event 0 (see change speed in document) which should be "at start of windup up"
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenStartingAttack); //call event 0 (see change speed in document) which should be "at start of windup up"
 
         yield return new WaitForSeconds(fWinduptoAttack);
 
@@ -321,7 +321,7 @@ public class BeamChargeWeapon : Weapon
             }
 
 
-            ChangeSpeedWhenAttacking(1);//call event 1, which is mid beam
+            ChangeSpeedWhenAttacking((int)StatusToAffect.WhileAttacking);//call event 1, which is mid beam
             // The delay follows the last attack too, so event 2 comes a full delay after the final
             // shot.
             yield return new WaitForSeconds(fDelayBetweenAttacks);
@@ -331,7 +331,7 @@ public class BeamChargeWeapon : Weapon
                 }
                 fAccuracyRating = fOldAccHolder;
         
-                ChangeSpeedWhenAttacking(2); //call event 2, which is end of beam
+                ChangeSpeedWhenAttacking((int)StatusToAffect.WhenAttackingEnds); //call event 2, which is end of beam
                 if (DestroyAfterFire)
                 {
                     // Beam lines are parented to the weapon, so a Cooldown shorter than

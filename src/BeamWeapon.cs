@@ -190,7 +190,7 @@ public class BeamWeapon : Weapon
         {
             user.GetComponent<KOpController>().StartSetGravity((iNumberOfAttacks * fDelayBetweenAttacks) + fWinduptoAttack, 0);           //Set Gravity to non because why not? But only if no event speed changers exist.
         }
-        ChangeSpeedWhenAttacking(0); //call event 0 (see change speed in document) which should be "at start of windup up"
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenStartingAttack); //call event 0 (see change speed in document) which should be "at start of windup up"
 
         yield return new WaitForSeconds(fWinduptoAttack);
 
@@ -386,7 +386,7 @@ public class BeamWeapon : Weapon
             }
 
 
-            ChangeSpeedWhenAttacking(1);//call event 1, which is mid beam
+            ChangeSpeedWhenAttacking((int)StatusToAffect.WhileAttacking);//call event 1, which is mid beam
             // The delay follows the last attack too, so event 2 comes a full delay after the final
             // shot.
             yield return new WaitForSeconds(fDelayBetweenAttacks);
@@ -395,7 +395,7 @@ public class BeamWeapon : Weapon
             attackVec = UpdateAimDirection(); 
                 }
         
-                ChangeSpeedWhenAttacking(2); //call event 2, which is end of beam
+                ChangeSpeedWhenAttacking((int)StatusToAffect.WhenAttackingEnds); //call event 2, which is end of beam
                 if (DestroyAfterFire)
                 {
                     // Destruction lands 0.05 s after Cooldown, and beam lines parented to the

@@ -124,7 +124,7 @@ public class RangedChargeWeapon : Weapon {
         //SCORING
         SpawnedCollector.TotalPossibleHits += (iNewAttackAmmount * (iNewNumOfShots * iNumOfHits));
 
-        ChangeSpeedWhenAttacking(0);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenStartingAttack);
         yield return new WaitForSeconds(fWinduptoAttack);
         SelfKnockback();
         RevertSpeed();
@@ -202,7 +202,7 @@ public class RangedChargeWeapon : Weapon {
 
             }
 
-            ChangeSpeedWhenAttacking(1);
+            ChangeSpeedWhenAttacking((int)StatusToAffect.WhileAttacking);
             yield return new WaitForSeconds(fDelayBetweenAttacks);
             RevertSpeed();
             // The aim is re-read after each delay, so later volleys follow the current aim.
@@ -211,7 +211,7 @@ public class RangedChargeWeapon : Weapon {
         }
         /**********************************ENDING SPAWNING ATTACK******************************************************/
         
-        ChangeSpeedWhenAttacking(2);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenAttackingEnds);
         yield return new WaitForSeconds(Cooldown);
 
         MaxCharge = false;

@@ -61,7 +61,7 @@ public class RangedWeapon : Weapon {
 
         iAmmo -= 1;
 
-        ChangeSpeedWhenAttacking(0);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenStartingAttack);
         yield return new WaitForSeconds(fWinduptoAttack);
         SelfKnockback();
         RevertSpeed();
@@ -129,7 +129,7 @@ public class RangedWeapon : Weapon {
             }
 
             //UPDATE DIRECTION
-            ChangeSpeedWhenAttacking(1);
+            ChangeSpeedWhenAttacking((int)StatusToAffect.WhileAttacking);
             yield return new WaitForSeconds(fDelayBetweenAttacks);
             RevertSpeed();
             attackVec = UpdateAimDirection();
@@ -137,7 +137,7 @@ public class RangedWeapon : Weapon {
         }
         /**********************************ENDING SPAWNING ATTACK******************************************************/
 
-        ChangeSpeedWhenAttacking(2);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenAttackingEnds);
 
         if (DestroyAfterFire)
         {

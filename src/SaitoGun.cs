@@ -55,7 +55,7 @@ public class SaitoGun : Weapon {
 
         iAmmo -= 1;
 
-        ChangeSpeedWhenAttacking(0);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenStartingAttack);
         yield return new WaitForSeconds(fWinduptoAttack);
         SelfKnockback();
         RevertSpeed();
@@ -151,7 +151,7 @@ public class SaitoGun : Weapon {
 
             }
 
-            ChangeSpeedWhenAttacking(1);
+            ChangeSpeedWhenAttacking((int)StatusToAffect.WhileAttacking);
             yield return new WaitForSeconds(fDelayBetweenAttacks);
             RevertSpeed();
             attackVec = UpdateAimDirection();
@@ -162,7 +162,7 @@ public class SaitoGun : Weapon {
         }
         /**********************************ENDING SPAWNING ATTACK******************************************************/
 
-        ChangeSpeedWhenAttacking(2);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenAttackingEnds);
 
         if (DestroyAfterFire)
         {

@@ -53,7 +53,7 @@ public class SaitoGunUlt : Weapon {
 
         iAmmo -= 1;
 
-        ChangeSpeedWhenAttacking(0);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenStartingAttack);
         yield return new WaitForSeconds(fWinduptoAttack);
         SelfKnockback();
         RevertSpeed();
@@ -144,7 +144,7 @@ public class SaitoGunUlt : Weapon {
 
             }
 
-            ChangeSpeedWhenAttacking(1);
+            ChangeSpeedWhenAttacking((int)StatusToAffect.WhileAttacking);
             yield return new WaitForSeconds(fDelayBetweenAttacks);
             RevertSpeed();
             attackVec = UpdateAimDirection();
@@ -155,7 +155,7 @@ public class SaitoGunUlt : Weapon {
         }
         /**********************************ENDING SPAWNING ATTACK******************************************************/
 
-        ChangeSpeedWhenAttacking(2);
+        ChangeSpeedWhenAttacking((int)StatusToAffect.WhenAttackingEnds);
 
         if (DestroyAfterFire)
         {
