@@ -277,7 +277,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("mg_portrait_idle1/0")));
+			_sprite.SetSprite("mg_portrait_idle1/0");
 		}
 		else if(pc == PlayerCharacter.Ninja)
 		{
@@ -286,7 +286,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("n_portrait_idle1/0")));
+			_sprite.SetSprite("n_portrait_idle1/0");
 		}
 		else if(pc == PlayerCharacter.Mecha)
 		{
@@ -295,7 +295,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("g_portrait_idle1/0")));
+			_sprite.SetSprite("g_portrait_idle1/0");
 		}
 		else if(pc == PlayerCharacter.Sports)
 		{
@@ -304,7 +304,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("s_portrait_idle1/0")));
+			_sprite.SetSprite("s_portrait_idle1/0");
 		}
 		else if(pc == PlayerCharacter.Cardgames)
 		{
@@ -313,7 +313,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("c_portrait_idle1/0")));
+			_sprite.SetSprite("c_portrait_idle1/0");
 		}
 		else if(pc == PlayerCharacter.CosmicLad)
 		{
@@ -322,7 +322,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("ck_portrait_idle1/0")));
+			_sprite.SetSprite("ck_portrait_idle1/0");
 		}
 		else if(pc == PlayerCharacter.Fencergal)
 		{
@@ -331,7 +331,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("f_portrait_idle1/0")));
+			_sprite.SetSprite("f_portrait_idle1/0");
 		}
 		else if(pc == PlayerCharacter.PsyFighter)
 		{
@@ -340,7 +340,7 @@ public class RoundTransition : MonoBehaviour
 			palSwap.characterSprites[0] = _sprite;
 			palSwap.index = _palette;
 			// Last step is to set the outgoing sprite back to idle
-			_sprite.SetSprite((("p_portrait_idle1/0")));
+			_sprite.SetSprite("p_portrait_idle1/0");
 		}
 	}
 	[System.Serializable]
