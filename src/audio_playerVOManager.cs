@@ -13,10 +13,10 @@ public class audio_playerVOManager : class_audiotools
     [FMODUnity.EventRef]
     public string[] vo_lines = new string[15];
 
-    int randomCount = 0;
     /// <summary>
     /// Counter for playVO. Starting at 0 makes the first chance-based call always play.
     /// </summary>
+    int randomCount = 0;
     int randomLimiter = 4;
 
     /*inspector defined references***/
